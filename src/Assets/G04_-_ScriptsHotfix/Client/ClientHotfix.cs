@@ -1,0 +1,10 @@
+namespace XiuZhen.Client
+{
+    public class ClientHotfix
+    {
+        public static void Init()
+        {
+
+        }
+    }
+}

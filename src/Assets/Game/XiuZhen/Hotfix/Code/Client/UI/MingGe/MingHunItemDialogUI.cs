@@ -1,0 +1,148 @@
+namespace XiuZhen.Client.UI
+{
+    using XiuZhen.Data;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    public class MingHunItemDialogUI : DialogUI
+    {
+        private Player player;
+        public MingHunItem Item;
+        private Button rongLianButton;
+        private Button rongZhuButton;
+        private Button closeButton;
+        private InputField inputField;
+        private NumberSelectorUI numberSelectorUI;
+        private Text mingHunText;
+        private Text messageText;
+        private string messageFormat;
+
+        public override UIShowMode GetShowMode()
+        {
+            return UIShowMode.HideOther;
+        }
+
+        protected override void StartCore()
+        {
+            base.StartCore();
+            this.player = Global.Player;
+            this.rongLianButton = GetChildComponent<Button>("ButtonRongLian");
+            this.rongZhuButton = GetChildComponent<Button>("ButtonRongZhu");
+            this.closeButton = GetChildComponent<Button>("ButtonClose");
+            this.inputField = GetChildComponent<InputField>("InputField");
+            this.mingHunText = GetChildComponent<Text>("TextMingHun");
+            this.messageText = GetChildComponent<Text>("TextMessage");
+            this.numberSelectorUI = AttachUIToChild<NumberSelectorUI>("NumberSelector");
+            this.numberSelectorUI.SetRange(0, this.Item.Count);
+            this.numberSelectorUI.NumberChanged = NeedUpdateUI;
+
+            this.rongLianButton.onClick.AddListener(this.RongLianButtonClick);
+            this.rongZhuButton.onClick.AddListener(this.RongZhuButtonClick);
+            this.closeButton.onClick.AddListener(this.CloseButtonClick);
+            this.messageFormat = this.messageText.text;
+
+            var textLocation = this.GetChildComponent<Text>("TextName");
+            textLocation.text = this.GetTianDaoName(this.Item.LocationId);
+            this.mingHunText.text = string.Format("【{0}】{1}", this.GetName(this.Item.Quality, "命魂"), this.Item.Count);
+        }
+
+        protected override void UpdateCore()
+        {
+            this.messageText.text = this.GetDaoNianMessage();
+            this.NeedUpdate = false;
+        }
+
+        private string GetName(int quality, string name)
+        {
+            var dao = GameData.Instance.DaoGuos.Find(d => d.Id == quality);
+            if (dao == null)
+            {
+                dao = GameData.Instance.DaoGuos[GameData.Instance.DaoGuos.Count - 1];
+            }
+
+            var color = dao.ColorId;
+            var nName = BaseUI.GetLevelName(quality, LevelType.Jie) + name;
+            nName = Helper.GetColoredText(nName, color);
+            return nName;
+        }
+
+        private string GetTianDaoName(int locationId)
+        {
+            var location = GameData.Instance.Locations.Find(d => d.Id == locationId);
+            var nLocation = Helper.GetColoredText(location.Name, location.ColorId);
+            return nLocation ?? "";
+        }
+
+        private string GetDaoNianMessage()
+        {
+            var count = int.Parse(this.inputField.text);
+            var forged = count * (1 + this.Item.Quality);
+            var value = Helper.GetColoredText(count.ToString(), Colors.Green);
+
+            string quality;
+            if (forged <= this.Item.Count)
+            {
+                quality = Helper.GetColoredText(forged.ToString(), Colors.Green);
+            }
+            else
+            {
+                quality = Helper.GetColoredText(forged.ToString(), Colors.Red);
+            }
+
+            quality += this.GetName(this.Item.Quality, "命魂");
+
+            var valueNew = value + this.GetName(this.Item.Quality + 1, "命魂");
+            if (this.Item.Quality == 9)
+            {
+                this.messageFormat = this.messageFormat.Replace("【合魂】消耗{0}，生成{1}", "【合魂】{0}{1}");
+                quality = "已达最高级";
+                valueNew = "";
+            }
+
+            var rongZhu = count * this.Item.Quality * (this.Item.LocationId * 2 + MingHunItem.RongZhuNeedDunWuDian);
+            string rongZhuConverted;
+            if (rongZhu > Global.Player.DunWuDian)
+            {
+                rongZhuConverted = Helper.GetColoredText(rongZhu.ToString(), Colors.Red);
+            }
+            else
+            {
+                rongZhuConverted = Helper.GetColoredText(rongZhu.ToString(), Colors.Green);
+            }
+
+            var value2 = value + this.GetName(this.Item.Quality, "命魂");
+
+            return string.Format(this.messageFormat, quality, valueNew, rongZhuConverted, value2, value + this.GetName(this.Item.Quality, "命格"));
+        }
+
+        private void CloseButtonClick()
+        {
+            UIManager.HideIUI(this);
+        }
+
+        private void RongLianButtonClick()
+        {
+            var count = int.Parse(this.inputField.text);
+            var result = DataValidation.ValidateRongLianMingHun(this.player, this.Item.LocationId, this.Item.Quality, count);
+            this.ProcessCommonRequest(result,
+                string.Empty,
+                () =>
+                {
+                    this.SendCommonRequest(112, this.Item.LocationId, count, this.Item.Quality);
+                    UIManager.HideIUI(this);
+                });
+        }
+
+        private void RongZhuButtonClick()
+        {
+            var count = int.Parse(this.inputField.text);
+            var result = DataValidation.ValidateRongZhuMingHun(this.player, this.Item.LocationId, this.Item.Quality, count);
+            var tips = "是否把" + this.GetName(this.Item.Quality, "命魂") + "转换为命格？转化后命魂消失，命格属性随机！";
+            this.ProcessCommonRequest(result, tips, () =>
+            {
+                this.SendCommonRequest(113, this.Item.LocationId, count, this.Item.Quality);
+                UIManager.HideIUI(this);
+            });
+        }
+    }
+}

@@ -1,0 +1,118 @@
+using UnityEngine.UI;
+using XiuZhen.Data;
+
+namespace XiuZhen.Client.UI
+{
+    public class MingGeMainItemUI : LockableItemUI
+    {
+        private Player player;
+        private MingGeMainItem mainItem;
+        private LocationData location;
+        private DaoXinData daoXinData;
+        private Text nameText;
+        private Text itemCountText;
+        private Button actionButton;
+        private Text requirementText;
+        private Text countText;
+
+        private string zhuZaoOriginalValue;
+
+        protected override void StartCore()
+        {
+            player = Global.Player;
+            nameText = this.GetChildComponent<Text>("TextName");
+            itemCountText = this.GetChildComponent<Text>("TextItemCount");
+            actionButton = this.GetChildComponent<Button>("ButtonAction");
+            actionButton.onClick.AddListener(() =>
+            {
+                ZhuZaoMingGe();
+            });
+            requirementText = this.GetChildComponent<Text>("TextBuff");
+            countText = this.GetChildComponent<Text>("TextCount");
+            mainItem = Get<MingGeMainItem>("item");
+            location = GameData.Instance.Locations.Find(l => l.Id == mainItem.Id);
+            daoXinData = GameData.Instance.DaoXins.Find(d => d.Id == location.Id);
+            zhuZaoOriginalValue = actionButton.GetChildComponent<Text>("Text").text;
+            MessageCenter.AddMsgListener("ZhuZaoMingGe", MingGeStatus);
+        }
+
+        protected override void DestroyCore()
+        {
+            MessageCenter.RemoveMsgListener("ZhuZaoMingGe", MingGeStatus);
+        }
+
+        protected override void UpdateCore()
+        {
+            nameText.text = location.Name;
+            requirementText.text = GenerateRequirements(location);
+            itemCountText.text = $"{mainItem.Items.Count}/{MingGe.MaxMingGe}";
+            int times = player.DaoXin.TotalCount / daoXinData.MixTianDao;
+            countText.text = $"{mainItem.ZhuZaoTimes}/{times}";
+            NeedUpdate = false;
+        }
+
+        private string GenerateRequirements(LocationData location)
+        {
+            var result1 = DataValidation.ValidateMingGeDaoXin(player, location.Id);
+            var result2 = DataValidation.ValidateMingGeXianYuan(player, location.Id);
+            var result3 = DataValidation.ValidateMingGeBengMing(player, location.Id);
+            string color1 = result1.IsValidated ? Colors.Green : Colors.Red;
+            string color2 = result2.IsValidated ? Colors.Green : Colors.Red;
+            string color3 = result3.IsValidated ? Colors.Green : Colors.Red;
+            string text1 = result1.IsValidated ? "大道圆满" : "大道未圆满";
+            string text2 = result2.IsValidated ? "福地探索完成" : "福地未探索完成";
+            string text3 = result3.IsValidated ? "本命修炼圆满" : "本命未修炼圆满";
+            return Helper.GetColoredText(text1, color1) + "\r\n" + Helper.GetColoredText(text2, color2) + "\r\n" + Helper.GetColoredText(text3, color3);
+        }
+
+        private void ZhuZaoMingGe()
+        {
+            if (player.MingGe.AutoZhuZaoStatus)
+            {
+                AutoZhuZao();
+            }
+            else
+            {
+                var validationResult = DataValidation.ValidateMingGeZhuZao(player, location.Id);
+                ProcessCommonRequest(validationResult, (short)RequestEvent.MingGeZhuZao, location.Id);
+            }
+        }
+
+        private void MingGeStatus(object obj)
+        {
+            if (mainItem.ZhuZaoTask != null)
+            {
+                long time = GetMillisecondsByTimeRatio(daoXinData.MixTianDaoTime * 1000);
+                Text text = actionButton.GetChildComponent<Text>("Text");
+                if (player.MingGe.AutoZhuZaoStatus)
+                {
+                    int count2 = mainItem.ZhuZaoTask.TotalTimes;
+                    time = count2 * time;
+                }
+                UpdateCountDownText(mainItem.ZhuZaoTask.StartTime, time, text, ZhuZaoFinished);
+            }
+            else
+            {
+                actionButton.GetChildComponent<Text>("Text").text = zhuZaoOriginalValue;
+            }
+            NeedUpdate = true;
+        }
+
+        private void ZhuZaoFinished()
+        {
+            SendCommonRequest((short)RequestEvent.MingGeZhuZaoFinish);
+        }
+
+        private void AutoZhuZao()
+        {
+            int times = player.DaoXin.TotalCount / daoXinData.MixTianDao;
+            MingGeMainItem mainItem = player.MingGe.Items.Find(d => d.Id == location.Id);
+            int remainTimes = times - mainItem.ZhuZaoTimes;
+            int daoShuBuff = player.GongFa.GetDaoShuBuff(GongFa.RongTian);
+            int cost = daoShuBuff > remainTimes ? remainTimes : daoShuBuff;
+            var validationResult = DataValidation.ValidateAutoZhuZaoMingGe(player, location.Id, cost);
+            string message = $"自动铸造命格{Helper.GetColoredText(cost.ToString(), Colors.Green)}次，仅保留一个最高阶命格，其他命格自动转化为命魂";
+            ProcessCommonRequest(validationResult, message, (short)RequestEvent.MingGeAutoZhuZao, daoXinData.Id);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace XiuZhen.Data {
+    [Serializable]
+    public class DaoLvNameData : BaseData {
+        public List<KVIntString> Names = new List<KVIntString>();
+    }
+
+}

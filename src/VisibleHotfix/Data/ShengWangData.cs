@@ -1,0 +1,11 @@
+using System;
+
+namespace XiuZhen.Data {
+    [Serializable]
+    public class ShengWangData : BaseData {
+        public int ColorId;
+        public int NeedShengWang;
+
+    }
+
+}

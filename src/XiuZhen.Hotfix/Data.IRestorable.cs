@@ -1,0 +1,7 @@
+namespace XiuZhen.Data
+{
+    interface IRestorable
+    {
+        void Restore();
+    }
+}

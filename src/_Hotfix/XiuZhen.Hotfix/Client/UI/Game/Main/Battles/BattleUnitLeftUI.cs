@@ -1,0 +1,8 @@
+using XiuZhen.Data;
+
+namespace XiuZhen.Client.UI
+{
+    class BattleUnitLeftUI:BaseUI
+    {
+    }
+}

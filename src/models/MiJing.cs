@@ -1,0 +1,15 @@
+using System;
+
+namespace XiuZhen.Data
+{
+    [Serializable]
+    public class MiJing
+    {
+        [SavableAttribute]
+        public long LastRequestTimestamp;
+        [SavableAttribute]
+        public long StartTime;
+        [SavableAttribute]
+        public int TotalTimestamp;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace XiuZhen.Data
+{
+    [Serializable]
+    public class ZhuanSheng : BaseFeature
+    {
+
+        public override FeatureType FeatureType => FeatureType.ZhuanSheng;
+    }
+}

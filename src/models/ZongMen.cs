@@ -1,0 +1,10 @@
+using System;
+
+namespace XiuZhen.Data
+{
+    [Serializable]
+    public class ZongMen : BaseFeature
+    {
+        public override FeatureType FeatureType => FeatureType.ZongMen;
+    }
+}
