@@ -7,6 +7,7 @@ namespace XiuZhen.Data
         UniverseInviteMessage = 2,
         UniversRequestMessage = 3,
         ServerGift = 4,
-        ServerMessage = 5
+        ServerMessage = 5,
+        ShareLostSoulGift = 6
     }
 }

@@ -15,6 +15,7 @@ namespace XiuZhen.Data
     public enum XiangXingType
     {
         None = 0,
+        NoResult = None,
         Jin = 1,
         Mu,
         Shui,

@@ -418,29 +418,7 @@ namespace XiuZhen.Client.UI
 
         public static string GetLevelName(int level, LevelType type)
         {
-            string levelName = string.Empty;
-            switch (type)
-            {
-                case LevelType.Jie:
-                    levelName = Helper.GetLevelNumber(level) + "阶";
-                    break;
-                case LevelType.Ji:
-                    levelName = Helper.GetLevelNumber(level) + "级";
-                    break;
-                case LevelType.Pin:
-                    levelName = Helper.GetLevelNumber(level) + "品";
-                    break;
-                case LevelType.Xing:
-                    levelName = Helper.GetLevelNumber(level) + "星";
-                    break;
-                case LevelType.Chong:
-                    levelName = Helper.GetLevelNumber(level) + "重";
-                    break;
-                case LevelType.Ci:
-                    levelName = Helper.GetLevelNumber(level) + "次";
-                    break;
-            }
-            return levelName;
+            return Helper.GetLevelName(level, type);
         }
 
         protected virtual string GetCountValue(long demand, long current)

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Xml.Serialization;
-using XiuZhen.Extend;
 
 namespace XiuZhen.Data
 {

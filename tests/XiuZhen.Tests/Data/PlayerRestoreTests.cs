@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using Xunit;
+using XiuZhen.Data;
+
+namespace XiuZhen.Tests.Data
+{
+    public class PlayerRestoreTests
+    {
+        public PlayerRestoreTests()
+        {
+            TestGameData.Load();
+        }
+
+        [Fact]
+        public void NewPlayerRestoresAgainstTheShippedGameData()
+        {
+            var player = new Player("道友", 1);
+
+            player.Restore();
+
+            Assert.Equal("凡人界", player.Location.Name);
+            Assert.True(player.Exp.Speed > Number.Zero);
+            Assert.Equal(string.Empty, player.TotalBuffsString[FeatureType.LianDan]);
+        }
+
+        [Fact]
+        public void HighLevelPlayerRestoresWithItsFeatureBuffs()
+        {
+            var player = new Player("道友", 1) { Level = 801 };
+            player.ZhongZu.Id = 1;
+            player.DanYao.MadeItems.Add(new KVIntInt(1, 10));
+            player.DanYao.MadeItems.Add(new KVIntInt(2, 5));
+            player.DaoXin.DaoXinItems.Add(new DaoXinItem { Id = 1, MadeItems = 9 });
+            player.LunHui.LunHuis.Add(1);
+
+            player.Restore();
+
+            Assert.Equal("鸿蒙界", player.Location.Name);
+            Assert.Contains("修为+100", player.DanYao.LocationsBuffString[1]);
+            Assert.Contains("修为+50", player.DanYao.LocationsBuffString[2]);
+            Assert.Contains("修为+200", player.TotalBuffsString[FeatureType.LianDan]);
+            Assert.Contains("修为+100", player.DanYao.SingleBuffString[1]);
+        }
+    }
+}
