@@ -1,6 +1,3 @@
-using UXiuZhen.Client;
-using UXiuZhen.Client.UI;
-using UXiuZhen.Data;
 using XiuZhen.Data;
 using System;
 using System.Collections.Generic;
@@ -589,7 +586,7 @@ namespace XiuZhen.Client.UI
                 }
                 else
                 {
-                    UIManager.ShowNormalDialog(tips, DialogButtons.YesOrNo, delegate
+                    UIManager.ShowNormalDialog(tips, DialogButtons.OkCancel, delegate
                     {
                         SendCommonRequest(requestType, name, id, count, quality);
                     });
@@ -611,7 +608,7 @@ namespace XiuZhen.Client.UI
                 }
                 else
                 {
-                    UIManager.ShowNormalDialog(tips, DialogButtons.YesOrNo, delegate
+                    UIManager.ShowNormalDialog(tips, DialogButtons.OkCancel, delegate
                     {
                         action();
                     });
@@ -829,7 +826,7 @@ namespace XiuZhen.Client.UI
                 if (player.Exp.CurrentExp >= exp)
                 {
                     actionButton.enabled = false;
-                    var model = new CommonRequestModel((short)RequestType.Upgrade);
+                    var model = new CommonRequestModel((short)RequestType.UpgradePractice);
                     model.Id = dataId;
                     model.Count = (int)FeatureType;
                     NetworkManager.Send(model);

@@ -1,0 +1,218 @@
+// Stand-in for the Unity engine (UnityEngine): only the members the XiuZhen scripts call.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    /// <summary>The host sets deltaTime before each frame.</summary>
+    public static class Time
+    {
+        public static float deltaTime { get; set; }
+    }
+
+    /// <summary>No touch and no mouse.</summary>
+    public static class Input
+    {
+        public static Vector3 mousePosition
+        {
+            get { return new Vector3(0, 0, 0); }
+        }
+
+        public static int touchCount
+        {
+            get { return 0; }
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return false;
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return false;
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            return default;
+        }
+    }
+
+    public struct Touch
+    {
+        public TouchPhase phase { get; }
+
+        public Vector2 deltaPosition { get; }
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public static class Screen
+    {
+        public static Rect safeArea
+        {
+            get { return new Rect(0, 0, 1080, 1920); }
+        }
+    }
+
+    /// <summary>Not the editor. Quit raises isQuitting, on which the host's loop stops.</summary>
+    public static class Application
+    {
+        public static event Action quitting;
+
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
+        public static bool isQuitting { get; private set; }
+
+        public static void Quit()
+        {
+            if (isQuitting)
+            {
+                return;
+            }
+
+            isQuitting = true;
+            quitting?.Invoke();
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        public TextAsset(string text)
+        {
+            this.text = text;
+        }
+
+        public string text { get; }
+    }
+
+    /// <summary>
+    /// A GameObject load gives a new prefab object named after the path's last segment (not in
+    /// the scene); a TextAsset load reads Resources/{path}.json, .txt or .bytes next to the program.
+    /// </summary>
+    public static class Resources
+    {
+        private static readonly string[] textExtensions = { ".json", ".txt", ".bytes" };
+
+        public static T Load<T>(string path) where T : Object
+        {
+            string lastSegment = path.Substring(path.LastIndexOf('/') + 1);
+            if (typeof(T) == typeof(GameObject))
+            {
+                return GameObject.CreatePrefabObject(lastSegment) as T;
+            }
+
+            if (typeof(T) == typeof(TextAsset))
+            {
+                foreach (string extension in textExtensions)
+                {
+                    string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + extension);
+                    if (File.Exists(file))
+                    {
+                        TextAsset asset = new TextAsset(File.ReadAllText(file));
+                        asset.name = lastSegment;
+                        return asset as T;
+                    }
+                }
+            }
+
+            return null;
+        }
+    }
+
+    /// <summary>Kept in memory for the life of the process.</summary>
+    public static class PlayerPrefs
+    {
+        private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public static string GetString(string key)
+        {
+            return GetString(key, "");
+        }
+
+        public static string GetString(string key, string defaultValue)
+        {
+            lock (values)
+            {
+                return values.TryGetValue(key, out object value) && value is string s ? s : defaultValue;
+            }
+        }
+
+        public static void SetString(string key, string value)
+        {
+            lock (values)
+            {
+                values[key] = value;
+            }
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            lock (values)
+            {
+                return values.TryGetValue(key, out object value) && value is int i ? i : defaultValue;
+            }
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            lock (values)
+            {
+                values[key] = value;
+            }
+        }
+
+        public static bool HasKey(string key)
+        {
+            lock (values)
+            {
+                return values.ContainsKey(key);
+            }
+        }
+
+        public static void DeleteKey(string key)
+        {
+            lock (values)
+            {
+                values.Remove(key);
+            }
+        }
+
+        public static void DeleteAll()
+        {
+            lock (values)
+            {
+                values.Clear();
+            }
+        }
+
+        public static void Save()
+        {
+        }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.WriteLine(message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine(message);
+        }
+    }
+}
