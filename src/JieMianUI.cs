@@ -45,9 +45,9 @@ namespace XiuZhen.Client.UI
             jieMianRankingButton.onClick.AddListener(JieMianRankingButtonClick);
             getDaoZhongButton.onClick.AddListener(GetDaoZhongClick);
 
-            SendCommonRequest((short)CommonRequestCode.UniverseInfo);
-            SendCommonRequest((short)CommonRequestCode.ZhongZuPopulation);
-            SendCommonRequest((short)CommonRequestCode.LocationPopulations, Player.GetLocationId());            
+            SendCommonRequest((short)RequestType.UniverseInfo);
+            SendCommonRequest((short)RequestType.DaoZhong);
+            SendCommonRequest((short)RequestType.LocationPopulations, Player.GetLocationId());            
 
             UIManager.RemoveChildren(Content);            
         }
@@ -82,13 +82,13 @@ namespace XiuZhen.Client.UI
             }
             else
             {
-                ShowUI<RuJieDialogUI>((short)CommonRequestCode.UniverseRanking);
+                ShowUI<RuJieDialogUI>(61);
             }
         }
 
         private void JieMianRankingButtonClick()
         {
-            ShowUI<UniverseRankingUI>((short)CommonRequestCode.UniverseRanking);
+            ShowUI<UniverseRankingUI>(61);
         }
 
         private void GetDaoZhongClick()
@@ -99,7 +99,7 @@ namespace XiuZhen.Client.UI
             }
             else
             {
-                SendCommonRequest((short)CommonRequestCode.GetDaoZhong);
+                SendCommonRequest((short)RequestType.GanWuDaoZhong);
             }
         }
         
@@ -137,7 +137,7 @@ namespace XiuZhen.Client.UI
                 return;
             }
 
-            SendCommonRequest((short)CommonRequestCode.PoJie);
+            SendCommonRequest((short)RequestType.PoJie);
         }        
 
         protected override void FillContentCore()

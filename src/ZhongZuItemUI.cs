@@ -72,7 +72,7 @@ namespace XiuZhen.Client.UI
                                            "3.换种族后天赋将会被清空！"
                                            , DialogButtons.OkCancel, () =>
                 {
-                    SendCommonRequest((short)CommonRequestCode.ChangeZhongZu, zhongZuData.Id);
+                    SendCommonRequest((short)RequestType.ChangeZhongZu, zhongZuData.Id);
                 }
                 );
             }

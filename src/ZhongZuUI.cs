@@ -39,7 +39,7 @@ namespace XiuZhen.Client.UI
             tiaoZhanButton.gameObject.SetActive(false);
             tiaoZhanButton.onClick.AddListener(TiaoZhanClick);
 
-            SendCommonRequest((short)CommonRequestCode.LocationZhongZuStatus);
+            SendCommonRequest((short)RequestType.LocationZhongZuStatus);
             UIManager.RemoveChildren(content);
             NeedUpdate = false;
         }
@@ -144,7 +144,7 @@ namespace XiuZhen.Client.UI
             }
             else
             {                
-                SendCommonRequest((short)CommonRequestCode.TiaoZhanZuZhang);
+                SendCommonRequest((short)RequestType.TiaoZhanZuZhang);
             }                        
         }
 

@@ -47,7 +47,7 @@ namespace XiuZhen.Client.UI
 
             progressBar = AttachUIToChild<ProgressBarUI>("ProgressBar");
             MessageCenter.AddMsgListener("EXPLOREFUDI", ExploreFudi);
-            SendCommonRequest((short)RequestType.ExploreFudi);
+            SendCommonRequest((short)RequestType.FudiStatus);
             SendCommonRequest((short)RequestType.SweepFudiStatus);
         }
 
@@ -147,7 +147,7 @@ namespace XiuZhen.Client.UI
 
         private void ExploreFinished()
         {
-            SendCommonRequest((short)RequestType.ExploreFudi);
+            SendCommonRequest((short)RequestType.FudiStatus);
         }
 
         private void RewardButtonClick()

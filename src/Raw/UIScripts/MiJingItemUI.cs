@@ -1,4 +1,3 @@
-using UXiuZhen.Client.UI;
 using XiuZhen.Client.UI;
 using XiuZhen.Data;
 using UnityEngine;

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using XiuZhen.Client.DataCenter;
 using XiuZhen.Data;
 
 namespace XiuZhen.Client.UI

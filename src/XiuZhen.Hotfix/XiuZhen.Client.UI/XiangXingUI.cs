@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using XiuZhen.Client.DataCenter;
 using XiuZhen.Data;
 
 namespace XiuZhen.Client.UI

@@ -25,7 +25,7 @@ namespace XiuZhen.Tests.Data
             Assert.True(new Number(1) < new Number(2));
             Assert.True(new Number(-5) < new Number(1));
             Assert.True(new Number(100) >= new Number(100));
-            Assert.False(Number.Zero > Number.Zero);
+            Assert.False(new Number(0) > Number.Zero);
         }
 
         [Fact]

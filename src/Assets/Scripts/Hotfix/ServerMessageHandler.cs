@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using XiuZhen.Data;
@@ -170,7 +171,7 @@ namespace XiuZhen.Client
 
         protected void LogEvents(Player player, LogEventsResponseModel model)
         {
-            player.LogEvents = model.LogEvents.Select(e => new[] { e.Age, e.Level });
+            player.LogEvents = model.LogEvents.Select(e => new[] { e.Age, e.Level }).ToList();
         }
 
         protected void Ranking(Player player, RankingResponseModel model)
@@ -1189,7 +1190,7 @@ namespace XiuZhen.Client
                     var faZheData = GameData.Instance.FaZhes.Find(x => x.Id == model.Id.Value);
                     var faZheName = Helper.GetColoredText("【" + faZheData.Name + "】", Colors.Green);
                     PopupMessageManager.AddMessage("恭喜成功领悟法则" + faZheName, "#66FF66");
-                    MessageCenter.SendMessage("DaoFaChanged");
+                    MessageCenter.SendMessage("FaZheChanged");
                 }
                 else
                 {

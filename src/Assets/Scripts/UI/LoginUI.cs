@@ -148,7 +148,7 @@ namespace XiuZhen.Client.UI
 
         void ResetPasswordByPwd2(object obj)
         {
-            UIManager.ShowNormalDialog("密码已重置为123456", DialogButtons.YesOnly, () =>
+            UIManager.ShowNormalDialog("密码已重置为123456", DialogButtons.OK, () =>
             {
                 NeedUpdate = true;
             });

@@ -54,7 +54,7 @@ namespace XiuZhen.Client.UI
             MessageCenter.AddMsgListener("TiaoZhanJinDi", TiaoZhanJinDiCallBack);
             MessageCenter.AddMsgListener("AutoPractice", AutoPracticeCallBack);
             AutoPracticeCallBack(null);
-            SendCommonRequest((short)RequestEvent.GetTotalMiJingTime);
+            SendCommonRequest((short)RequestType.GetMiJingStatus);
             int totalTiaoZhanCount = player.JinDi.TaotalTiaoZhanCount;
             jinDiContent = $"时间-{totalTiaoZhanCount * 0.01}% | 幸运+{totalTiaoZhanCount * 0.1}%";
             jinDiText.text = jinDiContent;
@@ -116,7 +116,7 @@ namespace XiuZhen.Client.UI
         {
             int totalTiaoZhanCount = player.JinDi.TaotalTiaoZhanCount;
             jinDiContent = $"时间-{totalTiaoZhanCount * 0.01}% | 幸运+{totalTiaoZhanCount * 0.1}%";
-            FillContent();
+            FillContent(null);
             NeedUpdate = true;
         }
 
@@ -138,11 +138,11 @@ namespace XiuZhen.Client.UI
         {
             if (player.MiJing.StartTime != 0)
             {
-                SendCommonRequest((short)RequestEvent.MiJingEnd);
+                SendCommonRequest((short)RequestType.StopMiJing);
             }
             else
             {
-                SendCommonRequest((short)RequestEvent.MiJingStart);
+                SendCommonRequest((short)RequestType.StartMiJing);
             }
         }
 
@@ -166,7 +166,7 @@ namespace XiuZhen.Client.UI
                 long secondsUsed = Helper.GetTimestamp() - player.AutoUpgradeTimestamp;
                 if (time < secondsUsed)
                 {
-                    SendCommonRequest((short)RequestEvent.MiXiuEnd, 20);
+                    SendCommonRequest((short)RequestType.AutoPractice, 20);
                 }
                 else
                 {
@@ -190,7 +190,7 @@ namespace XiuZhen.Client.UI
             int.TryParse(inputField.text, out value);
             if (value > 0)
             {
-                var request = new CommonRequestModel((short)RequestEvent.MiJingGanWu)
+                var request = new CommonRequestModel((short)RequestType.GanWu)
                 {
                     Count = value
                 };

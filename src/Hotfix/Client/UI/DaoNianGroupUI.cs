@@ -55,7 +55,7 @@ namespace XiuZhen.Client.UI
                     if (daoNian.Count >= heDaoCount)
                     {
                         var exchangeCount = daoNian.Count / heDaoCount;
-                        SendCommonRequest((short)RequestType.CG_HeDaoNian, locationId, exchangeCount, i);
+                        SendCommonRequest((short)RequestType.HeDao, locationId, exchangeCount, i);
                         return;
                     }
                 }

@@ -110,10 +110,10 @@ namespace XiuZhen.Client.UI
             {
                 if (resetPasswordResult == ResetPasswordResult.Succeeded)
                 {
-                    UIManager.ShowNormalDialog("修改密码成功，请重新登录游戏", DialogButtons.Ok, () =>
+                    UIManager.ShowNormalDialog("修改密码成功，请重新登录游戏", DialogButtons.OK, () =>
                     {
                         UIManager.HideIUI(this);
-                        NetworkWrapper.Disconnect();
+                        NetworkManager.Disconnect();
                         NetworkManager.StopReloginTimer();
                         UIManagerAdaptor.ShowUI<LoginUI>();
                     });
@@ -265,7 +265,7 @@ namespace XiuZhen.Client.UI
         private void LogoutButtonClick()
         {
             UIManager.HideIUI(this);
-            NetworkWrapper.Disconnect();
+            NetworkManager.Disconnect();
             NetworkManager.StopReloginTimer();
             UIManagerAdaptor.ShowUI<LoginUI>();
         }

@@ -100,7 +100,7 @@ namespace XiuZhen.Client.UI
             if (player.ShiDao.ShiDaoCount < GameData.Instance.CommonConfig.DailyShiDaoCount || player.IsTestGroup)
             {
                 biShiButton.enabled = false;
-                SendCommonRequest(RequestCode.BiShi);
+                SendCommonRequest(RequestType.BiShi);
             }
             else
             {
@@ -125,7 +125,7 @@ namespace XiuZhen.Client.UI
             }
             else
             {
-                UIManager.ShowNormalDialog("开启天道之力，即将观看广告，确定继续？" + "跳过将无法获得增益！".GetColoredText(Colors.Red), DialogButtons.YesOrNo, () =>
+                UIManager.ShowNormalDialog("开启天道之力，即将观看广告，确定继续？" + "跳过将无法获得增益！".GetColoredText(Colors.Red), DialogButtons.OkCancel, () =>
                 {
                     AdAdaptor.OnRewarded = OnRewarded;
                     AdAdaptor.ShowAd();
@@ -135,7 +135,7 @@ namespace XiuZhen.Client.UI
 
         void OnRewarded()
         {
-            CommonRequestModel request = new CommonRequestModel(RequestCode.RequestShiDaoBuff);
+            CommonRequestModel request = new CommonRequestModel(RequestType.AddShiDaoBuff);
             NetworkManager.Send(request);
         }
 
@@ -144,7 +144,7 @@ namespace XiuZhen.Client.UI
             if (player.ShiDao.TiaoZhanCount < GameData.Instance.CommonConfig.DailyShiDaoCount || player.IsTestGroup)
             {
                 tiaoZhanButton.enabled = false;
-                SendCommonRequest(RequestCode.TiaoZhan, userNameText.text);
+                SendCommonRequest(RequestType.ShiDaoTiaoZhan, userNameText.text);
             }
             else
             {

@@ -57,13 +57,13 @@ namespace XiuZhen.Client.UI
         private void UpgradeButtonClick()
         {
             ValidationResult result = DataValidation.ValidateUpgradeTianFu(player, tianFuData.Id);
-            ProcessCommonRequest(result, RequestCode.UpgradeTianFu, tianFuData.Id);
+            ProcessCommonRequest(result, RequestType.UpgradeTianFu, tianFuData.Id);
         }
 
         private void ActiveButtonClick()
         {
             ValidationResult result = DataValidation.ValidateActiveTianFu(player, tianFuData.Id);
-            ProcessCommonRequest(result, RequestCode.ActiveTianFu, tianFuData.Id);
+            ProcessCommonRequest(result, RequestType.ActiveTianFu, tianFuData.Id);
         }
 
         private string GetTianFuPinJie(int level)

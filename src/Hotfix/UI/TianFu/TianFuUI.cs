@@ -36,9 +36,9 @@ namespace XiuZhen.Client.UI
         }
         private void ChongZhiButtonButtonClick()
         {
-            UIManager.ShowNormalDialog("洗髓将重新生成种族天赋，所有天赋回归初始状态，已经消耗的顿悟点不返回，道心返回80%，天赋点100%返回，请谨慎选择！", DialogButtons.YesOrNo, () =>
+            UIManager.ShowNormalDialog("洗髓将重新生成种族天赋，所有天赋回归初始状态，已经消耗的顿悟点不返回，道心返回80%，天赋点100%返回，请谨慎选择！", DialogButtons.OkCancel, () =>
             {
-                SendCommonRequest(RequestCode.ResetTianFu);
+                SendCommonRequest(RequestType.ResetTianFu);
             });
         }
 

@@ -44,7 +44,7 @@ namespace XiuZhen.Client.UI
         private void UpgradeButtonClick()
         {
             ValidationResult result = DataValidation.ValidateUpgradeXiangXing(player, xiangXingData.Id);
-            ProcessCommonRequest(result, RequestCode.UpgradeXiangXing, xiangXingData.Id);
+            ProcessCommonRequest(result, RequestType.UpgradeXiangXing, xiangXingData.Id);
         }
 
         private string GetXiangXingType(XiangXingItem item)

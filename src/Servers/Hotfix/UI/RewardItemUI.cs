@@ -1,6 +1,5 @@
 using UnityEngine;
 using XiuZhen.Data;
-using XiuZhen.Config;
 using XiuZhen;
 using UnityEngine.UI;
 
@@ -45,7 +44,7 @@ namespace XiuZhen.Client.UI
             var gift = Get<MessageGift>("gift");
             if (gift != null)
             {
-                SendCommonRequest(Message.N2S_GET_REWARD, gift.Ident);
+                SendCommonRequest(RequestType.ConsumMessageGift, gift.Ident);
             }
             else
             {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using XiuZhen.Data;
-using XiuZhen.Config;
 using XiuZhen;
 using UnityEngine.UI;
 
@@ -16,7 +15,7 @@ namespace XiuZhen.Client.UI
         {
             content = this.GetChildComponent<Transform>("Viewport/Content");
             UIManager.RemoveChildren(content);
-            SendCommonRequest(Message.N2S_REQUEST_USER_STATUS);
+            SendCommonRequest(RequestType.RetreiveMessageGifts);
         }
 
         protected override void UpdateCore()

@@ -37,7 +37,7 @@ namespace XiuZhen.Client.UI
             var result = DataValidation.ValidatRequestRuJie(Player, name);
             ProcessCommonRequest(result, "该修炼非常重要，请再次确认！", () =>
             {
-                SendCommonRequest(Message.N2S_RUJIE, name);
+                SendCommonRequest(RequestType.RequestRuJie, name);
                 UIManager.HideIUI(this);
             });
         }

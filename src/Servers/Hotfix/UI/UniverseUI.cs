@@ -1,6 +1,5 @@
 using UnityEngine;
 using XiuZhen.Data;
-using XiuZhen.Config;
 using XiuZhen;
 using UnityEngine.UI;
 
@@ -98,7 +97,7 @@ namespace XiuZhen.Client.UI
             yuJieButton.onClick.AddListener(YuJieButtonClick);
             jieBeiButton.onClick.AddListener(JieBeiButtonClick);
 
-            SendCommonRequest(Message.N2S_REQUEST_UNIVERSE_STATUS, Player.UniverseName);
+            SendCommonRequest(RequestType.UniverseInfo, Player.UniverseName);
             MessageCenter.AddMsgListener("ExpTicked", ExpPracticed);
             ExpPracticed(null);
 
@@ -204,13 +203,13 @@ namespace XiuZhen.Client.UI
         private void TaXuButtonClick()
         {
             var result = DataValidation.ValidateTaXu(Player, Universe, Game.Username);
-            ProcessCommonRequest(result, Message.N2S_TAXU);
+            ProcessCommonRequest(result, RequestType.TaSuiXuKong);
         }
 
         private void YuJieButtonClick()
         {
             var result = DataValidation.ValidateUpgradeUniverse(Player, Universe);
-            ProcessCommonRequest(result, Message.N2S_YUJIE);
+            ProcessCommonRequest(result, RequestType.UpgradeUniverse);
         }
 
         private void UpdateButtonsStatus()
@@ -227,7 +226,7 @@ namespace XiuZhen.Client.UI
 
         private void TaXuFinished()
         {
-            SendCommonRequest(Message.N2S_REQUEST_UNIVERSE_TUXU);
+            SendCommonRequest(RequestType.TaSuiXuKongStatus);
         }
 
         private void ShowUI<T>(int universeLevel, int playerLevel)

@@ -1,7 +1,6 @@
 using XiuZhen.Data;
 using UnityEngine;
 using UnityEngine.UI;
-using XiuZhen.Config;
 
 namespace XiuZhen.Client.UI
 {
@@ -94,14 +93,14 @@ namespace XiuZhen.Client.UI
         private void Explore()
         {
             var result = DataValidation.ValidateExploreFudi(Player, data.Id);
-            ProcessCommonRequest(result, Message.N2S_REQUEST_QUEST_DO, data.Id);
+            ProcessCommonRequest(result, RequestType.ExploreFuDi, data.Id);
         }
 
         private void SweepAll()
         {
             var times = int.Parse(inputField.text);
             var result = DataValidation.ValidateSweepFuDi(Player, xianYuanItem.Id, times);
-            ProcessCommonRequest(result, Message.N2S_SWEEP_QUEST, xianYuanItem.Id, times);
+            ProcessCommonRequest(result, RequestType.SweepFudi, xianYuanItem.Id, times);
         }
 
         private void ExploredFudi(object obj)

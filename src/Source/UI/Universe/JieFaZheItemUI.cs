@@ -70,7 +70,7 @@ namespace XiuZhen.Client.UI
             faZheItem.CurrentCultivator = count;
             faZheItem.Restore();
 
-            ProcessCommonRequest(result, NetworkCommands.UniverseAdjustFaZhe, faZheItem.Id, count);
+            ProcessCommonRequest(result, RequestType.AdjustFaZhe, faZheItem.Id, count);
 
             NeedUpdate = true;
         }
@@ -79,7 +79,7 @@ namespace XiuZhen.Client.UI
         {
             var result = DataValidation.ValidateUpgradeUniverseFaZhe(Player, Universe, faZheItem);
 
-            ProcessCommonRequest(result, NetworkCommands.UniverseUpgradeFaZhe, faZheItem.Id);
+            ProcessCommonRequest(result, RequestType.UpgradeUniverseFaZhe, faZheItem.Id);
         }
 
         private string GetDisplayMax()

@@ -19,7 +19,7 @@ namespace XiuZhen.Client.UI
 
         protected override bool IsReturnable => true;
 
-        protected override string ContentUpdateMessage => Messages.FaZheChanged;
+        protected override string ContentUpdateMessage => "FaZheChanged";
 
         protected override void StartCore()
         {
@@ -38,13 +38,13 @@ namespace XiuZhen.Client.UI
 
             descriptionText.text = string.Format(descriptionText.text, Universe.MaxLingWuTimes);
 
-            MessageCenter.AddMsgListener(Messages.ExpTicked, ExpPracticed);
+            MessageCenter.AddMsgListener("ExpTicked", ExpPracticed);
             ExpPracticed(null);
         }
 
         protected override void DestroyCore()
         {
-            MessageCenter.RemoveMsgListener(Messages.ExpTicked, ExpPracticed);
+            MessageCenter.RemoveMsgListener("ExpTicked", ExpPracticed);
         }
 
         protected override void UpdateCore()
@@ -63,7 +63,7 @@ namespace XiuZhen.Client.UI
         private void LingWuButtonClick()
         {
             ValidationResult result = DataValidation.ValidatLingWuFaZhe(Player, Universe, Game.Username);
-            ProcessCommonRequest(result, NetworkCommands.UniverseLingWuFaZhe);
+            ProcessCommonRequest(result, RequestType.LingWuFaZhe);
         }
 
         private void ExpPracticed(object obj)
@@ -76,7 +76,7 @@ namespace XiuZhen.Client.UI
 
         private void LingWuFinished()
         {
-            SendCommonRequest(NetworkCommands.UniverseCompleteLingWuFaZhe);
+            SendCommonRequest(RequestType.LingWuFaZheStatus);
         }
 
         protected override void FillContentCore()

@@ -61,7 +61,7 @@ namespace XiuZhen.Client.UI
             ValidationResult result = DataValidation.ValidateAssignJieWei(Player, jieWeiItem, chengHao, daoHao);
             ProcessCommonRequest(result, string.Empty, () =>
             {
-                CommonRequestModel model = new CommonRequestModel(NetworkCommands.AssignJieWei);
+                CommonRequestModel model = new CommonRequestModel(RequestType.AssignJieWei);
                 model.Id = jieWeiItem.Id;
                 model.Name = chengHao;
                 model.Message = daoHao;

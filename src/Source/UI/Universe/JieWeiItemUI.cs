@@ -74,14 +74,14 @@ namespace XiuZhen.Client.UI
             else
             {
                 ValidationResult result = DataValidation.ValidateRemoveJieWei(Player, jieWeiItem);
-                ProcessCommonRequest(result, NetworkCommands.RemoveJieWei, jieWeiItem.Id);
+                ProcessCommonRequest(result, RequestType.RemoveJieWei, jieWeiItem.Id);
             }
         }
 
         private void UpgradeButtonClick()
         {
             ValidationResult result = DataValidation.ValidateUpgradeUniverseJieWei(Player, Universe, jieWeiItem);
-            ProcessCommonRequest(result, NetworkCommands.UniverseUpgradeJieWei, jieWeiItem.Id);
+            ProcessCommonRequest(result, RequestType.UpgradeUniverseJieWei, jieWeiItem.Id);
         }
     }
 }

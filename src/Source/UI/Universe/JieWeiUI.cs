@@ -17,7 +17,7 @@ namespace XiuZhen.Client.UI
 
         protected override bool IsReturnable => true;
 
-        protected override string ContentUpdateMessage => Messages.JieWeiChanged;
+        protected override string ContentUpdateMessage => "JieWeiChanged";
 
         protected override void StartCore()
         {
@@ -38,7 +38,7 @@ namespace XiuZhen.Client.UI
 
             lianHuaButton.gameObject.SetActive(Universe.Level>=UniverseConsts.UpgradeRequire.LianHuaJieLingLevel && Universe.jieWeiItems.Count < (Universe.Level/ UniverseConsts.UpgradeRequire.MaxJieWeiCountLevelRatio));
 
-            SendCommonRequest(NetworkCommands.FetchJieWei);
+            SendCommonRequest(RequestType.LianHuaJieLingStatus);
         }
 
         protected override void UpdateCore()
@@ -58,13 +58,13 @@ namespace XiuZhen.Client.UI
 
         private void LianHuaFinished()
         {
-            SendCommonRequest(NetworkCommands.FetchJieWei);
+            SendCommonRequest(RequestType.LianHuaJieLingStatus);
         }
 
         private void LianHuaButtonClick()
         {
             var result = DataValidation.ValidatLianHuaJieLing(Player, Universe, Game.Username);
-            ProcessCommonRequest(result, NetworkCommands.UniverseLianHuaJieLing);
+            ProcessCommonRequest(result, RequestType.LianHuaJieLing);
         }
 
         protected override void FillContentCore()

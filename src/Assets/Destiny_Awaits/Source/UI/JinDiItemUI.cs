@@ -123,7 +123,7 @@ namespace XiuZhen.Client.UI
             var jinDiItem = player.JinDi.Items.Find(i => i.Id == jinDiData.Id); 
             if (jinDiItem == null || jinDiItem.TiaoZhanLevel < jinDiItem.ExploredLevel)
             {
-                SendCommonRequest(RequestProtocol.禁地挑战, jinDiData.Id);
+                SendCommonRequest(RequestType.TiaoZhanJinDi, jinDiData.Id);
             }
             else
             {

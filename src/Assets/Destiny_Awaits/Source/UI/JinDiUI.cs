@@ -132,7 +132,7 @@ namespace XiuZhen.Client.UI
                 FillZhongZuContent(player.ZhongZu.Id);
             }
 
-            SendCommonRequest(RequestProtocol.禁地信息);
+            SendCommonRequest(RequestType.GetShouHuJinDiStatus);
             ShouHuJinDiStatus(null);
 
             MessageCenter.AddMsgListener("ShouHuJinDiStatusChanged", ShouHuJinDiStatus);
@@ -240,7 +240,7 @@ namespace XiuZhen.Client.UI
                 }
             }
 
-            SendCommonRequest(RequestProtocol.守护禁地, zhongZuid);
+            SendCommonRequest(RequestType.ShouHuJinDi, zhongZuid);
         }
 
         private void ClickZhongZuButton(int zhongZuId)

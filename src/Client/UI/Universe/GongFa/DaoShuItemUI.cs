@@ -60,7 +60,7 @@ namespace XiuZhen.Client.UI
         private void UpgradeButtonClick()
         {
             var result = DataValidation.ValidateUpgradeDaoShu(player, daoShuData);
-            ProcessCommonRequest(result, (short)OpCode.UpgradeDaoShu, daoShuData.Id);
+            ProcessCommonRequest(result, (short)RequestType.UpgradeDaoShu, daoShuData.Id);
         }
     }
 }

@@ -33,8 +33,8 @@ namespace XiuZhen.Client.UI
             descriptionText.text = string.Format(descriptionText.text, range);
             wenDaoButton.onClick.AddListener(WenDaoButtonClick);
 
-            SendCommonRequest((short)OpCode.SyncWenDaoTime);
-            SendCommonRequest((short)OpCode.SyncQianNengTime);
+            SendCommonRequest((short)RequestType.WenDaoStatus);
+            SendCommonRequest((short)RequestType.QianNengStatus);
         }
 
         protected override void UpdateCore()
@@ -70,18 +70,18 @@ namespace XiuZhen.Client.UI
 
         private void WenDaoFinished()
         {
-            SendCommonRequest((short)OpCode.SyncWenDaoTime);
+            SendCommonRequest((short)RequestType.WenDaoStatus);
         }
 
         private void QianNengFinished()
         {
-            SendCommonRequest((short)OpCode.SyncQianNengTime);
+            SendCommonRequest((short)RequestType.QianNengStatus);
         }
 
         private void WenDaoButtonClick()
         {
             ValidationResult result = DataValidation.ValidateWenDao(Player);
-            ProcessCommonRequest(result, (short)OpCode.WenDao);
+            ProcessCommonRequest(result, (short)RequestType.WenDao);
         }
 
         protected override void FillContentCore()

@@ -102,13 +102,13 @@ namespace XiuZhen.Client.UI
         private void BuyChangeName()
         {
             ValidationResult result = DataValidation.ValidateGongDeBuyChangeName(player);
-            ProcessCommonRequest(result, NetworkCommands.GongDeShopBuyChangeName);
+            ProcessCommonRequest(result, RequestType.GongDeBuyChangeName);
         }
 
         private void BuyChangeZhongZu()
         {
             ValidationResult result = DataValidation.ValidateGongDeBuyChangeZhongZu(player);
-            ProcessCommonRequest(result, NetworkCommands.GongDeShopBuyChangeZhongZu);
+            ProcessCommonRequest(result, RequestType.GongDeBuyChangeZhongZu);
         }
     }
 }

@@ -59,7 +59,7 @@ namespace XiuZhen.Client.UI
             var result = DataValidation.ValidateCreateUniverse(Player, name);
             ProcessCommonRequest(result, "该修炼非常重要，请再次确认！", () =>
             {
-                SendCommonRequest(NetworkCommands.NewUniverse, name);
+                SendCommonRequest(RequestType.CreateUniverse, name);
 
                 UIManager.HideIUI(this);
             });

@@ -46,11 +46,11 @@ namespace XiuZhen.Client.UI
             {
                 if(string.IsNullOrEmpty(inputField.text))
                 {
-                    SendCommonRequest(NetworkCommands.FaithInviterRuJie);
+                    SendCommonRequest(RequestType.InviteCrews);
                 }
                 else
                 {
-                    SendCommonRequest(NetworkCommands.UniverseInviteRuJie, inputField.text);
+                    SendCommonRequest(RequestType.InviteRuJie, inputField.text);
                 }
                 UIManager.HideIUI(this);
             });

@@ -55,7 +55,7 @@ namespace XiuZhen.Client.UI
             var vr = DataValidation.ValidateLunHui(Player, lunHuiData.Id);
             ProcessCommonRequest(vr,
                 "渡过轮回劫会使修炼速度加快，但必须回到修真界最底层开始修炼，并清空修为和顿悟点，重置所有修炼进度，道友确定需要开启轮回吗？",
-                RequestProtocol.开启轮回劫, lunHuiData.Id);
+                RequestType.LunHui, lunHuiData.Id);
         }
     }
 }

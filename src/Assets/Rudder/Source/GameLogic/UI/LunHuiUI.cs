@@ -35,7 +35,7 @@ namespace XiuZhen.Client.UI
 
         private void LunHuiCallback(object obj)
         {
-            UIManager.ShowNormalDialog("恭喜道友成功开启轮回，祝道友仙运隆昌", DialogButtons.一确认, () =>
+            UIManager.ShowNormalDialog("恭喜道友成功开启轮回，祝道友仙运隆昌", DialogButtons.OK, () =>
             {
                 UIManagerAdaptor.ShowUI<MainUI>();
                 UIManager.HideIUI(this);

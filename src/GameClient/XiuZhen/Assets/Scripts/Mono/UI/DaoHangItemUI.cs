@@ -124,7 +124,7 @@ namespace XiuZhen.Client.UI
             int inputValue = int.Parse(this.inputField.text);
 
             if (inputValue > 0)
-                ProcessCommonRequest(result, CommonRequestType.WuDao, this.daoXinItem.Id, inputValue);
+                ProcessCommonRequest(result, RequestType.DaoHangWuDao, this.daoXinItem.Id, inputValue);
         }
 
         private void WuDaoStatusChanged(object obj)

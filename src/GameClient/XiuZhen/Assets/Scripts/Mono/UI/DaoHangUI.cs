@@ -32,7 +32,7 @@ namespace XiuZhen.Client.UI
 
             this.wuDaoText = this.GetChildComponent<UnityEngine.UI.Text>("PanelWuDao/TextWuDao");
 
-            SendCommonRequest(CommonRequestType.GetDaoHangWuDao);
+            SendCommonRequest(RequestType.DaoHangWuDaoStatus);
         }
 
         protected override void UpdateCore()

@@ -137,7 +137,7 @@ namespace XiuZhen.Client.UI
             var result = DataValidation.ValidateHeDao(this.player, this.Item.LocationId, this.Item.Quality, count);
             ProcessCommonRequest(result, string.Empty, () =>
             {
-                SendCommonRequest(CommonRequestType.HeDaoDaoNian, this.Item.LocationId, count, this.Item.Quality);
+                SendCommonRequest(RequestType.HeDao, this.Item.LocationId, count, this.Item.Quality);
                 UIManager.HideIUI(this);
             });
         }
@@ -151,7 +151,7 @@ namespace XiuZhen.Client.UI
             string prompt = string.Format("是否把{0}转换为道果？转化后道念消失，属性属性和相性随机！", this.Item.DaoNianName);
             ProcessCommonRequest(result, prompt, () =>
             {
-                SendCommonRequest(CommonRequestType.ToDaoGuo, this.Item.LocationId, count, this.Item.Quality);
+                SendCommonRequest(RequestType.NingDao, this.Item.LocationId, count, this.Item.Quality);
                 UIManager.HideIUI(this);
             });
         }
@@ -168,7 +168,7 @@ namespace XiuZhen.Client.UI
             }
             ProcessCommonRequest(result, prompt, () =>
             {
-                SendCommonRequest(CommonRequestType.HuanLingDao, Item.LocationId, count, Item.Quality);
+                SendCommonRequest(RequestType.HuaLing, Item.LocationId, count, Item.Quality);
                 UIManager.HideIUI(this);
             });
         }

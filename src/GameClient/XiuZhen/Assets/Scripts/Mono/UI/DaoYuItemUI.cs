@@ -81,7 +81,7 @@ namespace XiuZhen.Client.UI
 
         private void RongHeFinished()
         {
-            SendCommonRequest(CommonRequestType.FinishRongHeTianDao);
+            SendCommonRequest(RequestType.UpdateRongHeTianDao);
         }
 
         private void RongHeTianDaoClick()
@@ -100,14 +100,14 @@ namespace XiuZhen.Client.UI
                     ProcessCommonRequest(
                         result,
                         promptText,
-                        CommonRequestType.AutoRongHeTianDao,
+                        RequestType.AutoRongHeTianDao,
                         this.daoXinItem.Id
                     );
                 }
                 else
                 {
                     var result = DataValidation.ValidateRongHeTianDao(Player, this.daoXinData);
-                    ProcessCommonRequest(result, CommonRequestType.RongHeTianDao, this.daoXinItem.Id);
+                    ProcessCommonRequest(result, RequestType.RongHeTianDao, this.daoXinItem.Id);
                 }
 
                 return;

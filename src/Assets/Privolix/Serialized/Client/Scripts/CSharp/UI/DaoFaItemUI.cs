@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using XiuZhen.Data;
-using XiuZhen.Shared;
 
 namespace XiuZhen.Client.UI
 {
@@ -65,7 +64,7 @@ namespace XiuZhen.Client.UI
         void UpgradeButtonClick()
         {
             ValidationResult result = DataValidation.ValidateUpgradeDaoFa(player, daoFaItem);
-            ProcessCommonRequest(result, CommonRequestType.UpgradeDaoFa, daoFaItem.Id);
+            ProcessCommonRequest(result, RequestType.UpgradeDaoFa, daoFaItem.Id);
         }
 
         string GetDaoFaBuffSummary()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using XiuZhen.Data;
-using XiuZhen.Shared;
 
 namespace XiuZhen.Client.UI
 {
@@ -43,8 +42,8 @@ namespace XiuZhen.Client.UI
             xunDaoButton.gameObject.SetActive((player.Level >= GongFa.DaoFaActivedLevel && player.GongFa.DaoFaItems.Count < GameData.Instance.DaoFas.Count));
             KVIntInt shengYanItem = player.GongFa.DaoShuItems.Find(i => i.Key == GongFa.ShengYan);
             shengYanButton.gameObject.SetActive(player.Level >= GongFa.DaoFaActivedLevel && shengYanItem != null && shengYanItem.Value > 0 && player.GongFa.DaoFaItems.Count > 0);
-            SendCommonRequest(CommonRequestType.GetXunDaoInfo);
-            SendCommonRequest(CommonRequestType.GetDaoFaInfo);
+            SendCommonRequest(RequestType.XunDaoStatus);
+            SendCommonRequest(RequestType.XunDaoStatus);
         }
         protected override void UpdateCore()
         {
@@ -61,13 +60,13 @@ namespace XiuZhen.Client.UI
 
         void XunDaoFinished()
         {
-            SendCommonRequest(CommonRequestType.GetXunDaoInfo);
+            SendCommonRequest(RequestType.XunDaoStatus);
         }
 
         void XunDaoButtonClick()
         {
             var result = DataValidation.ValidateXunDao(player);
-            ProcessCommonRequest(result, CommonRequestType.XunDao);
+            ProcessCommonRequest(result, RequestType.XunDao);
         }
 
         protected override void FillContentCore()
@@ -93,7 +92,7 @@ namespace XiuZhen.Client.UI
         void ChongXiuClick()
         {
             var result = DataValidation.ValidateResetDaoFa(Global.Player);
-            ProcessCommonRequest(result, "重修将清除所有道法、圣言，已经消耗的顿悟点不返回，道音返回80%，请谨慎选择！", CommonRequestType.ResetDaoFa, null, null);
+            ProcessCommonRequest(result, "重修将清除所有道法、圣言，已经消耗的顿悟点不返回，道音返回80%，请谨慎选择！", RequestType.ResetDaoFa, null, null);
         }
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using XiuZhen.Data;
-using XiuZhen.Shared;
 
 namespace XiuZhen.Client.UI
 {
@@ -61,7 +60,7 @@ namespace XiuZhen.Client.UI
         void WuDaoClick()
         {
             var result = DataValidation.ValidateWuDao(Global.Player, data.Id);
-            ProcessCommonRequest(result, CommonRequestType.WuDao, data.Id);
+            ProcessCommonRequest(result, RequestType.WuDao, data.Id);
         }
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using XiuZhen.Data;
-using XiuZhen.Shared;
 
 namespace XiuZhen.Client.UI
 {
@@ -38,10 +37,10 @@ namespace XiuZhen.Client.UI
             shopButton.gameObject.SetActive(Player.GongDe > 200);
             shopButton.onClick.AddListener(() => UIManagerAdaptor.ShowUI<ShopUI>());
             AddDaDaoItems();
-            SendCommonRequest(CommonRequestType.GetDaoXinInfo);
+            SendCommonRequest(RequestType.WuDaoStatus);
             MessageCenter.AddMsgListener("DaoXin", UpdateAdStatus);
             MessageCenter.AddMsgListener("AdPrepared", AdPrepared);
-            SendCommonRequest(CommonRequestType.GetDaoXinInfo);
+            SendCommonRequest(RequestType.WuDaoStatus);
             UpdateAdStatus(null);
         }
 
@@ -78,12 +77,12 @@ namespace XiuZhen.Client.UI
 
         void WuDaoFinished()
         {
-            SendCommonRequest(CommonRequestType.GetDaoXinInfo);
+            SendCommonRequest(RequestType.WuDaoStatus);
         }
 
         void RequestAd()
         {
-            CommonRequestModel model = new CommonRequestModel(NetworkCommands.RequestDaoXin);
+            CommonRequestModel model = new CommonRequestModel(RequestType.ViewAd);
             model.Id = player.DaoXin.RequestedCount < Config.FreeAdCount ? 1 : 0;
             NetworkManager.Send(model);
         }
@@ -108,7 +107,7 @@ namespace XiuZhen.Client.UI
 
         void PrepareAd()
         {
-            CommonRequestModel model = new CommonRequestModel(NetworkCommands.PrepareRequestAd);
+            CommonRequestModel model = new CommonRequestModel(RequestType.PrepareAd);
             NetworkManager.Send(model);
         }
 
@@ -131,7 +130,7 @@ namespace XiuZhen.Client.UI
                     if (hasVip)
                         PrepareAd();
                     else
-                        UIManager.ShowNormalDialog("即将观看广告，确定继续？" + Helper.GetColoredText("跳过将无法获得奖励！", Colors.Red), DialogButtons.OkAndCancel,
+                        UIManager.ShowNormalDialog("即将观看广告，确定继续？" + Helper.GetColoredText("跳过将无法获得奖励！", Colors.Red), DialogButtons.OkCancel,
                             () =>
                             {
                                 PrepareAd();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using XiuZhen.Data;
-using XiuZhen.Shared;
 
 namespace XiuZhen.Client.UI
 {
@@ -75,19 +74,19 @@ namespace XiuZhen.Client.UI
         {
             int daoyin = int.Parse(inputField.text);
             ValidationResult result = DataValidation.ValidateJiHuoDaoFa(player, daoFaItem, daoyin);
-            ProcessCommonRequest(result, CommonRequestType.JiHuoDaoFa, daoFaItem.Id, daoyin);
+            ProcessCommonRequest(result, RequestType.JiHuoDaoFa, daoFaItem.Id, daoyin);
         }
 
         void UpButtonClick()
         {
             ValidationResult result = DataValidation.ValidateMoveDaoFa(player, daoFaItem, true);
-            ProcessCommonRequest(result, CommonRequestType.MoveDaoFa, daoFaItem.Id, 1);
+            ProcessCommonRequest(result, RequestType.MoveDaoFa, daoFaItem.Id, 1);
         }
 
         void DownButtonClick()
         {
             ValidationResult result = DataValidation.ValidateMoveDaoFa(player, daoFaItem, false);
-            ProcessCommonRequest(result, CommonRequestType.MoveDaoFa, daoFaItem.Id, -1);
+            ProcessCommonRequest(result, RequestType.MoveDaoFa, daoFaItem.Id, -1);
         }
 
         string GetDaoFaType()

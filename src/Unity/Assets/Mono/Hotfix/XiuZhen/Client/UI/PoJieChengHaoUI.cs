@@ -18,7 +18,7 @@ namespace XiuZhen.Client.UI
             MessageCenter.AddMsgListener("Ranking", this.RankingResponse);
             MessageCenter.AddMsgListener("BATTLE", this.BattleCallback);
 
-            this.SendCommonRequest((short)RequestType.RankingPoJieZhe);
+            this.SendCommonRequest((short)RequestType.GetPoJieZhe);
         }
 
         protected override void UpdateCore()

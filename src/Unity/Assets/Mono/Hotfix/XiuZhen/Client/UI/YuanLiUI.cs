@@ -121,7 +121,7 @@ namespace XiuZhen.Client.UI
                 }
                 else
                 {
-                    this.SendCommonRequest((short)RequestType.CreateDingZhiChengHao, dingZhiChengHao);
+                    this.SendCommonRequest((short)RequestType.DingZhiChengHao, dingZhiChengHao);
                 }
             }
         }

@@ -4,5 +4,8 @@ namespace XiuZhen.Client.UI
 {
     class BattleUnitLeftUI:BaseUI
     {
+        protected override void StartCore()
+        {
+        }
     }
 }

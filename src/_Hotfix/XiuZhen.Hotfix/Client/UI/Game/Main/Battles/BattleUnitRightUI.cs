@@ -4,5 +4,8 @@ namespace XiuZhen.Client.UI
 {
     class BattleUnitRightUI:BaseUI
     {
+        protected override void StartCore()
+        {
+        }
     }
 }

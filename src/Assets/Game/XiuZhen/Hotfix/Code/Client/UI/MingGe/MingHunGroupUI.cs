@@ -28,7 +28,7 @@ namespace XiuZhen.Client.UI
 
         private void AutoHeHunClick()
         {
-            UIManager.ShowNormalDialog("将自动消耗低阶命魂合成高阶命魂，是否继续？", DialogButtons.CancelOK, () =>
+            UIManager.ShowNormalDialog("将自动消耗低阶命魂合成高阶命魂，是否继续？", DialogButtons.OkCancel, () =>
             {
                 MessageCenter.AddMsgListener("MingHunChanged", this.MingHunChanged);
                 this.AutoHeHun();
