@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 using XiuZhen.Data;
 
@@ -36,10 +37,15 @@ namespace XiuZhen.Tests.Data
             player.Restore();
 
             Assert.Equal("鸿蒙界", player.Location.Name);
-            Assert.Contains("修为+100", player.DanYao.LocationsBuffString[1]);
-            Assert.Contains("修为+50", player.DanYao.LocationsBuffString[2]);
-            Assert.Contains("修为+200", player.TotalBuffsString[FeatureType.LianDan]);
-            Assert.Contains("修为+100", player.DanYao.SingleBuffString[1]);
+            Assert.Equal("修为+10%", Plain(player.DanYao.LocationsBuffString[1]));
+            Assert.Equal("修为+5%", Plain(player.DanYao.LocationsBuffString[2]));
+            Assert.Equal("修为+15.5%", Plain(player.TotalBuffsString[FeatureType.LianDan]));
+            Assert.Equal("修为+10%", Plain(player.DanYao.SingleBuffString[1]));
+        }
+
+        private static string Plain(string text)
+        {
+            return Regex.Replace(text, "<[^>]*>", string.Empty);
         }
     }
 }

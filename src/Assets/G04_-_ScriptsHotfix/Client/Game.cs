@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using XiuZhen.Data;
 
 namespace XiuZhen.Client
 {
@@ -16,6 +17,32 @@ namespace XiuZhen.Client
         public static bool Login;
 
         public static HotfixHost Hotfix;
+
+        public void Start()
+        {
+            var gameData = LitJson.JsonMapper.ToObject<GameData>(Resources.Load<TextAsset>("GameData").text);
+            gameData.LoadMoreData();
+            GameData.Instance = gameData;
+            Colors.White = gameData.Colors[0];
+            Colors.Green = gameData.Colors[1];
+            Colors.Blue = gameData.Colors[2];
+            Colors.Purple = gameData.Colors[3];
+            Colors.Orange = gameData.Colors[4];
+            Colors.Red = gameData.Colors[5];
+            Colors.Gold = gameData.Colors[6];
+
+            Hotfix = new HotfixHost { AllTyples = new List<Type>(typeof(Game).Assembly.GetTypes()) };
+            ClientHotfix.Init();
+        }
+
+        /// <summary>
+        /// 在主线程处理收到的服务器消息，再刷新显示中的界面
+        /// </summary>
+        public void Update()
+        {
+            NetworkManager.HandleMessages();
+            UIManager.Update();
+        }
 
         public static string Username
         {
