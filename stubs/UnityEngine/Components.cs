@@ -59,7 +59,14 @@ namespace UnityEngine.UI
 
     public class Text : UIBehaviour
     {
-        public string text { get; set; } = "";
+        private string content = "";
+
+        /// <summary>Null is kept as "", as in Unity.</summary>
+        public string text
+        {
+            get { return content; }
+            set { content = value ?? ""; }
+        }
 
         public bool resizeTextForBestFit { get; set; }
     }
@@ -116,7 +123,14 @@ namespace UnityEngine.UI
         {
         }
 
-        public string text { get; set; } = "";
+        private string content = "";
+
+        /// <summary>Null is kept as "", as in Unity.</summary>
+        public string text
+        {
+            get { return content; }
+            set { content = value ?? ""; }
+        }
 
         public int characterLimit { get; set; }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -111,7 +112,18 @@ namespace UnityEngine
             string lastSegment = path.Substring(path.LastIndexOf('/') + 1);
             if (typeof(T) == typeof(GameObject))
             {
-                return GameObject.CreatePrefabObject(lastSegment) as T;
+                GameObject prefab = GameObject.CreatePrefabObject(lastSegment);
+                string prefabFile = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".prefab");
+                if (File.Exists(prefabFile))
+                {
+                    // a prefab file holds the texts its objects start with: { "child/path": "text" }
+                    foreach (var entry in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(prefabFile)))
+                    {
+                        prefab.transform.Find(entry.Key).gameObject.prefabText = entry.Value;
+                    }
+                }
+
+                return prefab as T;
             }
 
             if (typeof(T) == typeof(TextAsset))

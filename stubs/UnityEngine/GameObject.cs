@@ -18,6 +18,9 @@ namespace UnityEngine
 
         internal bool isPrefab;
 
+        /// <summary>The text a Text or InputField added to this prefab object starts with.</summary>
+        internal string prefabText;
+
         public GameObject()
             : this("New Game Object")
         {
@@ -187,6 +190,14 @@ namespace UnityEngine
         {
             Component component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
+            if (prefabText != null && component is UI.Text text)
+            {
+                text.text = prefabText;
+            }
+            else if (prefabText != null && component is UI.InputField input)
+            {
+                input.text = prefabText;
+            }
             components.Add(component);
             return component;
         }
@@ -227,6 +238,7 @@ namespace UnityEngine
         {
             Transform transformCopy = ownTransform.CopyValues();
             GameObject copy = new GameObject(name, transformCopy, isPrefab);
+            copy.prefabText = prefabText;
             copy.activeSelf = activeSelf;
             foreach (Component component in components)
             {
