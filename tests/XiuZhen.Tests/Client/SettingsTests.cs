@@ -114,8 +114,12 @@ namespace XiuZhen.Tests.Client
 
                 Assert.True(client.Shows("LoginUI"));
                 Assert.False(client.Shows("SettingUI"));
+                client.Run("type LoginUI/LoginPanel/PanelPassowrd/InputFieldPassword wrong");
+                client.Run("click LoginUI/ButtonLogin");
+                client.WaitForPopup("账号或密码错误");
+                Assert.False(client.Shows("MainUI"));
                 client.LogIn();
-                Assert.Equal(2, client.Count(RequestType.Authenticate));
+                Assert.Equal(3, client.Count(RequestType.Authenticate));
             }
         }
 

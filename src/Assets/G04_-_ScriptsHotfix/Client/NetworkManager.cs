@@ -26,7 +26,7 @@ namespace XiuZhen.Client
         {
             lock (locker)
             {
-                Disconnect();
+                Close();
                 try
                 {
                     var tcp = new TcpClient();
@@ -87,15 +87,24 @@ namespace XiuZhen.Client
             }
         }
 
+        /// <summary>
+        /// 登出：断开连接，不再是登录状态
+        /// </summary>
         public static void Disconnect()
         {
             lock (locker)
             {
-                if (client != null)
-                {
-                    client.Close();
-                    client = null;
-                }
+                Close();
+                Game.Login = false;
+            }
+        }
+
+        private static void Close()
+        {
+            if (client != null)
+            {
+                client.Close();
+                client = null;
             }
         }
 
@@ -157,8 +166,7 @@ namespace XiuZhen.Client
                 {
                     if (client == tcp)
                     {
-                        client.Close();
-                        client = null;
+                        Close();
                     }
                 }
             }
