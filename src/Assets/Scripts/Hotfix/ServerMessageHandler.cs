@@ -1613,7 +1613,7 @@ namespace XiuZhen.Client
                 {
                     xianYuanItem.ExploredTimes = 0;
                     xianYuanItem.MadeItems = (int)model.ValueInt64.Value;
-                    xianYuanItem.Restore();
+                    player.XianYuan.Restore();
                 }
             }
             else

@@ -107,6 +107,7 @@ namespace XiuZhen.Client.UI
         {
             if ((int)obj == data.Id)
             {
+                xianYuanItem = player.XianYuan.Items.Find(IsCurrentItem) ?? xianYuanItem;
                 NeedUpdate = true;
             }
         }
