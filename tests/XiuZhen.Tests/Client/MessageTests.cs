@@ -1,5 +1,8 @@
 using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using XiuZhen.Client;
 using XiuZhen.Data;
 
 namespace XiuZhen.Tests.Client
@@ -30,6 +33,60 @@ namespace XiuZhen.Tests.Client
                 Assert.False(client.Shows(item));
                 log.AssertWhole();
             }
+        }
+
+        [Fact]
+        public void J59_TheInboxAcceptsInvitesAndRequestsAndClaimsOrDismissesTheRest()
+        {
+            using (var log = new UILog())
+            using (var client = new TestClient())
+            {
+                client.LogIn();
+                client.Run("click MainUI/ButtonFeatures");
+                Assert.False(client.Shows("FeaturesUI/ButtonJieXin"));
+                var gifts = PushGifts(client, MessageType.UniverseInviteMessage, MessageType.UniversRequestMessage, MessageType.UniverseGift,
+                    MessageType.ServerMessage, MessageType.ServerGift, MessageType.ShareLostSoulGift);
+                client.Run("click FeaturesUI/ButtonJieXin");
+                client.Request<CommonRequestModel>(RequestType.RetreiveMessageGifts);
+                var content = client.Host.Find("MessageUI/Viewport/Content");
+                Assert.Equal(4, content.childCount);
+                Assert.Equal("UniverseInviteMessage", Text(content.GetChild(0), "TextName"));
+                Assert.Equal("详情", Text(content.GetChild(0), "TextReward"));
+                Assert.Equal("获得机缘 <color=#66FF66>仙缘*100</color>", Text(content.GetChild(2), "TextReward"));
+
+                Click(client, content.GetChild(0), "ButtonYes");
+                Assert.Equal(gifts[0].Ident, client.Request<CommonRequestModel>(RequestType.AcceptUniverseInvite).Name);
+                Click(client, content.GetChild(1), "ButtonYes");
+                Assert.Equal(gifts[1].Ident, client.Request<CommonRequestModel>(RequestType.AcceptUniverseRequest).Name);
+                client.Push(new CommonResponseModel(ResponseType.AcceptUniverseInvite) { Name = "青云" });
+                Assert.Equal("青云", client.Player.UniverseName);
+                client.WaitForPopup("已经同意传道，你现已加入青云");
+                client.Push(JieMianTests.OwnWorld());
+                client.Push(new CommonResponseModel(ResponseType.AcceptUniverseRequest) { Name = "道友", Count = 4, CountInt64 = 100 });
+                Assert.Equal(4, Global.Universe.TotalCultivator);
+                client.WaitForPopup("道友已经接受邀请，成为<color=#66FF66>青云</color>修真者，当前共4修真者");
+
+                Click(client, content.GetChild(2), "ButtonAction");
+                Assert.Equal(gifts[2].Ident, client.Request<CommonRequestModel>(RequestType.ConsumMessageGift).Name);
+                client.Push(new CommonResponseModel(ResponseType.ConsumMessageGift) { Name = gifts[2].Ident });
+                Assert.Equal(3, content.childCount);
+                Click(client, content.GetChild(2), "ButtonConfirm");
+                client.WaitFor(() => client.Count(RequestType.ConsumMessageGift) == 2);
+                Assert.Equal(gifts[3].Ident, client.Request<CommonRequestModel>(RequestType.ConsumMessageGift).Name);
+                log.AssertWhole();
+            }
+        }
+
+        private static string Text(Transform row, string path)
+        {
+            return row.Find(path).GetComponent<Text>().text;
+        }
+
+        private static void Click(TestClient client, Transform row, string button)
+        {
+            Assert.True(row.Find(button).gameObject.activeSelf, button);
+            row.Find(button).GetComponent<Button>().onClick.Invoke();
+            client.Frames();
         }
 
         // every gift carries four of its five texts: MessageGiftRecord reads nine fields
