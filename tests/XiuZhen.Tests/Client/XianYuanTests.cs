@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Xunit;
-using XiuZhen.Client;
 using XiuZhen.Data;
 
 namespace XiuZhen.Tests.Client
