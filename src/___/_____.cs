@@ -53,6 +53,7 @@ namespace XiuZhen.Data
             }
 
             int maxLevel = 0;
+            this.ActiveXiangXingType = XiangXingType.None;
             foreach (var item in this.Items)
             {
                 item.Restore();
