@@ -137,6 +137,199 @@ namespace XiuZhen.Tests.Client
             }
         }
 
+        [Fact]
+        public void J50_ZhongZuChallengesTheChiefAndChangesRace()
+        {
+            using (var client = new TestClient())
+            {
+                Open(client, "FeaturesUI/ButtonZhongZu");
+                client.Request<CommonRequestModel>(RequestType.LocationZhongZuStatus);
+                var status = new LocationZhongZuResponseModel { ZuZhang = "玄冥子", RequestTiaoZhanTimestamp = Helper.GetTimestamp() };
+                for (var id = 1; id <= 8; id++)
+                {
+                    status.Populations[id] = id * 10;
+                }
+                client.Push(status);
+                const string rows = "ZhongZuUI/PanelContent/ScrollViewVertical/Viewport/Content";
+                Assert.Equal(8, client.Host.Find(rows).childCount);
+                Assert.Equal("妖族", Text(client, rows, 1, "PanelTwoTextAndButton/TextName"));
+                Assert.Equal("20", Text(client, rows, 1, "PanelTwoTextAndButton/TextCount"));
+                Assert.Equal("玄冥子", client.Text("ZhongZuUI/PanelOptions/PanelZuZhang/TextZuZhang"));
+
+                client.Run("click ZhongZuUI/PanelOptions/PanelZuZhang/ButtonTiaoZhan");
+                client.WaitForPopup("族长刚被挑战过，稍后再来");
+                status.RequestTiaoZhanTimestamp = 0;
+                client.Push(status);
+                client.Run("click ZhongZuUI/PanelOptions/PanelZuZhang/ButtonTiaoZhan");
+                client.Request<CommonRequestModel>(RequestType.TiaoZhanZuZhang);
+                client.Push(Battle(BattleResultType.TiaoZhanZuZhang, "1:玄冥子:500:2:2:1"));
+                Assert.Equal("妖族·玄冥子", client.Text("BattleRecordUI/ScrollViewDefender/Viewport/Content/BattleUnitRight/TextName"));
+                EndBattle(client);
+                Assert.Equal("青云子", client.Text("ZhongZuUI/PanelOptions/PanelZuZhang/TextZuZhang"));
+                Assert.False(client.Shows("ZhongZuUI/PanelOptions/PanelZuZhang/ButtonTiaoZhan"));
+                Assert.Equal(1, client.Player.ZhongZu.TiaoZhanCount);
+
+                Assert.False(Row(client, rows, 0).Find("PanelTwoTextAndButton/ButtonAction").gameObject.activeSelf);
+                Click(client, rows, 1, "PanelTwoTextAndButton/ButtonAction");
+                Assert.StartsWith("是否选择成为", client.Text("NormalDialogUI/TextMessage"));
+                client.Run("click NormalDialogUI/ButtonOK");
+                Assert.Equal(2, client.Request<CommonRequestModel>(RequestType.ChangeZhongZu).Id);
+                client.Push(new CommonResponseModel(ResponseType.ChangeZhongZu) { Id = 2, ValueInt32 = 1 });
+                Assert.Contains("恭喜道友顺利转生成为", client.Text("NormalDialogUI/TextMessage"));
+                client.Run("click NormalDialogUI/ButtonOK");
+                Assert.Equal("妖族", client.Text("ZhongZuUI/PanelOptions/PanelQieHuan/TextBuffer"));
+                Whole();
+            }
+        }
+
+        [Fact]
+        public void J51_MingGeIsForgedOnceOrAutomatically()
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p =>
+                {
+                    p["XianYuan"]["Items"] = JArray.Parse("[{'Id':7,'MadeItems':10}]");
+                    p["GongFa"]["DaoShuItems"] = JArray.Parse("[{'Key':1,'Value':3},{'Key':2,'Value':2}]");
+                });
+                Open(client, "FeaturesUI/ButtonMingGe");
+                client.Request<CommonRequestModel>(RequestType.ZhuZaoMingGeStatus);
+                const string rows = "MingGeUI/ScrollViewVertical/Viewport/Content";
+                Assert.Equal(3, client.Host.Find(rows).childCount);
+                Assert.Equal("混元界", Text(client, rows, 0, "TextName"));
+                Assert.Equal("0/204", Text(client, rows, 0, "TextCount"));
+                Assert.Contains("福地未探索完成", Text(client, rows, 1, "TextBuff"));
+
+                Click(client, rows, 1, "ButtonAction");
+                client.WaitForPopup("福地未探索完成");
+                Click(client, rows, 0, "ButtonAction");
+                Assert.Equal(7, client.Request<CommonRequestModel>(RequestType.ZhuZaoMingGe).Id);
+                client.Push(new CommonResponseModel(ResponseType.ZhuZaoMingGeStatus) { Id = 7, ValueInt32 = 1, ValueInt64 = Helper.GetTimestamp() });
+                client.Push(new CommonResponseModel(ResponseType.ZhuZaoMingGeUpdate) { Id = 7, ValueInt32 = 1 });
+                client.Frames(2);
+                Assert.Matches(@"^00:0\d:\d\d$", Text(client, rows, 0, "ButtonAction/Text"));
+                Assert.Equal("1/204", Text(client, rows, 0, "TextCount"));
+                client.Run("click MingGeUI/ButtonAuto");
+                client.WaitForPopup("正在铸造命格！请稍后尝试");
+
+                client.Push(new CommonResponseModel(ResponseType.ZhuZaoMingGeStatus) { Id = 7, ValueInt32 = 0 });
+                client.Run("click MingGeUI/ButtonAuto");
+                client.Run("click NormalDialogUI/ButtonOK");
+                client.Request<CommonRequestModel>(RequestType.AutoZhuZaoMingGeStatus);
+                client.Push(new CommonResponseModel(ResponseType.AutoZhuZaoStatus) { Id = 1 });
+                Assert.Equal("关闭自动", client.Text("MingGeUI/ButtonAuto/Text"));
+                Click(client, rows, 0, "ButtonAction");
+                Assert.Contains("自动铸造命格", client.Text("NormalDialogUI/TextMessage"));
+                client.Run("click NormalDialogUI/ButtonOK");
+                Assert.Equal(7, client.Request<CommonRequestModel>(RequestType.AutoZhuZaoMingGe).Id);
+                Whole();
+            }
+        }
+
+        [Fact]
+        public void J52_MingGeItemsAreActivatedRefinedRecastAndMelted()
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p => p["MingGe"] = JObject.Parse("{'Items':[{'Id':7,'Items':[{'Id':1,'LocationId':7,'Quality':2,'Type':1,'ChongZhuTimes':2,"
+                    + "'BuffItems':[{'Id':1,'BuffType':1,'Progress':50}]}]},{'Id':8,'ActivateTimestamp':" + Helper.GetTimestamp()
+                    + ",'Items':[{'Id':2,'LocationId':8,'Quality':1,'Type':2}]}],'MingHunItems':[{'LocationId':7,'Quality':2,'Count':2}]}"));
+                Open(client, "FeaturesUI/ButtonMingGe", "MingGeUI/ButtonMingGe");
+                const string rows = "MingGeContainerUI/Viewport/Content";
+                Assert.Equal(2, client.Host.Find(rows).childCount);
+                Assert.Contains("金之命格·二阶", Text(client, rows, 0, "ContentItem/PanelTwoText/TextName"));
+                Assert.EndsWith("72</color>顿悟点", Text(client, rows, 0, "TextCost"));
+                Assert.Equal("修为速度+2.6%", Text(client, rows, 0, "Viewport/Content/MingGeBuffItemUI/TextName"));
+
+                Click(client, rows, 1, "ButtonUse");
+                client.WaitForPopup("冷却中");
+                Click(client, rows, 0, "ButtonUse");
+                var active = client.Request<CommonRequestModel>(RequestType.ActiveMingGe);
+                Assert.Equal(new int?[] { 1, 7 }, new[] { active.Id, active.Count });
+                client.Push(new CommonResponseModel(ResponseType.ActiveMingGe) { Id = 1, Count = 7 });
+                Assert.True(Row(client, rows, 0).Find("TextStatus").gameObject.activeSelf);
+                Assert.False(Row(client, rows, 0).Find("ButtonUse").gameObject.activeSelf);
+
+                Click(client, rows, 0, "Viewport/Content/MingGeBuffItemUI/ButtonCuiLian");
+                var cuiLian = client.Request<CommonRequestModel>(RequestType.CuiLianMingGeBuffItem);
+                Assert.Equal(new int?[] { 7, 1, 1 }, new[] { cuiLian.Id, cuiLian.Count, cuiLian.Quality });
+                client.Push(new CommonResponseModel(ResponseType.CuiLianMingGeBuffItem) { Id = 7, Count = 1, ValueInt32 = 1, ValueInt64 = 80, Message = "2" });
+                client.WaitForPopup("淬炼2倍暴击！");
+                Assert.Equal("进度80/100", Text(client, rows, 0, "Viewport/Content/MingGeBuffItemUI/TextCount"));
+
+                Click(client, rows, 0, "ButtonChongZhu");
+                Assert.Contains("4</color>功德重铸", client.Text("NormalDialogUI/TextMessage"));
+                client.Run("click NormalDialogUI/ButtonOK");
+                Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.ChongZhuMingGe).Id);
+                client.Push(new MingGeItemChongZhuResponse { MingGeItemJson = "{'Id':1,'LocationId':7,'Quality':2,'ChongZhuTimes':3,'BuffItems':[{'Id':1,'BuffType':2}]}" });
+                Assert.StartsWith("道心+", Text(client, rows, 0, "Viewport/Content/MingGeBuffItemUI/TextName"));
+
+                Click(client, rows, 0, "ButtonShengJie");
+                client.Run("click NormalDialogUI/ButtonOK");
+                Assert.Equal(7, client.Request<CommonRequestModel>(RequestType.ShengJieMingGe).Count);
+                Click(client, rows, 0, "ButtonRongLian");
+                client.Run("click NormalDialogUI/ButtonOK");
+                Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.RongLianMingGe).Id);
+                client.Push(new CommonResponseModel(ResponseType.RongLianMingGe) { Id = 1, Count = 7 });
+                Assert.Equal(1, client.Host.Find(rows).childCount);
+                Whole();
+            }
+        }
+
+        [Fact]
+        public void J53_MingHunIsMergedByHandAndAutomaticallyAndCastIntoMingGe()
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p =>
+                {
+                    p["MingGe"] = JObject.Parse("{'Items':[{'Id':7}],'MingHunItems':[{'LocationId':7,'Quality':1,'Count':7}]}");
+                    p["GongFa"]["DaoShuItems"] = JArray.Parse("[{'Key':1,'Value':3}]");
+                });
+                Open(client, "FeaturesUI/ButtonMingGe", "MingGeUI/ButtonMingHun");
+                const string items = "MingHunUI/Viewport/Content/MingHunGroupUI/Viewport/Content";
+                Assert.Equal("【命魂】空间【7/9】", client.Text("MingHunUI/TextName"));
+                Assert.Contains("混元界", client.Text("MingHunUI/Viewport/Content/MingHunGroupUI/TextName"));
+                Assert.Contains("一阶命魂", Text(client, items, 0, "TextName"));
+                Assert.Equal("(7)", Text(client, items, 0, "TextCount"));
+
+                Click(client, items, 0, null);
+                client.Run("type MingHunItemDialogUI/InputField 0");
+                client.Run("click MingHunItemDialogUI/ButtonRongLian");
+                client.WaitForPopup("熔炼失败，合成数量错误");
+                client.Run("type MingHunItemDialogUI/InputField 2");
+                client.Run("click MingHunItemDialogUI/ButtonRongLian");
+                var heHun = client.Request<CommonRequestModel>(RequestType.RongLianMingHun);
+                Assert.Equal(new int?[] { 7, 2, 1 }, new[] { heHun.Id, heHun.Count, heHun.Quality });
+                Assert.False(client.Shows("MingHunItemDialogUI"));
+                client.Push(MingHun(ResponseType.RongLianMingHun, 2, 1));
+                client.WaitForPopup("恭喜2个");
+                Assert.Equal("(3)", Text(client, items, 0, "TextCount"));
+                Assert.Equal("(2)", Text(client, items, 1, "TextCount"));
+
+                client.Run("click MingHunUI/Viewport/Content/MingHunGroupUI/ButtonAction");
+                client.Run("click NormalDialogUI/ButtonOK");
+                client.WaitFor(() => client.Count(RequestType.RongLianMingHun) == 2);
+                client.Push(MingHun(ResponseType.RongLianMingHun, 1, 1));
+                client.WaitFor(() => client.Count(RequestType.RongLianMingHun) == 3);
+                Assert.Equal(2, client.Request<CommonRequestModel>(RequestType.RongLianMingHun).Quality);
+                client.Push(MingHun(ResponseType.RongLianMingHun, 1, 2));
+                client.Frames(5);
+                Assert.Equal(3, client.Count(RequestType.RongLianMingHun));
+                Assert.Contains("三阶命魂", Text(client, items, 1, "TextName"));
+
+                Click(client, items, 1, null);
+                client.Run("type MingHunItemDialogUI/InputField 1");
+                client.Run("click MingHunItemDialogUI/ButtonRongZhu");
+                client.Run("click NormalDialogUI/ButtonOK");
+                var rongZhu = client.Request<CommonRequestModel>(RequestType.RongZhuMingHun);
+                Assert.Equal(new int?[] { 7, 1, 3 }, new[] { rongZhu.Id, rongZhu.Count, rongZhu.Quality });
+                client.Push(MingHun(ResponseType.MingHunChange, 1, 3));
+                Assert.Equal(1, client.Host.Find(items).childCount);
+                Whole();
+            }
+        }
+
         private void Open(TestClient client, params string[] buttons)
         {
             client.LogIn();
@@ -166,7 +359,8 @@ namespace XiuZhen.Tests.Client
 
         private static void Click(TestClient client, string rows, int i, string button)
         {
-            Row(client, rows, i).Find(button).GetComponent<Button>().onClick.Invoke();
+            var row = Row(client, rows, i);
+            (button == null ? row : row.Find(button)).GetComponent<Button>().onClick.Invoke();
             client.Frames();
         }
 
@@ -176,6 +370,11 @@ namespace XiuZhen.Tests.Client
             client.Run("click RewardsDialogUI/ButtonYes");
             client.Frames(30);
             client.Run("click BattleRecordUI/ButtonClose");
+        }
+
+        private static CommonResponseModel MingHun(ResponseType type, int count, int quality)
+        {
+            return new CommonResponseModel(type) { Id = 7, ValueInt32 = count, ValueInt64 = quality };
         }
 
         private static BattleResponseModel Battle(BattleResultType type, string rival, bool won = true)

@@ -440,6 +440,7 @@ namespace XiuZhen.Client
             {
                 player.ZhongZu.Id = model.Id.Value;
                 player.ZhongZu.ChangedCount = model.ValueInt32.Value;
+                player.ZhongZu.Restore();
                 player.ShengWang.Restore(player.ZhongZu.Id);
                 player.TianFu.Restore(player.ZhongZu.Id);
                 player.RestoreShopItems();
