@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -330,6 +331,124 @@ namespace XiuZhen.Tests.Client
             }
         }
 
+        [Fact]
+        public void J54_LunHuiStartsTheNextRebirthAndReturnsToTheMainScreen()
+        {
+            using (var client = new TestClient())
+            {
+                Open(client, "FeaturesUI/ButtonLunHui", "LunHuiUI/ButtonReturn", "FeaturesUI/ButtonLunHui");
+                const string rows = "LunHuiUI/Viewport/Content";
+                Assert.Equal("1/5", client.Text("LunHuiUI/PanelLunHui/TextCount"));
+                Assert.Equal(2, client.Host.Find(rows).childCount);
+                Assert.Contains("四世轮回", Text(client, rows, 0, "TextName"));
+                Assert.Equal("0/1", Text(client, rows, 0, "TextCount"));
+                Assert.Contains("开启", Text(client, rows, 1, "HideItem/TextNotice"));
+
+                Click(client, rows, 1, "ButtonAction");
+                client.WaitForPopup("当前境界不足，需");
+                Click(client, rows, 0, "ButtonAction");
+                Assert.StartsWith("渡过轮回劫", client.Text("NormalDialogUI/TextMessage"));
+                client.Run("click NormalDialogUI/ButtonOK");
+                Assert.Equal(4, client.Request<CommonRequestModel>(RequestType.LunHui).Id);
+
+                client.Push(new CommonResponseModel(ResponseType.LunHuiStatus));
+                var canvas = client.Host.Canvas.transform;
+                Assert.Equal(1, Enumerable.Range(0, canvas.childCount).Count(i => canvas.GetChild(i).gameObject.name == "NormalDialogUI"));
+                Assert.Equal("恭喜道友成功开启轮回，祝道友仙运隆昌", client.Text("NormalDialogUI/TextMessage"));
+                client.Run("click NormalDialogUI/ButtonOK");
+                Assert.True(client.Shows("MainUI"));
+                Assert.False(client.Shows("LunHuiUI"));
+                Whole();
+            }
+        }
+
+        [Fact]
+        public void J55_MiJingMeditatesGainsInsightAndStartsMiXiu()
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p =>
+                {
+                    p["Level"] = 300;
+                    p["Exp"]["Level"] = 300;
+                });
+                Open(client, "FeaturesUI/ButtonMiJing");
+                client.Request<CommonRequestModel>(RequestType.GetMiJingStatus);
+                Assert.Equal("0/4320 (00:00:00)", client.Text("MiJingUI/TextTime"));
+                Assert.Equal("5000", client.Text("MiJingUI/TextDunWu"));
+
+                client.Run("type MiJingUI/InputField 0");
+                client.Run("click MiJingUI/ButtonGanWu");
+                client.WaitForPopup("顿悟点不足，无法感悟");
+                client.Run("type MiJingUI/InputField 100");
+                client.Run("click MiJingUI/ButtonGanWu");
+                Assert.Equal(100, client.Request<CommonRequestModel>(RequestType.GanWu).Count);
+
+                client.Run("click MiJingUI/ButtonBiGuan");
+                client.Request<CommonRequestModel>(RequestType.StartMiJing);
+                client.Push(new CommonResponseModel(ResponseType.MiJingStatus) { ValueInt64 = Helper.GetTimestamp(), ValueInt32 = 36000 });
+                client.Frames(2);
+                Assert.StartsWith("3/4320 (00:00:3", client.Text("MiJingUI/TextTime"));
+                Assert.Equal("中止", client.Text("MiJingUI/ButtonBiGuan/Text"));
+                client.Run("click MiJingUI/ButtonBiGuan");
+                client.Request<CommonRequestModel>(RequestType.StopMiJing);
+
+                client.Run("click MiJingUI/ButtonMiXiu");
+                Assert.Equal(20, client.Request<CommonRequestModel>(RequestType.AutoPractice).Id);
+                client.Push(new CommonResponseModel(ResponseType.AutoPractice) { ValueInt64 = Helper.GetTimestamp() });
+                client.WaitForPopup("成功开启秘修，正在秘修状态中");
+                client.Frames(2);
+                Assert.StartsWith("00:59:5", client.Text("MiJingUI/ButtonMiXiu/Text"));
+                client.Run("click MiJingUI/ButtonMiXiu");
+                client.WaitForPopup("正在秘修中，请00:59:5");
+                Assert.Equal(1, client.Count(RequestType.AutoPractice));
+                Whole();
+            }
+        }
+
+        [Fact]
+        public void J56_JinDiIsGuardedAndChallengedLayerByLayer()
+        {
+            using (var client = new TestClient())
+            {
+                Open(client, "FeaturesUI/ButtonMiJing", "MiJingUI/ButtonJinDi");
+                client.Request<CommonRequestModel>(RequestType.GetShouHuJinDiStatus);
+                const string row = "JinDiUI/ScrollViewVertical/Viewport/Content/JinDiItemUI/";
+                Assert.EndsWith("友善</color>(3000)", client.Text("JinDiUI/TextBuff"));
+                Assert.Equal("人族禁地", client.Text(row + "TextName"));
+                Assert.Equal("0/10", client.Text(row + "TextCount"));
+
+                client.Run("click JinDiUI/ButtonShouHu");
+                client.WaitForPopup("今日已守护禁地，请明日再进行尝试");
+                client.Push(new CommonResponseModel(ResponseType.ShengWang) { Id = 1, ValueInt32 = 1, ValueInt64 = 60 });
+                client.WaitForPopup("获得人族60声望");
+                Assert.EndsWith("(3060)", client.Text("JinDiUI/TextBuff"));
+                client.Run("click JinDiUI/ButtonShouHu");
+                Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.ShouHuJinDi).Id);
+                client.Push(new CommonResponseModel(ResponseType.ShouHuJinDiStatus) { Id = 1, ValueInt32 = 3, ValueInt64 = Helper.GetTimestamp() });
+                client.Frames(2);
+                Assert.StartsWith("00:00:", client.Text("JinDiUI/ButtonShouHu/Text"));
+                client.Run("click JinDiUI/ButtonShouHu");
+                client.WaitForPopup("正在守护禁地");
+
+                client.Run("click " + row + "ButtonBoss");
+                Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.TiaoZhanJinDi).Id);
+                client.Push(new CommonResponseModel(ResponseType.TiaoZhanJinDi) { Id = 1, ValueInt32 = 1 });
+                var battle = Battle(BattleResultType.TiaoZhanJinDi, "1:禁地守卫:500:1:0:-1:5");
+                battle.JinDiItemId = 1;
+                client.Push(battle);
+                Assert.Contains("人族·禁地守卫【使者】", client.Text("BattleRecordUI/ScrollViewDefender/Viewport/Content/BattleUnitRight/TextName"));
+                EndBattle(client, "ButtonNext");
+                client.WaitFor(() => client.Count(RequestType.TiaoZhanJinDi) == 2);
+                Assert.Equal("1/10", client.Text(row + "TextCount"));
+
+                client.Run("click JinDiUI/ButtonReturn");
+                Assert.Equal("1/10", client.Text("MiJingUI/Viewport/Content/MiJingItemUI/TextCount"));
+                Assert.Equal("时间-0.01% | 幸运+0.1%", client.Text("MiJingUI/TextJinDi"));
+                Whole();
+            }
+        }
+
         private void Open(TestClient client, params string[] buttons)
         {
             client.LogIn();
@@ -364,12 +483,12 @@ namespace XiuZhen.Tests.Client
             client.Frames();
         }
 
-        private static void EndBattle(TestClient client)
+        private static void EndBattle(TestClient client, string button = "ButtonClose")
         {
             client.Frames(80);
             client.Run("click RewardsDialogUI/ButtonYes");
-            client.Frames(30);
-            client.Run("click BattleRecordUI/ButtonClose");
+            client.Frames(50);
+            client.Run("click BattleRecordUI/" + button);
         }
 
         private static CommonResponseModel MingHun(ResponseType type, int count, int quality)

@@ -26,6 +26,11 @@ namespace XiuZhen.Client.UI
             MessageCenter.AddMsgListener("LunHui", LunHuiCallback);
         }
 
+        protected override void DestroyCore()
+        {
+            MessageCenter.RemoveMsgListener("LunHui", LunHuiCallback);
+        }
+
         protected override void UpdateCore()
         {
             lunHuiCountText.text = string.Format("{0}/{1}", Player.LunHui.LunHuis.Count, GameData.Instance.LunHuis.Count);
