@@ -449,6 +449,134 @@ namespace XiuZhen.Tests.Client
             }
         }
 
+        [Fact]
+        public void J57_ShiDaoDuelsChallengesByNameAndTakesTheAdBuff()
+        {
+            using (var client = new TestClient())
+            {
+                Open(client, "FeaturesUI/ButtonShiDao");
+                Assert.Equal("0/0【0.00%】【0/5】", client.Text("ShiDaoUI/PanelSuiJiShiDao/TextCount"));
+                Assert.Equal("0/1 无增益", client.Text("ShiDaoUI/PanelShiDaoAd/TextDescription"));
+
+                client.Run("click ShiDaoUI/PanelSuiJiShiDao/ButtonSuiJi");
+                client.Request<CommonRequestModel>(RequestType.BiShi);
+                var entry = "{'Age':0,'Times':5,'Level':850,'EnemeyLevel':849,'EnemeyName':'玄冥子','Rewards':10,'RewardsType':5,'IsWinner':true}";
+                client.Push(new ShiDaoStatusResponseModel { ShiDaoCount = 5, Rewards = "ShiDaoJiFen:10", Logs = { entry } });
+                Assert.Equal("10", client.Text("ShiDaoUI/PanelGuDingShiDao/TextTianDao"));
+                Assert.EndsWith("【5/5】", client.Text("ShiDaoUI/PanelSuiJiShiDao/TextCount"));
+                Assert.Contains("第5次试道，经过一番战斗，轻易战胜了", client.Text("ShiDaoUI/TextShiDaoLog"));
+                client.Run("click ShiDaoUI/PanelSuiJiShiDao/ButtonSuiJi");
+                client.WaitForPopup("当日比试机会已用完");
+                Assert.Equal(1, client.Count(RequestType.BiShi));
+
+                client.Run("type ShiDaoUI/InputFieldUserName 玄冥子");
+                client.Run("click ShiDaoUI/ButtonTiaoZhang");
+                Assert.Equal("玄冥子", client.Request<CommonRequestModel>(RequestType.ShiDaoTiaoZhan).Name);
+
+                client.Run("click ShiDaoUI/PanelShiDaoAd/ButtonAd");
+                Ad.RewardNextAd();
+                client.Run("click NormalDialogUI/ButtonOK");
+                client.Request<CommonRequestModel>(RequestType.AddShiDaoBuff);
+                client.Push(new CommonResponseModel(ResponseType.ShiDaoBuff) { Id = 1, ValueInt32 = 10, ValueInt64 = Helper.GetTimestamp() });
+                Assert.Equal("1/1 所有属性增加10%", client.Text("ShiDaoUI/PanelShiDaoAd/TextDescription"));
+                client.Run("click ShiDaoUI/PanelShiDaoAd/ButtonAd");
+                client.WaitForPopup("当前增益机会已用完，请百年后再来");
+                Whole();
+            }
+        }
+
+        [Fact]
+        public void J58_MoYuFightsTheBossAndXinMoAndClaimsJiYuan()
+        {
+            using (var client = new TestClient())
+            {
+                Open(client, "FeaturesUI/ButtonMoYu");
+                Assert.Equal(9, client.Request<CommonRequestModel>(RequestType.GetWorldBossInfo).Id);
+                client.Request<CommonRequestModel>(RequestType.WorldBossLogs);
+                client.Push(new CommonResponseModel(ResponseType.WorldBossInfo) { Count = 2, Message = "血量80%" });
+                var logs = new WorldBossLogResponseModel();
+                logs.Records.Add(new WorldBossLogRecord { Years = 100, PlayerName = "玄冥子", BossName = "魔尊", Stage = 1 });
+                client.Push(logs);
+                Assert.Contains("魔帝</color>·", client.Text("MoYuUI/TextBossName"));
+                Assert.EndsWith("(血量80%)(0/0|0/3)", client.Text("MoYuUI/TextBossName"));
+                Assert.Contains("第<color=#66FF66>100</color>年,<color=#66FF66>玄冥子</color>经过苦苦战斗", client.Text("MoYuUI/TextBossLog"));
+                client.Run("click MoYuUI/ButtonJiYuan");
+                client.WaitForPopup("道友暂无机缘，请进行伏魔");
+
+                client.Run("click MoYuUI/ButtonZhanDou");
+                client.Request<CommonRequestModel>(RequestType.AttackWorldBoss);
+                var rewards = new WorldBossStatusResponseModel { AttackCount = 3, JieYuan = 10, ChuDao = 20 };
+                rewards.JiYuanItems.Add(new JiYuanItem { LocationId = 9, Level = 1, Count = 2 });
+                client.Push(rewards);
+                client.Push(Battle(BattleResultType.WorldBoss, "1:魔帝:500:0:0:-1:0:2"));
+                Assert.Contains("魔帝·二阶", client.Text("BattleRecordUI/ScrollViewDefender/Viewport/Content/BattleUnitRight/TextName"));
+                client.WaitFor(() => client.Count(RequestType.GetWorldBossInfo) == 2 && client.Count(RequestType.WorldBossLogs) == 2);
+                client.WaitFor(() => client.Shows("RewardsDialogUI"));
+                Assert.Equal("成功伏魔奖励", client.Text("RewardsDialogUI/Header/TextName"));
+                Assert.Contains("机缘<color=#66FF66> +2</color>", client.Text("RewardsDialogUI/ShiDaoRewards"));
+                EndBattle(client);
+                Assert.Equal("1520", client.Text("MoYuUI/TextChuDao"));
+                client.Run("click MoYuUI/ButtonZhanDou");
+                client.WaitForPopup("当日挑战机会已用完，请道友百年后再来");
+
+                client.Run("click MoYuUI/ButtonTiaoZhanXinMo");
+                client.Request<CommonRequestModel>(RequestType.AttackXinMo);
+                client.Push(new CommonResponseModel(ResponseType.TiaoZhanXinMo) { ValueInt32 = 2, Count = 1, ValueInt64 = Helper.GetTimestamp() });
+                Assert.Equal("鸿蒙界·魔域心魔·二阶", client.Text("MoYuUI/TextXinMoName"));
+
+                client.Run("click MoYuUI/ButtonJiYuan");
+                const string row = "JiYuanUI/Viewport/Content/JiYuanItemUI/";
+                Assert.EndsWith("【2】", client.Text(row + "TextName"));
+                client.Run("click " + row + "ButtonAction");
+                var jiYuan = client.Request<CommonRequestModel>(RequestType.GetJiYuan);
+                Assert.Equal(new int?[] { 9, 1 }, new[] { jiYuan.Id, jiYuan.Count });
+                client.Push(new CommonResponseModel(ResponseType.GetJiYuan) { Message = "DunWuDian:100" });
+                client.Push(new CommonResponseModel(ResponseType.JiYuanConsumed) { Id = 9, Count = 1 });
+                client.Run("click RewardsDialogUI/ButtonYes");
+                Assert.Equal(5100, client.Player.DunWuDian);
+                Assert.DoesNotContain("【", client.Text(row + "TextName"));
+                Whole();
+            }
+        }
+
+        [Fact]
+        public void J60_TheReplayPlaysTheRoundsThenShowsTheResult()
+        {
+            using (var client = new TestClient())
+            {
+                Open(client, "FeaturesUI/ButtonShiDao");
+                client.Run("click ShiDaoUI/PanelSuiJiShiDao/ButtonSuiJi");
+                var battle = Battle(BattleResultType.BiShi, "1:玄冥子:300:3:2:2");
+                battle.Rewards = "ShiDaoJiFen:10|DunWuDian:5";
+                client.Push(battle);
+                const string left = "BattleRecordUI/ScrollViewAttacker/Viewport/Content/BattleUnitLeft/";
+                const string right = "BattleRecordUI/ScrollViewDefender/Viewport/Content/BattleUnitRight/";
+                Assert.Equal("人族·青云子", client.Text(left + "TextName"));
+                Assert.Equal("<color=#FFD400>金</color>·<color=#00CCFF>【无】</color>", client.Text(left + "TextEffect"));
+                Assert.Equal("魔族·玄冥子", client.Text(right + "TextName"));
+                Assert.Contains("【境】", client.Text(right + "TextEffect"));
+                Assert.Equal("【100%】300/300", client.Text(right + "PanelHP/ImageBg/TextPH"));
+                Assert.Equal("退出(4s)", client.Text("BattleRecordUI/ButtonClose/Text"));
+                Assert.Equal((1, 1), (client.Player.ShiDao.ShiDaoCount, client.Player.ShiDao.TotalShiDaoWinCount));
+
+                client.Run("click BattleRecordUI/ButtonClose");
+                client.WaitForPopup("战斗尚未结束，不能逃离战斗，请继续战斗");
+                client.Frames(20);
+                Assert.Contains("暴击</color>，造成了<color=#FF0000>100</color>点伤害", client.Text("BattleRecordUI/LogView/Image/TextBattleLog"));
+                Assert.Equal("【90%】900/1000", client.Text(left + "PanelHP/ImageBg/TextPH"));
+                client.Frames(20);
+                Assert.Equal("【0%】0/300", client.Text(right + "PanelHP/ImageBg/TextPH"));
+                Assert.True(client.Shows(right + "TextDie"));
+                client.WaitFor(() => client.Shows("RewardsDialogUI"));
+                Assert.Equal("战斗胜利", client.Text("RewardsDialogUI/Header/TextName"));
+                Assert.Contains("+10点", client.Text("RewardsDialogUI/ShiDaoRewards"));
+                EndBattle(client);
+                Assert.True(client.Shows("ShiDaoUI"));
+                Assert.False(client.Shows("BattleRecordUI"));
+                Whole();
+            }
+        }
+
         private void Open(TestClient client, params string[] buttons)
         {
             client.LogIn();
@@ -485,7 +613,7 @@ namespace XiuZhen.Tests.Client
 
         private static void EndBattle(TestClient client, string button = "ButtonClose")
         {
-            client.Frames(80);
+            client.WaitFor(() => client.Shows("RewardsDialogUI"));
             client.Run("click RewardsDialogUI/ButtonYes");
             client.Frames(50);
             client.Run("click BattleRecordUI/" + button);
@@ -501,8 +629,8 @@ namespace XiuZhen.Tests.Client
             var battle = new BattleResponseModel { BattleType = type, IsScuessful = won };
             battle.Members.Add("0:青云子:1000:1:1:0");
             battle.Members.Add(rival);
-            battle.Records.Add(new BattleRecord { AttackerId = 0, Damage = 300, DamageType = DamageType.Normal });
-            battle.Records.Add(new BattleRecord { AttackerId = 1, Damage = 100, DamageType = DamageType.Crit, Killed = won ? 0 : 1 });
+            battle.Records.Add(new BattleRecord { AttackerId = 1, Damage = 100, DamageType = DamageType.Crit });
+            battle.Records.Add(new BattleRecord { AttackerId = 0, Damage = 300, DamageType = DamageType.Normal, Killed = 1 });
             return battle;
         }
     }
