@@ -147,11 +147,12 @@ namespace XiuZhen.Client.UI
         private void BattleCallback(object obj)
         {
             var brm = (BattleResponseModel)obj;
-            var ui = UIManagerAdaptor.LoadUI<BattleRecordUI>();
+            BattleRecordUI ui = null;
             switch (brm.BattleType)
             {
                 case BattleResultType.WorldBoss:
                     {
+                        ui = UIManagerAdaptor.LoadUI<BattleRecordUI>();
                         ui.BattleResponseModel = brm;
                         ui.WorldBossStatusResponseModel = worldBossStatusResponse;
                         ui.Start();
@@ -162,6 +163,7 @@ namespace XiuZhen.Client.UI
                     break;
                 case BattleResultType.TiaoZhanXinMo:
                     {
+                        ui = UIManagerAdaptor.LoadUI<BattleRecordUI>();
                         ui.BattleResponseModel = brm;
                         ui.Start();
                         UIManager.ShowIUI(ui);

@@ -577,6 +577,90 @@ namespace XiuZhen.Tests.Client
             }
         }
 
+        [Theory]
+        [InlineData("FeaturesUI/ButtonZhongZu", BattleResultType.None, "族长刚被挑战过，请稍后尝试挑战")]
+        [InlineData("FeaturesUI/ButtonZhongZu", BattleResultType.NoCount, "当日挑战次数已用完，请道友百年后再来")]
+        [InlineData("FeaturesUI/ButtonZhongZu", BattleResultType.NoZuZhang, "族长已经飞升，请稍后再尝试挑战")]
+        [InlineData("FeaturesUI/ButtonShiDao", BattleResultType.None, "对手不存在或者已经不在当前界面，请道友飞升后再尝试")]
+        [InlineData("FeaturesUI/ButtonShiDao", BattleResultType.NoCount, "当日试道次数已用完，请道友百年后再来")]
+        [InlineData("FeaturesUI/ButtonMoYu", BattleResultType.NoWorldBossCount, "当日伏魔次数已用完，请道友百年后再来")]
+        public void ABattleAnswerWithoutAFightWarns(string button, BattleResultType type, string warning)
+        {
+            using (var client = new TestClient())
+            {
+                Open(client, button);
+                client.Push(new BattleResponseModel { BattleType = type, Members = { "0:a:1:0:0:0", "1:b:1:0:0:0" } });
+                client.WaitForPopup(warning);
+                Assert.False(client.Shows("BattleRecordUI"));
+                Whole();
+            }
+        }
+
+        [Theory]
+        [InlineData(ResponseType.SweepYaoYuStatus, RequestType.SweepYaoYuStatus, "FeaturesUI/ButtonYuDao", "YuDaoUI/ButtonYaoYu")]
+        [InlineData(ResponseType.ZhuZaoMingGeStatus, RequestType.ZhuZaoMingGeStatus, "FeaturesUI/ButtonMingGe")]
+        public void ATaskThatHasRunOutAsksForItsStatusAgain(ResponseType status, short request, params string[] path)
+        {
+            using (var client = new TestClient())
+            {
+                Open(client, path);
+                client.Request<CommonRequestModel>(request);
+                client.Push(new CommonResponseModel(status) { Id = 7, ValueInt32 = 1, ValueInt64 = Helper.GetTimestamp() - 86400000 });
+                client.WaitFor(() => client.Count(request) == 2);
+                Whole();
+            }
+        }
+
+        [Theory]
+        [InlineData(0, 1, "恭喜道友选择成为", "人族天赋一")]
+        [InlineData(1, 2, "恭喜道友顺利转生成为", "妖族天赋一")]
+        public void AChosenRaceBringsItsOwnTalents(int from, int to, string congratulation, string talent)
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p => p["ZhongZu"]["Id"] = from);
+                Open(client, "FeaturesUI/ButtonZhongZu");
+                client.Push(new LocationZhongZuResponseModel { Populations = { [1] = 12 } });
+                const string rows = "ZhongZuUI/PanelContent/ScrollViewVertical/Viewport/Content";
+                Assert.Equal(8, client.Host.Find(rows).childCount);
+                Assert.Equal("0", Text(client, rows, 1, "PanelTwoTextAndButton/TextCount"));
+                Click(client, rows, to - 1, "PanelTwoTextAndButton/ButtonAction");
+                client.Run("click NormalDialogUI/ButtonOK");
+                Assert.Equal(to, client.Request<CommonRequestModel>(RequestType.ChangeZhongZu).Id);
+                client.Push(new CommonResponseModel(ResponseType.ChangeZhongZu) { Id = to, ValueInt32 = from });
+                Assert.StartsWith(congratulation, client.Text("NormalDialogUI/TextMessage"));
+                client.Run("click NormalDialogUI/ButtonOK");
+                client.Run("click ZhongZuUI/ButtonReturn");
+                client.Run("click FeaturesUI/ButtonTianFu");
+                Assert.Contains(talent, Text(client, "TianFuUI/Viewport/Content", 0, "TextName"));
+                Whole();
+            }
+        }
+
+        [Fact]
+        public void ABattleLongerThanTenSecondsCanBeSkipped()
+        {
+            using (var client = new TestClient())
+            {
+                Open(client, "FeaturesUI/ButtonShiDao");
+                var battle = Battle(BattleResultType.TiaoZhanNormal, "1:玄冥子:5000:0:0:-1", false);
+                for (var i = 0; i < 12; i++)
+                {
+                    battle.Records.Insert(0, new BattleRecord { AttackerId = 1, DamageType = DamageType.Dodge });
+                }
+                client.Push(battle);
+                client.Frames(220);
+                Assert.False(client.Shows("RewardsDialogUI"));
+                Assert.Equal("跳过", client.Text("BattleRecordUI/ButtonClose/Text"));
+                client.Run("click BattleRecordUI/ButtonClose");
+                Assert.Equal("战斗失败【超时】", client.Text("RewardsDialogUI/Header/TextName"));
+                Assert.Contains("挑战失败，请稍后尝试挑战", client.Text("RewardsDialogUI/ShiDaoRewards"));
+                Assert.False(client.Shows("BattleRecordUI"));
+                Assert.Equal(1, client.Player.ShiDao.TiaoZhanCount);
+                Whole();
+            }
+        }
+
         private void Open(TestClient client, params string[] buttons)
         {
             client.LogIn();

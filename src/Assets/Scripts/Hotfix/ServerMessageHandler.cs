@@ -442,6 +442,7 @@ namespace XiuZhen.Client
                 player.ZhongZu.ChangedCount = model.ValueInt32.Value;
                 player.ZhongZu.Restore();
                 player.ShengWang.Restore(player.ZhongZu.Id);
+                player.TianFu.Items.Clear();
                 player.TianFu.Restore(player.ZhongZu.Id);
                 player.RestoreShopItems();
                 var zhongZu = GameData.Instance.ZhongZus.Find(z => z.Id == player.ZhongZu.Id);

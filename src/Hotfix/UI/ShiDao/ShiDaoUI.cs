@@ -155,7 +155,7 @@ namespace XiuZhen.Client.UI
         private void BattleCallback(object obj)
         {
             BattleResponseModel model = (BattleResponseModel)obj;
-            BattleRecordUI battleRecordUI = UIManagerAdaptor.LoadUI<BattleRecordUI>();
+            BattleRecordUI battleRecordUI = null;
             switch (model.BattleType)
             {
                 case BattleResultType.None:
@@ -166,12 +166,14 @@ namespace XiuZhen.Client.UI
                     break;
                 case BattleResultType.BiShi:
                     player.ShiDao.ShiDaoCount++;
+                    battleRecordUI = UIManagerAdaptor.LoadUI<BattleRecordUI>();
                     battleRecordUI.BattleResponseModel = model;
                     battleRecordUI.Start();
                     UIManager.ShowIUI(battleRecordUI);
                     break;
                 case BattleResultType.TiaoZhanNormal:
                     player.ShiDao.TiaoZhanCount++;
+                    battleRecordUI = UIManagerAdaptor.LoadUI<BattleRecordUI>();
                     battleRecordUI.BattleResponseModel = model;
                     battleRecordUI.Start();
                     UIManager.ShowIUI(battleRecordUI);
