@@ -54,7 +54,7 @@ namespace XiuZhen.Tests.Client
                 client.Frames(2);
                 Assert.Matches(@"^00:0\d:\d\d$", Text(client, rows, 0, "ButtonSaoDang/Text"));
 
-                var pet = "{\"Id\":1,\"LocationId\":2,\"Type\":1,\"Jie\":1,\"Level\":1,\"XiangXingId\":1}";
+                var pet = "{'Id':1,'LocationId':2,'Type':1,'Jie':1,'Level':1,'XiangXingId':1}";
                 client.Push(new ChongWuResponseModel { ChongWuItemJson = pet, YaoHun = 2, NeiDan = 3 });
                 Assert.Contains("灵界", client.Text("RewardsDialogUI/ShiDaoRewards"));
                 client.Run("click RewardsDialogUI/ButtonYes");
