@@ -243,7 +243,7 @@ namespace XiuZhen.Client.UI
         {
             if (Universe == null)
             {
-                if (Player.GetLevelOrLunHuiLevel() > 801)
+                if (Player.GetLevelOrLunHuiLevel() >= 801)
                 {
                     ShowUI<CreateDialogUI>(801);
                 }
