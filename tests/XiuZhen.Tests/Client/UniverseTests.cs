@@ -48,6 +48,45 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
+        public void J62_TaXuAndYuJie()
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p => p["Materials"] = new JObject { ["HunYuanShi"] = 300 });
+                Enter(client, "\"Level\":9,\"TotalCultivator\":3");
+                Assert.Contains("凡人", client.Text("UniverseUI/TextJieLevel"));
+                Assert.Equal("3/28", client.Text("UniverseUI/Cultivator/TextValue"));
+                Assert.Equal("300", client.Text("UniverseUI/TextHunYuanShi"));
+                AssertWhole();
+
+                client.Run("click UniverseUI/ButtonTaXu");
+                client.Request<CommonRequestModel>(RequestType.TaSuiXuKong);
+                client.Push(new CommonResponseModel(ResponseType.TaSuiXuKongStatus) { Count = 1, ValueInt64 = Helper.GetTimestamp() });
+                Assert.Equal("1/3", client.Text("UniverseUI/ButtonTaXu/TextCount"));
+                Assert.Matches(@"^\d\d:\d\d$", client.Text("UniverseUI/ProgressBar/ImageBg/TextTime"));
+                client.Run("click UniverseUI/ButtonTaXu");
+                client.WaitForPopup("当前正在踏碎虚空，请结束后再尝试");
+                Assert.Equal(1, client.Count(RequestType.TaSuiXuKong));
+
+                client.Push(new CommonResponseModel(ResponseType.TaSuiXuKongStatus) { ValueInt64 = 1 });
+                client.Request<CommonRequestModel>(RequestType.TaSuiXuKongStatus);
+                var rewards = new MaterialsResponseModel(ResponseType.UniverseMaterials) { IsRewards = true };
+                rewards.AddResource(ResourceType.UniversePower, 500);
+                client.Push(rewards);
+                Assert.Contains("力量", client.Text("RewardsDialogUI/ShiDaoRewards"));
+                client.Run("click RewardsDialogUI/ButtonYes");
+                Assert.StartsWith("500/", client.Text("UniverseUI/Power/TextValue"));
+
+                client.Run("click UniverseUI/ButtonYuJie");
+                client.Request<CommonRequestModel>(RequestType.UpgradeUniverse);
+                client.Push(new CommonResponseModel(ResponseType.UpgradeUniverse) { Count = 10 });
+                Assert.Contains("大道圆满", client.Text("UniverseUI/TextJieLevel"));
+                client.WaitForPopup("育界成功");
+                AssertWhole();
+            }
+        }
+
+        [Fact]
         public void TheInnerWorldButtonShowsAndCreatesFromLevel801()
         {
             using (var client = new TestClient())
@@ -62,6 +101,53 @@ namespace XiuZhen.Tests.Client
                 client.LogIn();
                 client.Run("click MainUI/ButtonNeiShiJie");
                 Assert.True(client.Shows("CreateDialogUI"));
+            }
+        }
+
+        [Theory]
+        [InlineData("\"Level\":9", "ButtonJieWei", "当前境界不足")]
+        [InlineData("\"Level\":9", "ButtonFaZhe", "当前境界不足")]
+        [InlineData("\"Level\":9", "ButtonYuJie", "混元石不够，不能育界，需要270混元石")]
+        [InlineData("\"Level\":9,\"OwnerUserName\":\"other\"", "ButtonTaXu", "不是当前世界造物主")]
+        [InlineData("\"Level\":70", "ButtonZaoHua", "条件不足，暂未开放")]
+        [InlineData("\"Level\":70", "ButtonYanJie", "条件不足，暂未开放")]
+        [InlineData("\"Level\":70", "ButtonHeJie", "条件不足，暂未开放")]
+        [InlineData("\"Level\":70", "ButtonMieShi", "条件不足，暂未开放")]
+        [InlineData("\"Level\":70", "ButtonChuangShi", "条件不足，暂未开放")]
+        [InlineData("\"Level\":70", "ButtonShiJie", "条件不足，暂未开放")]
+        public void UniverseButtonsWarnWhereTheirCheckFails(string fields, string button, string warning)
+        {
+            using (var client = new TestClient())
+            {
+                Enter(client, fields);
+                Assert.Equal(fields.Contains("other"), client.Shows("UniverseUI/HideItem"));
+
+                client.Run("click UniverseUI/" + button);
+
+                client.WaitForPopup(warning);
+                AssertWhole();
+            }
+        }
+
+        [Theory]
+        [InlineData(ResponseType.UniverseStatus, "内世界状态已更新")]
+        [InlineData(ResponseType.UniverseOfflineReward, "内世界状态已根据离线时间更新")]
+        public void J62_StatusPushesUpdateTheWorld(ResponseType type, string message)
+        {
+            using (var client = new TestClient())
+            {
+                Enter(client, "\"Level\":9");
+                var status = new CommonListsResponse(type);
+                status.Add(0, 700, 600, 500, 400, 300);
+
+                client.Push(status);
+
+                client.WaitForPopup(message);
+                Assert.Equal("700", client.Text("UniverseUI/Faith/TextValue"));
+                Assert.StartsWith("600/", client.Text("UniverseUI/Life/TextValue"));
+                Assert.StartsWith("500/", client.Text("UniverseUI/Human/TextValue"));
+                Assert.StartsWith("400/", client.Text("UniverseUI/Power/TextValue"));
+                Assert.StartsWith("300(", client.Text("UniverseUI/Shang/TextValue"));
             }
         }
 

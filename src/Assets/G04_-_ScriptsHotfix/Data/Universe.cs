@@ -195,7 +195,7 @@ namespace XiuZhen.Data
 			ColorId = location.ColorId;
 			DisplayName = Name.GetColoredText(ColorId) ?? "";
 			var daoGuoLevel = ((Level - 1) % KongJianFaZhe + 1) / 2 + 1;
-			DisplayLevel = string.Format("{0}·{1}({2})", location.Name.TrimEnd('界').GetColoredText(ColorId), daoGuoName.GetColoredText(GameData.Instance.DaoGuos.Find(d => d.Id == subLevel).ColorId), this.LevelPercentage);
+			DisplayLevel = string.Format("{0}·{1}({2})", location.Name.TrimEnd('界').GetColoredText(ColorId), daoGuoName.GetColoredText(GameData.Instance.DaoGuos.Find(d => d.Id == daoGuoLevel).ColorId), this.LevelPercentage);
 
 			TurnsText = Turns == 0 ? "未发生" : Helper.GetLevelNumber(Turns) + "纪元";
 
