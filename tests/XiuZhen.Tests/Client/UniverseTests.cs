@@ -87,6 +87,36 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
+        public void J63_ChuanDao()
+        {
+            using (var client = new TestClient())
+            {
+                Enter(client, "\"Level\":9,\"TotalCultivator\":3");
+                client.Run("click UniverseUI/ButtonChuanDao");
+                client.Run("type InviteDialogUI/InputField 道友甲");
+                client.Run("click InviteDialogUI/ButtonOK");
+                Assert.Equal("道友甲", client.Request<CommonRequestModel>(RequestType.InviteRuJie).Name);
+                client.Push(new CommonResponseModel(ResponseType.InviteRuJie) { Name = "道友甲", Count = 1, ValueInt64 = 1 });
+                client.WaitForPopup("已向道友甲传道");
+                client.Push(new CommonResponseModel(ResponseType.UniverseInviteAccepted) { Name = "道友甲", Count = 4, CountInt64 = 0 });
+                Assert.Equal("4/28", client.Text("UniverseUI/Cultivator/TextValue"));
+
+                client.Run("click UniverseUI/ButtonChuanDao");
+                client.Run("click InviteDialogUI/ButtonOK");
+                client.Request<CommonRequestModel>(RequestType.InviteCrews);
+                client.Push(new CommonResponseModel(ResponseType.InviteCrews) { Count = 3, ValueInt32 = 5, ValueInt64 = 1 });
+                client.WaitForPopup("成功传道给道侣");
+                Assert.Equal("5/28", client.Text("UniverseUI/Cultivator/TextValue"));
+
+                client.Run("click UniverseUI/ButtonChuanDao");
+                client.Run("click InviteDialogUI/ButtonOK");
+                client.WaitForPopup("每100年3次传道机会");
+                Assert.Equal(1, client.Count(RequestType.InviteCrews));
+                AssertWhole();
+            }
+        }
+
+        [Fact]
         public void TheInnerWorldButtonShowsAndCreatesFromLevel801()
         {
             using (var client = new TestClient())
