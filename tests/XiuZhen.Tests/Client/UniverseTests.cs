@@ -117,6 +117,44 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
+        public void J64_LianHuaJieLingAndAssigningAJieWei()
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p => p["Level"] = 881);
+                Enter(client, "\"Level\":9,\"TotalJieLing\":100,\"jieWeiItems\":[{\"Id\":1,\"Level\":1,\"JieWeiName\":\"青龙\"}]");
+                client.Run("click UniverseUI/ButtonJieWei");
+                client.Request<CommonRequestModel>(RequestType.LianHuaJieLingStatus);
+                Assert.Equal("1 / 3", client.Text("JieWeiUI/TextJieWei"));
+                var row = "JieWeiUI/Viewport/Content/JieWeiItemUI";
+                Assert.Equal("青龙(未任命)", client.Text(row + "/TextName"));
+
+                client.Run("click " + row + "/ButtonAction");
+                client.Run("click JieWeiDialogUI/ButtonOK");
+                client.WaitForPopup("请输入修真者道号");
+                client.Run("type JieWeiDialogUI/TextAndInputDaoHao/InputField 张三");
+                client.Run("click JieWeiDialogUI/ButtonOK");
+                var assign = client.Request<CommonRequestModel>(RequestType.AssignJieWei);
+                Assert.Equal((1, "青龙", "张三"), (assign.Id, assign.Name, assign.Message));
+                client.Push(new CommonResponseModel(ResponseType.AssignJieWei) { Id = 1, Name = "张三", Message = "青龙" });
+                Assert.Equal("青龙·张三", client.Text(row + "/TextName"));
+                Assert.Equal("卸任", client.Text(row + "/ButtonAction/Text"));
+
+                client.Run("click JieWeiUI/ButtonLianHua");
+                client.Request<CommonRequestModel>(RequestType.LianHuaJieLing);
+                client.Push(new CommonResponseModel(ResponseType.LianHuaJieLingStatus) { Count = 1, ValueInt64 = Helper.GetTimestamp() });
+                Assert.Equal("1/4", client.Text("JieWeiUI/ButtonLianHua/TextSub"));
+                client.Push(new CommonResponseModel(ResponseType.UniverseJieWei) { Count = 50 });
+                Assert.Equal("150", client.Text("JieWeiUI/TextJieLing"));
+                client.Push(new CommonResponseModel(ResponseType.UniverseJieWei) { Id = 2 });
+                client.WaitForPopup("恭喜获得界卫");
+                Assert.Equal("2 / 3", client.Text("JieWeiUI/TextJieWei"));
+                Assert.Equal(2, client.Host.Find("JieWeiUI/Viewport/Content").childCount);
+                AssertWhole();
+            }
+        }
+
+        [Fact]
         public void TheInnerWorldButtonShowsAndCreatesFromLevel801()
         {
             using (var client = new TestClient())
@@ -178,6 +216,35 @@ namespace XiuZhen.Tests.Client
                 Assert.StartsWith("500/", client.Text("UniverseUI/Human/TextValue"));
                 Assert.StartsWith("400/", client.Text("UniverseUI/Power/TextValue"));
                 Assert.StartsWith("300(", client.Text("UniverseUI/Shang/TextValue"));
+            }
+        }
+
+        [Fact]
+        public void J64_RemovingAndUpgradingAJieWei()
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p => p["Level"] = 881);
+                Enter(client, "\"Level\":9,\"TotalFaith\":600,\"jieWeiItems\":[{\"Id\":1,\"Level\":1,\"JieWeiName\":\"青龙\",\"CultivatorName\":\"张三\"}]");
+                client.Run("click UniverseUI/ButtonJieWei");
+                var row = "JieWeiUI/Viewport/Content/JieWeiItemUI";
+
+                client.Run("click " + row + "/ButtonAction");
+                Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.RemoveJieWei).Id);
+                client.Push(new CommonResponseModel(ResponseType.RemoveJieWei) { Id = 1 });
+                client.WaitForPopup("成功卸任青龙界卫");
+                Assert.Equal("青龙(未任命)", client.Text(row + "/TextName"));
+
+                client.Run("click " + row + "/ButtonUpgrade");
+                client.WaitForPopup("界灵不够，不能升级该界卫，需要506界灵");
+                var jieLing = new MaterialsResponseModel(ResponseType.UniverseMaterials);
+                jieLing.AddResource(ResourceType.UniverseJieLing, 600);
+                client.Push(jieLing);
+                client.Run("click " + row + "/ButtonUpgrade");
+                Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.UpgradeUniverseJieWei).Id);
+                client.Push(new CommonResponseModel(ResponseType.UpgradeJieWei) { Id = 1, ValueInt32 = 2 });
+                client.WaitForPopup("恭喜升级界卫青龙成功");
+                Assert.Equal("2/9", client.Text(row + "/TextCount"));
             }
         }
 
