@@ -155,6 +155,43 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
+        public void J65_LingWuAndAdjustingAFaZhe()
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p => p["Level"] = 881);
+                Enter(client, "\"Level\":9,\"TotalCultivator\":3");
+                client.Run("click UniverseUI/ButtonFaZhe");
+                Assert.Equal("5/15", client.Text("JieFaZheUI/TextFaZhe"));
+                Assert.Equal("0/3(28)", client.Text("JieFaZheUI/TextXiuZhenZhe"));
+                var row = "JieFaZheUI/Viewport/Content/JieFaZheItemUI";
+                Assert.Contains("信仰法则", client.Text(row + "/TextName"));
+                Assert.Contains("0/∞", client.Text(row + "/TextMax"));
+
+                client.Run("click JieFaZheUI/ButtonLingWu");
+                client.Request<CommonRequestModel>(RequestType.LingWuFaZhe);
+                client.Push(new CommonResponseModel(ResponseType.LingWuFaZheStatus) { Count = 1, ValueInt64 = Helper.GetTimestamp() });
+                Assert.Equal("1/4", client.Text("JieFaZheUI/ButtonLingWu/TextSub"));
+                client.Run("click JieFaZheUI/ButtonLingWu");
+                client.WaitForPopup("正在领悟法则中");
+                client.Push(new CommonResponseModel(ResponseType.LingWuFaZheStatus) { ValueInt64 = 1 });
+                client.Request<CommonRequestModel>(RequestType.LingWuFaZheStatus);
+                client.Push(new CommonResponseModel(ResponseType.UniverseFaZhe) { Id = 1 });
+                client.WaitForPopup("恭喜成功领悟法则");
+                Assert.Equal("6/15", client.Text("JieFaZheUI/TextFaZhe"));
+                Assert.Contains("修为法则", client.Text(row + "/TextName"));
+
+                client.Run("type " + row + "/InputField 2");
+                client.Run("type " + row + "/NumberSelector/InputField 2");
+                var adjust = client.Request<CommonRequestModel>(RequestType.AdjustFaZhe);
+                Assert.Equal((1, 2), (adjust.Id, adjust.Count));
+                client.Push(new CommonResponseModel(ResponseType.AdjustFaZhe) { Id = 1, Count = 2 });
+                Assert.Equal("2/3(28)", client.Text("JieFaZheUI/TextXiuZhenZhe"));
+                AssertWhole();
+            }
+        }
+
+        [Fact]
         public void TheInnerWorldButtonShowsAndCreatesFromLevel801()
         {
             using (var client = new TestClient())
@@ -245,6 +282,30 @@ namespace XiuZhen.Tests.Client
                 client.Push(new CommonResponseModel(ResponseType.UpgradeJieWei) { Id = 1, ValueInt32 = 2 });
                 client.WaitForPopup("恭喜升级界卫青龙成功");
                 Assert.Equal("2/9", client.Text(row + "/TextCount"));
+            }
+        }
+
+        [Fact]
+        public void J65_UpgradingAFaZheTakesTheWorldsPowerLifeAndHumans()
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p => p["Level"] = 881);
+                Enter(client, "\"Level\":9");
+                client.Run("click UniverseUI/ButtonFaZhe");
+                var row = "JieFaZheUI/Viewport/Content/JieFaZheItemUI";
+                Assert.Matches("力量.*392.*生命.*356.*人口.*332", client.Text(row + "/TextCost"));
+
+                client.Run("click " + row + "/ButtonAction");
+                client.WaitForPopup("灵气不够，不能升级该法则，需要392灵气");
+                var status = new CommonListsResponse(ResponseType.UniverseStatus);
+                status.Add(0, 0, 1000, 1000, 1000, 0);
+                client.Push(status);
+                client.Run("click " + row + "/ButtonAction");
+                Assert.Equal(11, client.Request<CommonRequestModel>(RequestType.UpgradeUniverseFaZhe).Id);
+                client.Push(new CommonResponseModel(ResponseType.UpgradeFaZhe) { Id = 11, ValueInt32 = 2, Count = 1 });
+                client.WaitForPopup("成功升级");
+                Assert.Equal("二级", client.Text(row + "/TextCount"));
             }
         }
 

@@ -45,7 +45,7 @@ namespace XiuZhen.Client.UI
             maxText.text = GetDisplayMax();
             buffText.text = $"{faZheItem.DisplayBuff}{Helper.NewLine}{faZheItem.XingYangBuff}";
 
-            costText.text = $"升级该法则消耗{Helper.NewLine}{GetCostMessage(ResourceType.UniversePower, faZheItem.UpgradeNeedPower, true)}{GetCostMessage(ResourceType.UniversePower, faZheItem.UpgradeNeedLife, true)}{GetCostMessage(ResourceType.UniversePower, faZheItem.UpgradeNeedHuman, true)}";
+            costText.text = $"升级该法则消耗{Helper.NewLine}{GetCostMessage(ResourceType.UniversePower, faZheItem.UpgradeNeedPower, true)}{GetCostMessage(ResourceType.UniverseLife, faZheItem.UpgradeNeedLife, true)}{GetCostMessage(ResourceType.UniverseHuman, faZheItem.UpgradeNeedHuman, true)}";
             inputField.text = faZheItem.CurrentCultivator.ToString();
 
             numberSelectorUI.SetRange(0, faZheItem.CurrentCultivator + Universe.TotalCultivator - Universe.TotalCultivatorWorker);
