@@ -163,7 +163,7 @@ namespace XiuZhen.Client.UI
                 {
                     ui.Set("zhongZu", item);
                     ui.Set("zhongZuNames", zhongZuNames);
-                    ui.Set("population", populations != null && populations.ContainsKey(item.Id) ? populations[item.Id] : 0);
+                    ui.Set("population", populations != null ? populations[item.Id] : 0);
                 });
             }
         }        

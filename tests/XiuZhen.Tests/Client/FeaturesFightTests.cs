@@ -620,7 +620,9 @@ namespace XiuZhen.Tests.Client
             {
                 client.EditPlayer(p => p["ZhongZu"]["Id"] = from);
                 Open(client, "FeaturesUI/ButtonZhongZu");
-                client.Push(new LocationZhongZuResponseModel { Populations = { [1] = 12 } });
+                var answer = new LocationZhongZuResponseModel();
+                Enumerable.Range(1, 8).ToList().ForEach(i => answer.Populations[i] = i == 1 ? 12 : 0);
+                client.Push(answer);
                 const string rows = "ZhongZuUI/PanelContent/ScrollViewVertical/Viewport/Content";
                 Assert.Equal(8, client.Host.Find(rows).childCount);
                 Assert.Equal("0", Text(client, rows, 1, "PanelTwoTextAndButton/TextCount"));
