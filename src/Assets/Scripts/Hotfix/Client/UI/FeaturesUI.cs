@@ -294,8 +294,8 @@ namespace XiuZhen.Client.UI
                 SetButtonCompleteStatus(daoYinButton, daoYinCompleteStatsu);
             }
 
-            var daoFaCompleteStatus = Player.XunDaoCount < Player.GongFa.XunDaoRequestedCount &&
-                                      Player.GongFa.DaoFaItems.Count < GameData.Instance.DaoFas.Count;
+            var daoFaCompleteStatus = Player.XunDaoCount <= Player.GongFa.XunDaoRequestedCount ||
+                                      Player.GongFa.DaoFaItems.Count >= GameData.Instance.DaoFas.Count;
             SetButtonCompleteStatus(daoFaButton, daoFaCompleteStatus);
 
             var yuDaoCompleteStatus = !Player.YuDao.YaoYuItems.Exists(a => a.AttackCount < 1);
