@@ -74,7 +74,7 @@ namespace XiuZhen.Client.UI
                 {
                     CreateChildUIFromPrefab(Content, delegate (ChongWuChuanChengItemUI ui)
                     {
-                        ui.Set("chongWu", chongWuItem);
+                        ui.Set("chongWu", cw);
                     });
                 }
             }
@@ -251,7 +251,7 @@ namespace XiuZhen.Client.UI
                 return;
             }
             ChongWuChuanChengUI ui = UIManagerAdaptor.LoadUI<ChongWuChuanChengUI>();
-            ui.Set("chongWuItem", chongWuItem);
+            ui.Set("chongWu", chongWuItem);
             ui.Start();
             UIManager.ShowIUI(ui);
         }
