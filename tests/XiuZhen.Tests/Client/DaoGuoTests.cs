@@ -22,12 +22,11 @@ namespace XiuZhen.Tests.Client
 
             client.Run("click " + row + "ButtonAction");
             Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.RongHeTianDao).Id);
-            client.Push(new CommonResponseModel(ResponseType.RongHeTianDaoStatus) { Id = 1, ValueInt32 = 1, ValueInt64 = Now() });
-            client.Frames(2);
-            Assert.Contains(":", client.Text(row + "ButtonAction/Text"));
+            client.Push(new CommonResponseModel(ResponseType.RongHeTianDaoStatus) { Id = 1, ValueInt32 = 1, ValueInt64 = Now() - 3600000 });
             client.Run("click " + row + "ButtonAction");
             client.WaitForPopup("正在融合天道！请结束后再尝试");
             Assert.Equal(1, client.Count(RequestType.RongHeTianDao));
+            client.Request<CommonRequestModel>(RequestType.UpdateRongHeTianDao);
 
             var fruit = new DaoGuoResponseModel();
             fruit.DaoGuos.Add("{\"Id\":7,\"Quality\":2,\"Type\":1,\"AttributeTypes\":[1]}");

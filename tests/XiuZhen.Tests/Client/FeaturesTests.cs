@@ -10,6 +10,8 @@ namespace XiuZhen.Tests.Client
     /// <summary>The 修行 hub (FeaturesUI) and the screens it opens, J34-J46.</summary>
     public partial class FeaturesTests : IDisposable
     {
+        private const string Broken = @"\.(start|update|destroy)\(\) ";
+
         private readonly TestClient client = new TestClient();
         private readonly StringWriter log = new StringWriter();
         private readonly TextWriter console = Console.Out;
@@ -23,7 +25,7 @@ namespace XiuZhen.Tests.Client
         {
             Console.SetOut(console);
             client.Dispose();
-            Assert.DoesNotMatch(@"\.(start|update|destroy)\(\) ", log.ToString());
+            Assert.DoesNotMatch(Broken, log.ToString());
         }
 
         /// <summary>Logs in, opens the 修行 hub and clicks its button; the screen opens whole.</summary>
@@ -40,7 +42,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click FeaturesUI/" + button);
             }
             client.Frames(2);
-            Assert.DoesNotMatch(@"\.(start|update)\(\) ", log.ToString());
+            Assert.DoesNotMatch(Broken, log.ToString());
         }
 
         private static long Now()
