@@ -25,9 +25,12 @@ namespace XiuZhen.Tests
         public const string Password = "123456";
 
         private readonly string accounts;
+        private readonly TextWriter console = Console.Out;
+        private readonly StringWriter log = new StringWriter();
 
         public TestClient()
         {
+            Console.SetOut(TextWriter.Synchronized(log));
             accounts = Path.Combine(Path.GetTempPath(), "xiuzhen-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(accounts);
             foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Accounts")))
@@ -145,8 +148,15 @@ namespace XiuZhen.Tests
             WaitFor(() => Shows("MainUI"));
         }
 
+        /// <summary>No screen broke: BaseUI logged no exception from Start, Update or Destroy.</summary>
+        public void AssertWhole()
+        {
+            Assert.DoesNotMatch(@"\.(start|update|destroy)\(\) ", log.ToString());
+        }
+
         public void Dispose()
         {
+            Console.SetOut(console);
             NetworkManager.StopReloginTimer();
             NetworkManager.Disconnect();
             Server.Dispose();

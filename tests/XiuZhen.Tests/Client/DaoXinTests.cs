@@ -12,7 +12,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J26_AWatchedAdAsksForDaoXinAndStartsTheCooldown()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.EditPlayer(p =>
@@ -42,7 +41,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click DaoXinUI/ButtonDaoXin");
                 client.WaitForPopup("道友请稍后再尝试淬炼道心");
                 Assert.Equal(1, client.Count(RequestType.PrepareAd));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -68,7 +67,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J27_WuDaoRunsATaskThenAddsATianDao()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -94,14 +92,13 @@ namespace XiuZhen.Tests.Client
                 Assert.Null(client.Player.DaoXin.LearningTask);
                 Assert.Equal("<color=#FFD400>金之道·木之道·水之道" + Helper.NewLine + "火之道</color>", Text(row, "TextBuff"));
                 Assert.Equal("76/108", client.Text("DaoXinUI/TextTianDao"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
         [Fact]
         public void J28_TheGongDeShopSellsARenameAndARaceChange()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -121,7 +118,7 @@ namespace XiuZhen.Tests.Client
                 client.Request<CommonRequestModel>(RequestType.GongDeBuyChangeZhongZu);
                 client.Push(new CommonResponseModel(ResponseType.GongDeChangeZhongZu) { ValueInt32 = 2 });
                 Assert.Equal("3", client.Text("ShopUI/PanelChangeZhongZu/TextCount"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 

@@ -9,21 +9,8 @@ using XiuZhen.Data;
 
 namespace XiuZhen.Tests.Client
 {
-    public class FeaturesFightTests : IDisposable
+    public class FeaturesFightTests
     {
-        private readonly StringWriter log = new StringWriter();
-        private readonly TextWriter console = Console.Out;
-
-        public FeaturesFightTests()
-        {
-            Console.SetOut(log);
-        }
-
-        public void Dispose()
-        {
-            Console.SetOut(console);
-        }
-
         [Fact]
         public void J47_YaoYuChallengesAndSweepsItsGuards()
         {
@@ -59,7 +46,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Contains("灵界", client.Text("RewardsDialogUI/ShiDaoRewards"));
                 client.Run("click RewardsDialogUI/ButtonYes");
                 Assert.Equal("1/36", client.Text("YaoYuUI/PanelChongWu/TextYaoHun"));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -93,7 +80,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("0/140", Text(client, rows, 0, "TextCount"));
                 Assert.Equal("尚未激活相性", client.Text("XiangXingUI/TextXiangXin"));
                 Assert.False(client.Shows("XiangXingUI/ButtonChongZhi"));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -134,7 +121,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal(2100, client.Player.DaoXin.TotalRequestedCount);
                 Assert.Equal("0/8", Text(client, rows, 0, "TextCount"));
                 Assert.Equal("44", client.Text("TianFuUI/TextBenYuan"));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -179,7 +166,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Contains("恭喜道友顺利转生成为", client.Text("NormalDialogUI/TextMessage"));
                 client.Run("click NormalDialogUI/ButtonOK");
                 Assert.Equal("妖族", client.Text("ZhongZuUI/PanelOptions/PanelQieHuan/TextBuffer"));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -223,7 +210,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Contains("自动铸造命格", client.Text("NormalDialogUI/TextMessage"));
                 client.Run("click NormalDialogUI/ButtonOK");
                 Assert.Equal(7, client.Request<CommonRequestModel>(RequestType.AutoZhuZaoMingGe).Id);
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -273,7 +260,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.RongLianMingGe).Id);
                 client.Push(new CommonResponseModel(ResponseType.RongLianMingGe) { Id = 1, Count = 7 });
                 Assert.Equal(1, client.Host.Find(rows).childCount);
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -327,7 +314,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal(new int?[] { 7, 1, 3 }, new[] { rongZhu.Id, rongZhu.Count, rongZhu.Quality });
                 client.Push(MingHun(ResponseType.MingHunChange, 1, 3));
                 Assert.Equal(1, client.Host.Find(items).childCount);
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -358,7 +345,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click NormalDialogUI/ButtonOK");
                 Assert.True(client.Shows("MainUI"));
                 Assert.False(client.Shows("LunHuiUI"));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -402,7 +389,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click MiJingUI/ButtonMiXiu");
                 client.WaitForPopup("正在秘修中，请00:59:5");
                 Assert.Equal(1, client.Count(RequestType.AutoPractice));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -445,7 +432,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click JinDiUI/ButtonReturn");
                 Assert.Equal("1/10", client.Text("MiJingUI/Viewport/Content/MiJingItemUI/TextCount"));
                 Assert.Equal("时间-0.01% | 幸运+0.1%", client.Text("MiJingUI/TextJinDi"));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -481,7 +468,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("1/1 所有属性增加10%", client.Text("ShiDaoUI/PanelShiDaoAd/TextDescription"));
                 client.Run("click ShiDaoUI/PanelShiDaoAd/ButtonAd");
                 client.WaitForPopup("当前增益机会已用完，请百年后再来");
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -535,7 +522,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click RewardsDialogUI/ButtonYes");
                 Assert.Equal(5100, client.Player.DunWuDian);
                 Assert.DoesNotContain("【", client.Text(row + "TextName"));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -573,7 +560,7 @@ namespace XiuZhen.Tests.Client
                 EndBattle(client);
                 Assert.True(client.Shows("ShiDaoUI"));
                 Assert.False(client.Shows("BattleRecordUI"));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -592,7 +579,7 @@ namespace XiuZhen.Tests.Client
                 client.Push(new BattleResponseModel { BattleType = type, Members = { "0:a:1:0:0:0", "1:b:1:0:0:0" } });
                 client.WaitForPopup(warning);
                 Assert.False(client.Shows("BattleRecordUI"));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -607,7 +594,7 @@ namespace XiuZhen.Tests.Client
                 client.Request<CommonRequestModel>(request);
                 client.Push(new CommonResponseModel(status) { Id = 7, ValueInt32 = 1, ValueInt64 = Helper.GetTimestamp() - 86400000 });
                 client.WaitFor(() => client.Count(request) == 2);
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -635,7 +622,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click ZhongZuUI/ButtonReturn");
                 client.Run("click FeaturesUI/ButtonTianFu");
                 Assert.Contains(talent, Text(client, "TianFuUI/Viewport/Content", 0, "TextName"));
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -659,7 +646,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Contains("挑战失败，请稍后尝试挑战", client.Text("RewardsDialogUI/ShiDaoRewards"));
                 Assert.False(client.Shows("BattleRecordUI"));
                 Assert.Equal(1, client.Player.ShiDao.TiaoZhanCount);
-                Whole();
+                client.AssertWhole();
             }
         }
 
@@ -672,12 +659,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click " + button);
             }
             client.Frames(2);
-            Whole();
-        }
-
-        private void Whole()
-        {
-            Assert.DoesNotMatch(@"\.(start|update|destroy)\(\) ", log.ToString());
+            client.AssertWhole();
         }
 
         private static Transform Row(TestClient client, string rows, int i)

@@ -10,22 +10,12 @@ namespace XiuZhen.Tests.Client
     /// <summary>The 修行 hub (FeaturesUI) and the screens it opens, J34-J46.</summary>
     public partial class FeaturesTests : IDisposable
     {
-        private const string Broken = @"\.(start|update|destroy)\(\) ";
-
         private readonly TestClient client = new TestClient();
-        private readonly StringWriter log = new StringWriter();
-        private readonly TextWriter console = Console.Out;
-
-        public FeaturesTests()
-        {
-            Console.SetOut(log);
-        }
 
         public void Dispose()
         {
-            Console.SetOut(console);
             client.Dispose();
-            Assert.DoesNotMatch(Broken, log.ToString());
+            client.AssertWhole();
         }
 
         /// <summary>Logs in, opens the 修行 hub and clicks its button; the screen opens whole.</summary>
@@ -42,7 +32,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click FeaturesUI/" + button);
             }
             client.Frames(2);
-            Assert.DoesNotMatch(Broken, log.ToString());
+            client.AssertWhole();
         }
 
         private static long Now()

@@ -18,7 +18,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J29_TheRealmShowsItsPopulationsAndGanWuDaoZhongAsksForTheServersCount()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -49,14 +48,13 @@ namespace XiuZhen.Tests.Client
                 client.Push(new CommonResponseModel(ResponseType.GetDaoZhong) { ValueInt32 = 6 });
                 Assert.Equal(6, client.Player.DaoZhong.Count);
                 Assert.Equal("<color=#66FF66>72%</color>", client.Text("JieMianUI/TextBuffer/TextBuffer"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
         [Fact]
         public void J29_TheWorldThePlayerIsInNamesTheRealmUntilHeLeavesIt()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -72,7 +70,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Null(Global.Universe);
                 client.Push(populations);
                 Assert.Equal("<color=#FFD400>鸿蒙界</color>【35】", client.Text("JieMianUI/TextJieMian"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -86,7 +84,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J30_PoJieAsksTheServerOnceTheLevelTheDaoZhongAndTheDaDaoAreFull()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 LogInAt(client, 900, 9);
@@ -104,7 +101,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal(9, client.Player.PoJie);
                 Assert.True(client.Shows("JieMianUI/TextPoJie"));
                 Assert.False(client.Shows("JieMianUI/PanelDaDao/ButtonPoJie"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -132,7 +129,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J31_ApplyingToJoinAnInnerWorldSendsItsNameAndWaitsForTheCreator()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -157,7 +153,7 @@ namespace XiuZhen.Tests.Client
                 client.Push(new CommonResponseModel(ResponseType.UniverseRequestAccepted) { Name = "青云" });
                 Assert.Equal("青云", client.Player.UniverseName);
                 client.WaitForPopup("青云造物主已经同意申请，你现已加入青云");
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 

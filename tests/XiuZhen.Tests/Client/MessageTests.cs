@@ -12,7 +12,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J25_ServerGiftsAreListedAndClaimed()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -31,14 +30,13 @@ namespace XiuZhen.Tests.Client
                 client.Push(new CommonResponseModel(ResponseType.ConsumMessageGift) { Name = gift.Ident });
                 Assert.Empty(client.Player.MessageGifts);
                 Assert.False(client.Shows(item));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
         [Fact]
         public void J59_TheInboxAcceptsInvitesAndRequestsAndClaimsOrDismissesTheRest()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -73,7 +71,7 @@ namespace XiuZhen.Tests.Client
                 Click(client, content.GetChild(2), "ButtonConfirm");
                 client.WaitFor(() => client.Count(RequestType.ConsumMessageGift) == 2);
                 Assert.Equal(gifts[3].Ident, client.Request<CommonRequestModel>(RequestType.ConsumMessageGift).Name);
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 

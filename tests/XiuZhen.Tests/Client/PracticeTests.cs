@@ -16,31 +16,9 @@ namespace XiuZhen.Tests.Client
         private static readonly string[] TitleRow = { "TextName", "TextBuff", "ButtonActive/Text", "TextDescription" };
 
         /// <summary>Catches what BaseUI logs: the exceptions of a screen's Start, Update or Destroy.</summary>
-        internal sealed class UILog : IDisposable
-        {
-            private readonly TextWriter console = Console.Out;
-            private readonly StringWriter log = new StringWriter();
-
-            public UILog()
-            {
-                Console.SetOut(log);
-            }
-
-            public void AssertWhole()
-            {
-                Assert.DoesNotMatch(@"\.(start|update|destroy)\(\) ", log.ToString());
-            }
-
-            public void Dispose()
-            {
-                Console.SetOut(console);
-            }
-        }
-
         [Fact]
         public void J15_TheHubMarksWhatCanBeUpgradedAndShowsTheLog()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.EditPlayer(p => p["DanYao"]["MadeItems"] = JArray.FromObject(
@@ -57,7 +35,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("第<color=#66FF66>1234</color>年,<color=#66FF66>青云子</color>历经千辛万苦，突破至<color=#66FF66>"
                     + "<color=#FFD400>鸿蒙界</color>·<color=#CC66FF>四十一层</color></color>境界", lines[0]);
                 Assert.Equal("第<color=#66FF66>0</color>年,<color=#66FF66>青云子</color>开始修真之旅", lines[1]);
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -80,7 +58,6 @@ namespace XiuZhen.Tests.Client
         [InlineData("ButtonZhuanSheng", "ZhuanShengUI", FeatureType.ZhuanSheng, "转四", "10%")]
         public void J16_EachFeatureScreenUpgradesAnItemOfTheSelectedLocation(string button, string screen, FeatureType type, string name, string count)
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -108,7 +85,7 @@ namespace XiuZhen.Tests.Client
                 Assert.NotEqual("暂无加成", client.Text(row + "TextBuff"));
                 Assert.Equal(client.Text(row + "TextBuff"), client.Text(screen + "/PanelBuff/TextBuff"));
                 Assert.True(client.Host.Find(row + "ButtonAction").GetComponent<Button>().enabled);
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -166,7 +143,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J17_GanWuSpendsDunWuDianForExp()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -191,14 +167,13 @@ namespace XiuZhen.Tests.Client
                 client.Run("click GongFaUI/ButtonReturn");
                 client.Run("click PracticeUI/ButtonLianDan");
                 Assert.Contains("LianDanUI/InputField [input] 30", client.Host.Screen());
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
         [Fact]
         public void J18_ActivatingATitleChangesTheExpBuff()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -218,14 +193,13 @@ namespace XiuZhen.Tests.Client
                 Assert.Contains(" 激活 ", Texts(rows.GetChild(0), TitleRow));
                 Assert.Contains(" 已激活 ", Texts(rows.GetChild(1), TitleRow));
                 Assert.StartsWith("<color=#66FF66>60%</color>", client.Text("ChengHaoUI/PanelOptions/PanelBuffer/TextBuffer"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
         [Fact]
         public void J19_APoJieZheFightIsReplayedAndCountsTowardsTheDailyLimit()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.EditPlayer(p => p["ChengHao"]["AttackPoJieZhe"] = 4);
@@ -258,7 +232,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click " + Row + "ButtonActive");
                 client.WaitForPopup("挑战次数已经用完，请明日再试");
                 Assert.Equal(1, client.Count(RequestType.AttackPoJieZhe));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 

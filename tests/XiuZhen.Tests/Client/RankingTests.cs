@@ -11,7 +11,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J32_TheInnerWorldRankingListsTheWorldsOfATab()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.EditPlayer(p => p["UniverseName"] = "青云");
@@ -36,14 +35,13 @@ namespace XiuZhen.Tests.Client
                 client.Push(new UniverseRankingResponseModel());
                 Assert.Equal("未加入任何内世界", client.Text("UniverseRankingUI/TextRanking"));
                 Assert.False(client.Shows(row));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
         [Fact]
         public void J33_ThePlayerRankingShowsTitlesLunHuiLevelAndRace()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -63,7 +61,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("<color=#00CCFF>太初界破界者</color>\n青云子", client.Text(Row + "TextName"));
                 Assert.Equal("<color=#CC66FF>一世轮回</color>\n<color=#CC66FF>五十层</color>·<color=#66FF66>3000</color>", client.Text(Row + "TextLevel"));
                 Assert.Equal("<color=#66FF66>人族·族长</color>\n1234年", client.Text(Row + "TextAge"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -77,7 +75,6 @@ namespace XiuZhen.Tests.Client
         [InlineData("ButtonRankingChuDao", RankType.ChuDao, "1500")]
         public void J33_EachTabAsksForItsRankingAndShowsItsValue(string tab, RankType type, string value)
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.EditPlayer(p => p["JinDi"] = JObject.Parse("{'Items':[{'Id':1,'ZhongZuId':1,'ExploredLevel':3,'TiaoZhanLevel':3}]}"));
@@ -96,7 +93,7 @@ namespace XiuZhen.Tests.Client
                 client.Push(ranking);
                 Assert.Equal(value, client.Text(Row + "TextAge"));
                 Assert.Equal(type == RankType.SameArea, client.Text(Row + "TextLevel").EndsWith("3000</color>"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
     }

@@ -13,7 +13,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J5_ChangingThePasswordLogsOutAndTheNewOneLogsIn()
         {
-            using (var log = new PracticeTests.UILog())
             using (var client = OpenSettings())
             {
                 ChangePassword(client, "wrong", "secret", "secret");
@@ -30,7 +29,7 @@ namespace XiuZhen.Tests.Client
                 Assert.False(client.Shows("SettingUI"));
 
                 client.LogIn(TestClient.UserName, "secret");
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -51,7 +50,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J6_TheSecondPasswordIsSetOnce()
         {
-            using (var log = new PracticeTests.UILog())
             using (var client = OpenSettings())
             {
                 Assert.False(client.Shows(Password2 + "HideItem"));
@@ -70,14 +68,13 @@ namespace XiuZhen.Tests.Client
                 client.Run("click " + Password2 + "ButtonUpdatePassword");
                 client.WaitForPopup("无设置二级密码次数");
                 Assert.Equal(1, client.Count(RequestType.SetPassword2));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
         [Fact]
         public void J7_TheDaoHaoIsChangedWhileARenameIsLeft()
         {
-            using (var log = new PracticeTests.UILog())
             using (var client = OpenSettings())
             {
                 Assert.Equal("修改道号（1）:", client.Text("SettingUI/PanelChangeUserName/PanelUserName/TextWhite"));
@@ -101,7 +98,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click SettingUI/ButtonReturn");
                 client.Run("click PracticeUI/ButtonReturn");
                 Assert.Contains("紫霄", client.Text("MainUI/TextName"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 

@@ -7,21 +7,8 @@ using XiuZhen.Data;
 
 namespace XiuZhen.Tests.Client
 {
-    public class UniverseTests : IDisposable
+    public class UniverseTests
     {
-        private readonly TextWriter console = Console.Out;
-        private readonly StringWriter log = new StringWriter();
-
-        public UniverseTests()
-        {
-            Console.SetOut(TextWriter.Synchronized(log));
-        }
-
-        public void Dispose()
-        {
-            Console.SetOut(console);
-        }
-
         [Fact]
         public void J61_CreatingAnInnerWorld()
         {
@@ -43,7 +30,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click MainUI/ButtonNeiShiJie");
                 Assert.Equal("青云", client.Request<CommonRequestModel>(RequestType.UniverseInfo).Name);
                 Assert.Contains("青云", client.Text("UniverseUI/TextName"));
-                AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -57,7 +44,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Contains("凡人", client.Text("UniverseUI/TextJieLevel"));
                 Assert.Equal("3/28", client.Text("UniverseUI/Cultivator/TextValue"));
                 Assert.Equal("300", client.Text("UniverseUI/TextHunYuanShi"));
-                AssertWhole();
+                client.AssertWhole();
 
                 client.Run("click UniverseUI/ButtonTaXu");
                 client.Request<CommonRequestModel>(RequestType.TaSuiXuKong);
@@ -82,7 +69,7 @@ namespace XiuZhen.Tests.Client
                 client.Push(new CommonResponseModel(ResponseType.UpgradeUniverse) { Count = 10 });
                 Assert.Contains("大道圆满", client.Text("UniverseUI/TextJieLevel"));
                 client.WaitForPopup("育界成功");
-                AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -112,7 +99,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click InviteDialogUI/ButtonOK");
                 client.WaitForPopup("每100年3次传道机会");
                 Assert.Equal(1, client.Count(RequestType.InviteCrews));
-                AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -150,7 +137,7 @@ namespace XiuZhen.Tests.Client
                 client.WaitForPopup("恭喜获得界卫");
                 Assert.Equal("2 / 3", client.Text("JieWeiUI/TextJieWei"));
                 Assert.Equal(2, client.Host.Find("JieWeiUI/Viewport/Content").childCount);
-                AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -187,7 +174,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal((1, 2), (adjust.Id, adjust.Count));
                 client.Push(new CommonResponseModel(ResponseType.AdjustFaZhe) { Id = 1, Count = 2 });
                 Assert.Equal("2/3(28)", client.Text("JieFaZheUI/TextXiuZhenZhe"));
-                AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -230,7 +217,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click UniverseUI/" + button);
 
                 client.WaitForPopup(warning);
-                AssertWhole();
+                client.AssertWhole();
             }
         }
 
@@ -321,11 +308,6 @@ namespace XiuZhen.Tests.Client
             client.LogIn();
             client.Push(UniverseInfo(fields));
             client.Run("click MainUI/ButtonNeiShiJie");
-        }
-
-        private void AssertWhole()
-        {
-            Assert.DoesNotMatch(@"\.(start|update)\(\) ", log.ToString());
         }
     }
 }

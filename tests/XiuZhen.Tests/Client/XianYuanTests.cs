@@ -6,28 +6,6 @@ using XiuZhen.Data;
 
 namespace XiuZhen.Tests.Client
 {
-    /// <summary>What BaseUI logs while a test runs: the exceptions it caught in Start, Update or Destroy.</summary>
-    internal sealed class UILog : IDisposable
-    {
-        private readonly TextWriter console = Console.Out;
-        private readonly StringWriter log = new StringWriter();
-
-        public UILog()
-        {
-            Console.SetOut(log);
-        }
-
-        public void AssertWhole()
-        {
-            Assert.DoesNotMatch(@"\.(start|update|destroy)\(\) ", log.ToString());
-        }
-
-        public void Dispose()
-        {
-            Console.SetOut(console);
-        }
-    }
-
     public class XianYuanTests
     {
         private const string Row = "XianYuanUI/Viewport/Content/XianYuanItemUI/";
@@ -35,7 +13,6 @@ namespace XiuZhen.Tests.Client
         [Fact]
         public void J22_DailyXianYuanAsksTheServerUntilTheCountIsUsed()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.EditPlayer(p => p["XianYuan"]["Count"] = 4);
@@ -58,14 +35,13 @@ namespace XiuZhen.Tests.Client
                 client.Run("click XianYuanUI/ButtonXianYuan");
                 client.WaitForPopup("没有获得任何仙缘，每百年增加1次机缘");
                 Assert.Equal(1, client.Count(RequestType.GetXianYuan));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
         [Fact]
         public void J23_ExploringAFuDiRunsATaskThenFillsTheRow()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.LogIn();
@@ -92,14 +68,13 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("5/10", client.Text(Row + "TextCount"));
                 Assert.Contains("福地一·福地二", client.Text(Row + "TextBuff"));
                 Assert.Equal("5/120", client.Text("XianYuanUI/TextPlace"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
 
         [Fact]
         public void J24_SweepingAnExploredFuDiRunsATaskAndCountsTheSweeps()
         {
-            using (var log = new UILog())
             using (var client = new TestClient())
             {
                 client.EditPlayer(p => p["XianYuan"]["Items"] = new JArray(new JObject { ["Id"] = 1, ["MadeItems"] = 5 }));
@@ -125,7 +100,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("3/304", client.Text(Row + "TextSwapTime"));
                 client.Push(new CommonResponseModel(ResponseType.XianYuan) { ValueInt32 = 2970 });
                 Assert.Equal("3/301", client.Text(Row + "TextSwapTime"));
-                log.AssertWhole();
+                client.AssertWhole();
             }
         }
     }
