@@ -45,6 +45,9 @@ namespace XiuZhen.Tests
             Game.Login = false;
             Global.Player = null;
             Global.Universe = null;
+            Global.Populations = null;
+            Global.ServerDaoZhong = 0;
+            Global.DunWuDianSelected = 0;
             PlayerPrefs.DeleteAll();
             Host = new Host();
         }

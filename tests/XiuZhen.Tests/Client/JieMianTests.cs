@@ -8,13 +8,6 @@ namespace XiuZhen.Tests.Client
 {
     public class JieMianTests
     {
-        public JieMianTests()
-        {
-            // what the server last told the program before, as a new start has none
-            Global.ServerDaoZhong = 0;
-            Global.Populations = null;
-        }
-
         [Fact]
         public void J29_TheRealmShowsItsPopulationsAndGanWuDaoZhongAsksForTheServersCount()
         {
