@@ -100,6 +100,26 @@ namespace XiuZhen.Tests
             return Host.Find(path).GetComponent<Text>().text;
         }
 
+        /// <summary>The i-th row of a list: rows of one kind share a name, and a path reaches only the first.</summary>
+        public Transform Row(string list, int index)
+        {
+            return Host.Find(list).GetChild(index);
+        }
+
+        public string Text(Transform row, string path)
+        {
+            return row.Find(path).GetComponent<Text>().text;
+        }
+
+        /// <summary>Clicks a shown button of a row (the row itself when the path is null).</summary>
+        public void Click(Transform row, string button)
+        {
+            var target = button == null ? row : row.Find(button);
+            Assert.True(target.gameObject.activeInHierarchy, button + " is not shown");
+            target.GetComponent<Button>().onClick.Invoke();
+            Frames();
+        }
+
         /// <summary>Waits for a popup message (PopupMessageUI) holding the text.</summary>
         public void WaitForPopup(string text)
         {

@@ -73,16 +73,16 @@ namespace XiuZhen.Tests.Client
                 client.Run("click MainUI/ButtonAd");
                 client.WaitFor(() => client.Count(RequestType.WuDaoStatus) == 2);
                 var row = client.Host.Find("DaoXinUI/Viewport/Content").GetChild(8);
-                Assert.Equal("<color=#FFD400>鸿蒙界大道</color>", Text(row, "TextName"));
-                Assert.Equal("<color=#FFD400>金之道·木之道·水之道</color>", Text(row, "TextBuff"));
+                Assert.Equal("<color=#FFD400>鸿蒙界大道</color>", client.Text(row, "TextName"));
+                Assert.Equal("<color=#FFD400>金之道·木之道·水之道</color>", client.Text(row, "TextBuff"));
                 Assert.Equal("75/108", client.Text("DaoXinUI/TextTianDao"));
 
-                Click(client, row);
+                client.Click(row, "PanelTwoTextAndButton/ButtonAction");
                 Assert.Equal(9, client.Request<CommonRequestModel>(RequestType.WuDao).Id);
                 var hour = BuffHelper.GetTimeBuff(client.Player, null, 3600 * 1000);
                 client.Push(new CommonResponseModel(ResponseType.WuDaoStatus) { Id = 9, ValueInt64 = Helper.GetTimestamp() - hour + 1000 });
                 Assert.True(client.Shows("DaoXinUI/ProgressBar/ImageBg"));
-                Click(client, row);
+                client.Click(row, "PanelTwoTextAndButton/ButtonAction");
                 client.WaitForPopup("正在感悟");
                 Assert.Equal(1, client.Count(RequestType.WuDao));
                 client.WaitFor(() => client.Count(RequestType.WuDaoStatus) == 3);
@@ -90,7 +90,7 @@ namespace XiuZhen.Tests.Client
                 client.Push(new CommonResponseModel(ResponseType.WuDaoUpdate) { Id = 9, ValueInt32 = 4 });
                 client.Push(new CommonResponseModel(ResponseType.WuDaoStatus));
                 Assert.Null(client.Player.DaoXin.LearningTask);
-                Assert.Equal("<color=#FFD400>金之道·木之道·水之道" + Helper.NewLine + "火之道</color>", Text(row, "TextBuff"));
+                Assert.Equal("<color=#FFD400>金之道·木之道·水之道" + Helper.NewLine + "火之道</color>", client.Text(row, "TextBuff"));
                 Assert.Equal("76/108", client.Text("DaoXinUI/TextTianDao"));
                 client.AssertWhole();
             }
@@ -144,17 +144,6 @@ namespace XiuZhen.Tests.Client
                     Assert.Equal(zhongZu, client.Shows("ShopUI/PanelChangeZhongZu"));
                 }
             }
-        }
-
-        private static string Text(Transform row, string path)
-        {
-            return row.Find(path).GetComponent<Text>().text;
-        }
-
-        private static void Click(TestClient client, Transform row)
-        {
-            row.Find("PanelTwoTextAndButton/ButtonAction").GetComponent<Button>().onClick.Invoke();
-            client.Frames();
         }
     }
 }

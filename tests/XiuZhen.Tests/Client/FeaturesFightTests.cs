@@ -20,26 +20,26 @@ namespace XiuZhen.Tests.Client
                 client.Request<CommonRequestModel>(RequestType.SweepYaoYuStatus);
                 const string rows = "YaoYuUI/Viewport/Content";
                 Assert.Equal(9, client.Host.Find(rows).childCount);
-                Assert.Contains("凡人界-妖域", Text(client, rows, 0, "TextName"));
+                Assert.Contains("凡人界-妖域", client.Text(client.Row(rows, 0), "TextName"));
                 Assert.Equal("0/36", client.Text("YaoYuUI/PanelChongWu/TextYaoHun"));
 
-                Click(client, rows, 0, "ButtonSaoDang");
+                client.Click(client.Row(rows, 0), "ButtonSaoDang");
                 client.WaitForPopup("请先挑战守卫");
-                Click(client, rows, 0, "ButtonTiaoZhan");
+                client.Click(client.Row(rows, 0), "ButtonTiaoZhan");
                 Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.TiaoZhanYaoYu).Id);
 
                 client.Push(new CommonResponseModel(ResponseType.TiaoZhanYaoYu) { Id = 1, ValueInt32 = 1 });
                 client.Push(Battle(BattleResultType.TiaoZhanYaoYu, "1:护卫:500:0:0:-1:10"));
                 Assert.Contains("凡人阶护卫", client.Text("BattleRecordUI/ScrollViewDefender/Viewport/Content/BattleUnitRight/TextName"));
                 EndBattle(client);
-                Assert.Equal("1/10", Text(client, rows, 0, "TextCount"));
-                Assert.StartsWith("2分钟可以获得2妖魂，3内丹", Text(client, rows, 0, "TextCost"));
+                Assert.Equal("1/10", client.Text(client.Row(rows, 0), "TextCount"));
+                Assert.StartsWith("2分钟可以获得2妖魂，3内丹", client.Text(client.Row(rows, 0), "TextCost"));
 
-                Click(client, rows, 0, "ButtonSaoDang");
+                client.Click(client.Row(rows, 0), "ButtonSaoDang");
                 Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.SweepYaoYu).Id);
                 client.Push(new CommonResponseModel(ResponseType.SweepYaoYuStatus) { Id = 1, ValueInt32 = 2, ValueInt64 = Helper.GetTimestamp() });
                 client.Frames(2);
-                Assert.Matches(@"^00:0\d:\d\d$", Text(client, rows, 0, "ButtonSaoDang/Text"));
+                Assert.Matches(@"^00:0\d:\d\d$", client.Text(client.Row(rows, 0), "ButtonSaoDang/Text"));
 
                 var pet = "{'Id':1,'LocationId':2,'Type':1,'Jie':1,'Level':1,'XiangXingId':1}";
                 client.Push(new ChongWuResponseModel { ChongWuItemJson = pet, YaoHun = 2, NeiDan = 3 });
@@ -60,15 +60,15 @@ namespace XiuZhen.Tests.Client
                 const string rows = "XiangXingUI/Viewport/Content";
                 Assert.Equal(5, client.Host.Find(rows).childCount);
                 Assert.Contains("金", client.Text("XiangXingUI/TextXiangXin"));
-                Assert.Equal("140/140", Text(client, rows, 0, "TextCount"));
+                Assert.Equal("140/140", client.Text(client.Row(rows, 0), "TextCount"));
 
-                Click(client, rows, 0, "ButtonAction");
+                client.Click(client.Row(rows, 0), "ButtonAction");
                 client.WaitForPopup("此相性在当前位面已满级");
-                Click(client, rows, 1, "ButtonAction");
+                client.Click(client.Row(rows, 1), "ButtonAction");
                 Assert.Equal(2, client.Request<CommonRequestModel>(RequestType.UpgradeXiangXing).Id);
                 client.Push(new CommonResponseModel(ResponseType.UpgradeXiangXing) { Id = 2, ValueInt32 = 1 });
                 client.WaitForPopup("消耗1相性点");
-                Assert.Equal("1/140", Text(client, rows, 1, "TextCount"));
+                Assert.Equal("1/140", client.Text(client.Row(rows, 1), "TextCount"));
 
                 client.Run("click XiangXingUI/ButtonChongZhi");
                 client.Run("click NormalDialogUI/ButtonOK");
@@ -77,7 +77,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Contains("仙缘500", client.Text("RewardsDialogUI/ShiDaoRewards"));
                 client.Run("click RewardsDialogUI/ButtonYes");
                 Assert.Equal(3500, client.Player.XianYuan.TotalCount);
-                Assert.Equal("0/140", Text(client, rows, 0, "TextCount"));
+                Assert.Equal("0/140", client.Text(client.Row(rows, 0), "TextCount"));
                 Assert.Equal("尚未激活相性", client.Text("XiangXingUI/TextXiangXin"));
                 Assert.False(client.Shows("XiangXingUI/ButtonChongZhi"));
                 client.AssertWhole();
@@ -94,22 +94,22 @@ namespace XiuZhen.Tests.Client
                 const string rows = "TianFuUI/Viewport/Content";
                 Assert.Equal(2, client.Host.Find(rows).childCount);
                 Assert.Equal("44", client.Text("TianFuUI/TextBenYuan"));
-                Assert.Contains("人族天赋一【五阶】", Text(client, rows, 0, "TextName"));
-                Assert.Equal("8/8", Text(client, rows, 0, "TextCount"));
+                Assert.Contains("人族天赋一【五阶】", client.Text(client.Row(rows, 0), "TextName"));
+                Assert.Equal("8/8", client.Text(client.Row(rows, 0), "TextCount"));
 
-                Click(client, rows, 0, "ButtonAction");
+                client.Click(client.Row(rows, 0), "ButtonAction");
                 client.WaitForPopup("此天赋在当前位面已满级");
-                Click(client, rows, 0, "ButtonUse");
+                client.Click(client.Row(rows, 0), "ButtonUse");
                 Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.ActiveTianFu).Id);
                 client.Push(new CommonResponseModel(ResponseType.ActiveTianFu) { Id = 1 });
                 client.WaitForPopup("恭喜道友成功激活【人族天赋一】天赋");
-                Assert.False(Row(client, rows, 0).Find("ButtonUse").gameObject.activeSelf);
+                Assert.False(client.Row(rows, 0).Find("ButtonUse").gameObject.activeSelf);
 
-                Click(client, rows, 1, "ButtonAction");
+                client.Click(client.Row(rows, 1), "ButtonAction");
                 Assert.Equal(2, client.Request<CommonRequestModel>(RequestType.UpgradeTianFu).Id);
                 client.Push(new CommonResponseModel(ResponseType.UpgradeTianFu) { Id = 2, ValueInt32 = 1 });
                 client.Push(new CommonResponseModel(ResponseType.TianFuDianChanged) { ValueInt32 = 1 });
-                Assert.Equal("1/8", Text(client, rows, 1, "TextCount"));
+                Assert.Equal("1/8", client.Text(client.Row(rows, 1), "TextCount"));
                 Assert.Equal("43", client.Text("TianFuUI/TextBenYuan"));
 
                 client.Run("click TianFuUI/ButtonChongZhi");
@@ -119,7 +119,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("洗髓成功", client.Text("RewardsDialogUI/Header/TextName"));
                 client.Run("click RewardsDialogUI/ButtonYes");
                 Assert.Equal(2100, client.Player.DaoXin.TotalRequestedCount);
-                Assert.Equal("0/8", Text(client, rows, 0, "TextCount"));
+                Assert.Equal("0/8", client.Text(client.Row(rows, 0), "TextCount"));
                 Assert.Equal("44", client.Text("TianFuUI/TextBenYuan"));
                 client.AssertWhole();
             }
@@ -140,8 +140,8 @@ namespace XiuZhen.Tests.Client
                 client.Push(status);
                 const string rows = "ZhongZuUI/PanelContent/ScrollViewVertical/Viewport/Content";
                 Assert.Equal(8, client.Host.Find(rows).childCount);
-                Assert.Equal("妖族", Text(client, rows, 1, "PanelTwoTextAndButton/TextName"));
-                Assert.Equal("20", Text(client, rows, 1, "PanelTwoTextAndButton/TextCount"));
+                Assert.Equal("妖族", client.Text(client.Row(rows, 1), "PanelTwoTextAndButton/TextName"));
+                Assert.Equal("20", client.Text(client.Row(rows, 1), "PanelTwoTextAndButton/TextCount"));
                 Assert.Equal("玄冥子", client.Text("ZhongZuUI/PanelOptions/PanelZuZhang/TextZuZhang"));
 
                 client.Run("click ZhongZuUI/PanelOptions/PanelZuZhang/ButtonTiaoZhan");
@@ -157,8 +157,8 @@ namespace XiuZhen.Tests.Client
                 Assert.False(client.Shows("ZhongZuUI/PanelOptions/PanelZuZhang/ButtonTiaoZhan"));
                 Assert.Equal(1, client.Player.ZhongZu.TiaoZhanCount);
 
-                Assert.False(Row(client, rows, 0).Find("PanelTwoTextAndButton/ButtonAction").gameObject.activeSelf);
-                Click(client, rows, 1, "PanelTwoTextAndButton/ButtonAction");
+                Assert.False(client.Row(rows, 0).Find("PanelTwoTextAndButton/ButtonAction").gameObject.activeSelf);
+                client.Click(client.Row(rows, 1), "PanelTwoTextAndButton/ButtonAction");
                 Assert.StartsWith("是否选择成为", client.Text("NormalDialogUI/TextMessage"));
                 client.Run("click NormalDialogUI/ButtonOK");
                 Assert.Equal(2, client.Request<CommonRequestModel>(RequestType.ChangeZhongZu).Id);
@@ -184,19 +184,19 @@ namespace XiuZhen.Tests.Client
                 client.Request<CommonRequestModel>(RequestType.ZhuZaoMingGeStatus);
                 const string rows = "MingGeUI/ScrollViewVertical/Viewport/Content";
                 Assert.Equal(3, client.Host.Find(rows).childCount);
-                Assert.Equal("混元界", Text(client, rows, 0, "TextName"));
-                Assert.Equal("0/204", Text(client, rows, 0, "TextCount"));
-                Assert.Contains("福地未探索完成", Text(client, rows, 1, "TextBuff"));
+                Assert.Equal("混元界", client.Text(client.Row(rows, 0), "TextName"));
+                Assert.Equal("0/204", client.Text(client.Row(rows, 0), "TextCount"));
+                Assert.Contains("福地未探索完成", client.Text(client.Row(rows, 1), "TextBuff"));
 
-                Click(client, rows, 1, "ButtonAction");
+                client.Click(client.Row(rows, 1), "ButtonAction");
                 client.WaitForPopup("福地未探索完成");
-                Click(client, rows, 0, "ButtonAction");
+                client.Click(client.Row(rows, 0), "ButtonAction");
                 Assert.Equal(7, client.Request<CommonRequestModel>(RequestType.ZhuZaoMingGe).Id);
                 client.Push(new CommonResponseModel(ResponseType.ZhuZaoMingGeStatus) { Id = 7, ValueInt32 = 1, ValueInt64 = Helper.GetTimestamp() });
                 client.Push(new CommonResponseModel(ResponseType.ZhuZaoMingGeUpdate) { Id = 7, ValueInt32 = 1 });
                 client.Frames(2);
-                Assert.Matches(@"^00:0\d:\d\d$", Text(client, rows, 0, "ButtonAction/Text"));
-                Assert.Equal("1/204", Text(client, rows, 0, "TextCount"));
+                Assert.Matches(@"^00:0\d:\d\d$", client.Text(client.Row(rows, 0), "ButtonAction/Text"));
+                Assert.Equal("1/204", client.Text(client.Row(rows, 0), "TextCount"));
                 client.Run("click MingGeUI/ButtonAuto");
                 client.WaitForPopup("正在铸造命格！请稍后尝试");
 
@@ -206,7 +206,7 @@ namespace XiuZhen.Tests.Client
                 client.Request<CommonRequestModel>(RequestType.AutoZhuZaoMingGeStatus);
                 client.Push(new CommonResponseModel(ResponseType.AutoZhuZaoStatus) { Id = 1 });
                 Assert.Equal("关闭自动", client.Text("MingGeUI/ButtonAuto/Text"));
-                Click(client, rows, 0, "ButtonAction");
+                client.Click(client.Row(rows, 0), "ButtonAction");
                 Assert.Contains("自动铸造命格", client.Text("NormalDialogUI/TextMessage"));
                 client.Run("click NormalDialogUI/ButtonOK");
                 Assert.Equal(7, client.Request<CommonRequestModel>(RequestType.AutoZhuZaoMingGe).Id);
@@ -225,37 +225,37 @@ namespace XiuZhen.Tests.Client
                 Open(client, "FeaturesUI/ButtonMingGe", "MingGeUI/ButtonMingGe");
                 const string rows = "MingGeContainerUI/Viewport/Content";
                 Assert.Equal(2, client.Host.Find(rows).childCount);
-                Assert.Contains("金之命格·二阶", Text(client, rows, 0, "ContentItem/PanelTwoText/TextName"));
-                Assert.EndsWith("72</color>顿悟点", Text(client, rows, 0, "TextCost"));
-                Assert.Equal("修为速度+2.6%", Text(client, rows, 0, "Viewport/Content/MingGeBuffItemUI/TextName"));
+                Assert.Contains("金之命格·二阶", client.Text(client.Row(rows, 0), "ContentItem/PanelTwoText/TextName"));
+                Assert.EndsWith("72</color>顿悟点", client.Text(client.Row(rows, 0), "TextCost"));
+                Assert.Equal("修为速度+2.6%", client.Text(client.Row(rows, 0), "Viewport/Content/MingGeBuffItemUI/TextName"));
 
-                Click(client, rows, 1, "ButtonUse");
+                client.Click(client.Row(rows, 1), "ButtonUse");
                 client.WaitForPopup("冷却中");
-                Click(client, rows, 0, "ButtonUse");
+                client.Click(client.Row(rows, 0), "ButtonUse");
                 var active = client.Request<CommonRequestModel>(RequestType.ActiveMingGe);
                 Assert.Equal(new int?[] { 1, 7 }, new[] { active.Id, active.Count });
                 client.Push(new CommonResponseModel(ResponseType.ActiveMingGe) { Id = 1, Count = 7 });
-                Assert.True(Row(client, rows, 0).Find("TextStatus").gameObject.activeSelf);
-                Assert.False(Row(client, rows, 0).Find("ButtonUse").gameObject.activeSelf);
+                Assert.True(client.Row(rows, 0).Find("TextStatus").gameObject.activeSelf);
+                Assert.False(client.Row(rows, 0).Find("ButtonUse").gameObject.activeSelf);
 
-                Click(client, rows, 0, "Viewport/Content/MingGeBuffItemUI/ButtonCuiLian");
+                client.Click(client.Row(rows, 0), "Viewport/Content/MingGeBuffItemUI/ButtonCuiLian");
                 var cuiLian = client.Request<CommonRequestModel>(RequestType.CuiLianMingGeBuffItem);
                 Assert.Equal(new int?[] { 7, 1, 1 }, new[] { cuiLian.Id, cuiLian.Count, cuiLian.Quality });
                 client.Push(new CommonResponseModel(ResponseType.CuiLianMingGeBuffItem) { Id = 7, Count = 1, ValueInt32 = 1, ValueInt64 = 80, Message = "2" });
                 client.WaitForPopup("淬炼2倍暴击！");
-                Assert.Equal("进度80/100", Text(client, rows, 0, "Viewport/Content/MingGeBuffItemUI/TextCount"));
+                Assert.Equal("进度80/100", client.Text(client.Row(rows, 0), "Viewport/Content/MingGeBuffItemUI/TextCount"));
 
-                Click(client, rows, 0, "ButtonChongZhu");
+                client.Click(client.Row(rows, 0), "ButtonChongZhu");
                 Assert.Contains("4</color>功德重铸", client.Text("NormalDialogUI/TextMessage"));
                 client.Run("click NormalDialogUI/ButtonOK");
                 Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.ChongZhuMingGe).Id);
                 client.Push(new MingGeItemChongZhuResponse { MingGeItemJson = "{'Id':1,'LocationId':7,'Quality':2,'ChongZhuTimes':3,'BuffItems':[{'Id':1,'BuffType':2}]}" });
-                Assert.StartsWith("道心+", Text(client, rows, 0, "Viewport/Content/MingGeBuffItemUI/TextName"));
+                Assert.StartsWith("道心+", client.Text(client.Row(rows, 0), "Viewport/Content/MingGeBuffItemUI/TextName"));
 
-                Click(client, rows, 0, "ButtonShengJie");
+                client.Click(client.Row(rows, 0), "ButtonShengJie");
                 client.Run("click NormalDialogUI/ButtonOK");
                 Assert.Equal(7, client.Request<CommonRequestModel>(RequestType.ShengJieMingGe).Count);
-                Click(client, rows, 0, "ButtonRongLian");
+                client.Click(client.Row(rows, 0), "ButtonRongLian");
                 client.Run("click NormalDialogUI/ButtonOK");
                 Assert.Equal(1, client.Request<CommonRequestModel>(RequestType.RongLianMingGe).Id);
                 client.Push(new CommonResponseModel(ResponseType.RongLianMingGe) { Id = 1, Count = 7 });
@@ -278,10 +278,10 @@ namespace XiuZhen.Tests.Client
                 const string items = "MingHunUI/Viewport/Content/MingHunGroupUI/Viewport/Content";
                 Assert.Equal("【命魂】空间【7/9】", client.Text("MingHunUI/TextName"));
                 Assert.Contains("混元界", client.Text("MingHunUI/Viewport/Content/MingHunGroupUI/TextName"));
-                Assert.Contains("一阶命魂", Text(client, items, 0, "TextName"));
-                Assert.Equal("(7)", Text(client, items, 0, "TextCount"));
+                Assert.Contains("一阶命魂", client.Text(client.Row(items, 0), "TextName"));
+                Assert.Equal("(7)", client.Text(client.Row(items, 0), "TextCount"));
 
-                Click(client, items, 0, null);
+                client.Click(client.Row(items, 0), null);
                 client.Run("type MingHunItemDialogUI/InputField 0");
                 client.Run("click MingHunItemDialogUI/ButtonRongLian");
                 client.WaitForPopup("熔炼失败，合成数量错误");
@@ -292,8 +292,8 @@ namespace XiuZhen.Tests.Client
                 Assert.False(client.Shows("MingHunItemDialogUI"));
                 client.Push(MingHun(ResponseType.RongLianMingHun, 2, 1));
                 client.WaitForPopup("恭喜2个");
-                Assert.Equal("(3)", Text(client, items, 0, "TextCount"));
-                Assert.Equal("(2)", Text(client, items, 1, "TextCount"));
+                Assert.Equal("(3)", client.Text(client.Row(items, 0), "TextCount"));
+                Assert.Equal("(2)", client.Text(client.Row(items, 1), "TextCount"));
 
                 client.Run("click MingHunUI/Viewport/Content/MingHunGroupUI/ButtonAction");
                 client.Run("click NormalDialogUI/ButtonOK");
@@ -304,9 +304,9 @@ namespace XiuZhen.Tests.Client
                 client.Push(MingHun(ResponseType.RongLianMingHun, 1, 2));
                 client.Frames(5);
                 Assert.Equal(3, client.Count(RequestType.RongLianMingHun));
-                Assert.Contains("三阶命魂", Text(client, items, 1, "TextName"));
+                Assert.Contains("三阶命魂", client.Text(client.Row(items, 1), "TextName"));
 
-                Click(client, items, 1, null);
+                client.Click(client.Row(items, 1), null);
                 client.Run("type MingHunItemDialogUI/InputField 1");
                 client.Run("click MingHunItemDialogUI/ButtonRongZhu");
                 client.Run("click NormalDialogUI/ButtonOK");
@@ -327,13 +327,13 @@ namespace XiuZhen.Tests.Client
                 const string rows = "LunHuiUI/Viewport/Content";
                 Assert.Equal("1/5", client.Text("LunHuiUI/PanelLunHui/TextCount"));
                 Assert.Equal(2, client.Host.Find(rows).childCount);
-                Assert.Contains("四世轮回", Text(client, rows, 0, "TextName"));
-                Assert.Equal("0/1", Text(client, rows, 0, "TextCount"));
-                Assert.Contains("开启", Text(client, rows, 1, "HideItem/TextNotice"));
+                Assert.Contains("四世轮回", client.Text(client.Row(rows, 0), "TextName"));
+                Assert.Equal("0/1", client.Text(client.Row(rows, 0), "TextCount"));
+                Assert.Contains("开启", client.Text(client.Row(rows, 1), "HideItem/TextNotice"));
 
-                Click(client, rows, 1, "ButtonAction");
+                client.Click(client.Row(rows, 1), "ButtonAction");
                 client.WaitForPopup("当前境界不足，需");
-                Click(client, rows, 0, "ButtonAction");
+                client.Click(client.Row(rows, 0), "ButtonAction");
                 Assert.StartsWith("渡过轮回劫", client.Text("NormalDialogUI/TextMessage"));
                 client.Run("click NormalDialogUI/ButtonOK");
                 Assert.Equal(4, client.Request<CommonRequestModel>(RequestType.LunHui).Id);
@@ -612,8 +612,8 @@ namespace XiuZhen.Tests.Client
                 client.Push(answer);
                 const string rows = "ZhongZuUI/PanelContent/ScrollViewVertical/Viewport/Content";
                 Assert.Equal(8, client.Host.Find(rows).childCount);
-                Assert.Equal("0", Text(client, rows, 1, "PanelTwoTextAndButton/TextCount"));
-                Click(client, rows, to - 1, "PanelTwoTextAndButton/ButtonAction");
+                Assert.Equal("0", client.Text(client.Row(rows, 1), "PanelTwoTextAndButton/TextCount"));
+                client.Click(client.Row(rows, to - 1), "PanelTwoTextAndButton/ButtonAction");
                 client.Run("click NormalDialogUI/ButtonOK");
                 Assert.Equal(to, client.Request<CommonRequestModel>(RequestType.ChangeZhongZu).Id);
                 client.Push(new CommonResponseModel(ResponseType.ChangeZhongZu) { Id = to, ValueInt32 = from });
@@ -621,7 +621,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click NormalDialogUI/ButtonOK");
                 client.Run("click ZhongZuUI/ButtonReturn");
                 client.Run("click FeaturesUI/ButtonTianFu");
-                Assert.Contains(talent, Text(client, "TianFuUI/Viewport/Content", 0, "TextName"));
+                Assert.Contains(talent, client.Text(client.Row("TianFuUI/Viewport/Content", 0), "TextName"));
                 client.AssertWhole();
             }
         }
@@ -660,23 +660,6 @@ namespace XiuZhen.Tests.Client
             }
             client.Frames(2);
             client.AssertWhole();
-        }
-
-        private static Transform Row(TestClient client, string rows, int i)
-        {
-            return client.Host.Find(rows).GetChild(i);
-        }
-
-        private static string Text(TestClient client, string rows, int i, string path)
-        {
-            return Row(client, rows, i).Find(path).GetComponent<Text>().text;
-        }
-
-        private static void Click(TestClient client, string rows, int i, string button)
-        {
-            var row = Row(client, rows, i);
-            (button == null ? row : row.Find(button)).GetComponent<Button>().onClick.Invoke();
-            client.Frames();
         }
 
         private static void EndBattle(TestClient client, string button = "ButtonClose")

@@ -48,13 +48,13 @@ namespace XiuZhen.Tests.Client
                 client.Request<CommonRequestModel>(RequestType.RetreiveMessageGifts);
                 var content = client.Host.Find("MessageUI/Viewport/Content");
                 Assert.Equal(4, content.childCount);
-                Assert.Equal("UniverseInviteMessage", Text(content.GetChild(0), "TextName"));
-                Assert.Equal("详情", Text(content.GetChild(0), "TextReward"));
-                Assert.Equal("获得机缘 <color=#66FF66>仙缘*100</color>", Text(content.GetChild(2), "TextReward"));
+                Assert.Equal("UniverseInviteMessage", client.Text(content.GetChild(0), "TextName"));
+                Assert.Equal("详情", client.Text(content.GetChild(0), "TextReward"));
+                Assert.Equal("获得机缘 <color=#66FF66>仙缘*100</color>", client.Text(content.GetChild(2), "TextReward"));
 
-                Click(client, content.GetChild(0), "ButtonYes");
+                client.Click(content.GetChild(0), "ButtonYes");
                 Assert.Equal(gifts[0].Ident, client.Request<CommonRequestModel>(RequestType.AcceptUniverseInvite).Name);
-                Click(client, content.GetChild(1), "ButtonYes");
+                client.Click(content.GetChild(1), "ButtonYes");
                 Assert.Equal(gifts[1].Ident, client.Request<CommonRequestModel>(RequestType.AcceptUniverseRequest).Name);
                 client.Push(new CommonResponseModel(ResponseType.AcceptUniverseInvite) { Name = "青云" });
                 Assert.Equal("青云", client.Player.UniverseName);
@@ -64,27 +64,15 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal(4, Global.Universe.TotalCultivator);
                 client.WaitForPopup("道友已经接受邀请，成为<color=#66FF66>青云</color>修真者，当前共4修真者");
 
-                Click(client, content.GetChild(2), "ButtonAction");
+                client.Click(content.GetChild(2), "ButtonAction");
                 Assert.Equal(gifts[2].Ident, client.Request<CommonRequestModel>(RequestType.ConsumMessageGift).Name);
                 client.Push(new CommonResponseModel(ResponseType.ConsumMessageGift) { Name = gifts[2].Ident });
                 Assert.Equal(3, content.childCount);
-                Click(client, content.GetChild(2), "ButtonConfirm");
+                client.Click(content.GetChild(2), "ButtonConfirm");
                 client.WaitFor(() => client.Count(RequestType.ConsumMessageGift) == 2);
                 Assert.Equal(gifts[3].Ident, client.Request<CommonRequestModel>(RequestType.ConsumMessageGift).Name);
                 client.AssertWhole();
             }
-        }
-
-        private static string Text(Transform row, string path)
-        {
-            return row.Find(path).GetComponent<Text>().text;
-        }
-
-        private static void Click(TestClient client, Transform row, string button)
-        {
-            Assert.True(row.Find(button).gameObject.activeSelf, button);
-            row.Find(button).GetComponent<Button>().onClick.Invoke();
-            client.Frames();
         }
 
         // every gift carries four of its five texts: MessageGiftRecord reads nine fields
