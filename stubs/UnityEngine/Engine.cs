@@ -68,8 +68,6 @@ namespace UnityEngine
     /// <summary>Not the editor. Quit raises isQuitting, on which the host's loop stops.</summary>
     public static class Application
     {
-        public static event Action quitting;
-
         public static bool isEditor
         {
             get { return false; }
@@ -79,13 +77,7 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            if (isQuitting)
-            {
-                return;
-            }
-
             isQuitting = true;
-            quitting?.Invoke();
         }
     }
 
@@ -147,18 +139,13 @@ namespace UnityEngine
     /// <summary>Kept in memory for the life of the process.</summary>
     public static class PlayerPrefs
     {
-        private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
+        private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
 
         public static string GetString(string key, string defaultValue)
         {
             lock (values)
             {
-                return values.TryGetValue(key, out object value) && value is string s ? s : defaultValue;
+                return values.TryGetValue(key, out string value) ? value : defaultValue;
             }
         }
 
@@ -167,38 +154,6 @@ namespace UnityEngine
             lock (values)
             {
                 values[key] = value;
-            }
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            lock (values)
-            {
-                return values.TryGetValue(key, out object value) && value is int i ? i : defaultValue;
-            }
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            lock (values)
-            {
-                values[key] = value;
-            }
-        }
-
-        public static bool HasKey(string key)
-        {
-            lock (values)
-            {
-                return values.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (values)
-            {
-                values.Remove(key);
             }
         }
 
@@ -220,11 +175,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Console.WriteLine(message);
-        }
-
-        public static void LogError(object message)
-        {
-            Console.Error.WriteLine(message);
         }
     }
 }

@@ -17,16 +17,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToArray())
@@ -44,16 +34,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
         }
 
         public void Invoke(T0 arg0)

@@ -21,11 +21,6 @@ namespace UnityEngine
         /// <summary>The text a Text or InputField added to this prefab object starts with.</summary>
         internal string prefabText;
 
-        public GameObject()
-            : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
             : this(name, new Transform(), false)
         {
@@ -200,21 +195,6 @@ namespace UnityEngine
             }
             components.Add(component);
             return component;
-        }
-
-        internal void RemoveComponent(Component component)
-        {
-            components.Remove(component);
-        }
-
-        internal int IndexOfComponent(Component component)
-        {
-            return components.IndexOf(component);
-        }
-
-        internal Component ComponentAt(int index)
-        {
-            return index >= 0 && index < components.Count ? components[index] : null;
         }
 
         internal void MarkDestroyed()

@@ -14,11 +14,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x + b.x, a.y + b.y);
-        }
-
         public static Vector2 operator -(Vector2 a, Vector2 b)
         {
             return new Vector2(a.x - b.x, a.y - b.y);
@@ -27,16 +22,6 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v)
         {
             return new Vector2(v.x, v.y);
-        }
-
-        public static implicit operator Vector3(Vector2 v)
-        {
-            return new Vector3(v.x, v.y, 0);
-        }
-
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ")";
         }
     }
 
@@ -56,16 +41,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        }
-
-        public static Vector3 operator -(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        }
-
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ", " + z + ")";
         }
     }
 

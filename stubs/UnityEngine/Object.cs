@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): only the members the XiuZhen scripts call.
-using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -20,70 +18,23 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        /// <summary>Destroys at once: a GameObject leaves its parent and the scene roots, and it,
+        /// <summary>Destroys a GameObject at once: it leaves its parent and the scene roots, and it,
         /// its descendants and all their components count as null from then on.</summary>
         public static void Destroy(Object obj)
         {
-            if (obj is null || obj.isDestroyed)
-            {
-                return;
-            }
-
-            if (obj is GameObject gameObject)
+            if (obj is GameObject gameObject && !gameObject.isDestroyed)
             {
                 gameObject.transform.Detach();
                 gameObject.MarkDestroyed();
             }
-            else if (obj is Transform)
-            {
-                Console.Error.WriteLine("Destroying the transform component is not allowed.");
-            }
-            else if (obj is Component component)
-            {
-                if (!(component.gameObject is null))
-                {
-                    component.gameObject.RemoveComponent(component);
-                }
-
-                component.isDestroyed = true;
-            }
-            else
-            {
-                obj.isDestroyed = true;
-            }
         }
 
-        /// <summary>A GameObject is copied with its whole hierarchy (a new scene root); a component
-        /// is copied with its GameObject and the copy's matching component is returned.</summary>
+        /// <summary>A GameObject is copied with its whole hierarchy, as a new scene root.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            if (original is null)
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-
-            if (original is GameObject gameObject)
-            {
-                GameObject copy = gameObject.CopyHierarchy(null);
-                GameObject.AddRoot(copy);
-                return copy as T;
-            }
-
-            if (original is Component component)
-            {
-                GameObject copy = Instantiate(component.gameObject);
-                if (component is Transform)
-                {
-                    return copy.transform as T;
-                }
-
-                int index = component.gameObject.IndexOfComponent(component);
-                return copy.ComponentAt(index) as T;
-            }
-
-            Object clone = (Object)original.MemberwiseClone();
-            clone.isDestroyed = false;
-            return (T)clone;
+            GameObject copy = (original as GameObject).CopyHierarchy(null);
+            GameObject.AddRoot(copy);
+            return copy as T;
         }
 
         public static bool operator ==(Object a, Object b)

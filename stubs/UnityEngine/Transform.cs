@@ -34,11 +34,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
-        }
-
         /// <summary>Moves this object under parent; with a null parent it becomes a scene root.</summary>
         public void SetParent(Transform parent, bool worldPositionStays)
         {
