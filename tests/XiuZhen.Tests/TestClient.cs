@@ -123,7 +123,11 @@ namespace XiuZhen.Tests
         /// <summary>Waits for a popup message (PopupMessageUI) holding the text.</summary>
         public void WaitForPopup(string text)
         {
-            WaitFor(() => Host.Screen().Contains("PopupMessageUI/Text: <color=") && Host.Screen().Contains(text));
+            WaitFor(() =>
+            {
+                var screen = Host.Screen();
+                return screen.Contains("PopupMessageUI/Text: <color=") && screen.Contains(text);
+            });
         }
 
         /// <summary>The last request of that type the server received, waiting for it.</summary>
