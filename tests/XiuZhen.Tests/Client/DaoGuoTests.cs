@@ -140,10 +140,10 @@ namespace XiuZhen.Tests.Client
             Assert.Equal("(12)", client.Text(DaoNianGroup + "Content/DaoNianItemUI/TextCount"));
 
             client.Run("click " + DaoNianGroup + "Content/DaoNianItemUI");
-            client.Run("type DaoNianItemDialogUI/InputField 3");
+            client.Run("type DaoNianItemDialogUI/NumberSelector/InputField 3");
             client.Run("click DaoNianItemDialogUI/ButtonHeDao");
             client.WaitForPopup("合道失败，道念数量不足");
-            client.Run("type DaoNianItemDialogUI/InputField 2");
+            client.Run("type DaoNianItemDialogUI/NumberSelector/InputField 2");
             client.Run("click DaoNianItemDialogUI/ButtonHeDao");
             var request = client.Request<CommonRequestModel>(RequestType.HeDao);
             Assert.Equal(new int?[] { 2, 2, 1 }, new[] { request.Id, request.Count, request.Quality });

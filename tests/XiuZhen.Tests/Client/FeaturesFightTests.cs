@@ -282,10 +282,10 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("(7)", client.Text(client.Row(items, 0), "TextCount"));
 
                 client.Click(client.Row(items, 0), null);
-                client.Run("type MingHunItemDialogUI/InputField 0");
+                client.Run("type MingHunItemDialogUI/NumberSelector/InputField 0");
                 client.Run("click MingHunItemDialogUI/ButtonRongLian");
                 client.WaitForPopup("熔炼失败，合成数量错误");
-                client.Run("type MingHunItemDialogUI/InputField 2");
+                client.Run("type MingHunItemDialogUI/NumberSelector/InputField 2");
                 client.Run("click MingHunItemDialogUI/ButtonRongLian");
                 var heHun = client.Request<CommonRequestModel>(RequestType.RongLianMingHun);
                 Assert.Equal(new int?[] { 7, 2, 1 }, new[] { heHun.Id, heHun.Count, heHun.Quality });
@@ -307,7 +307,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Contains("三阶命魂", client.Text(client.Row(items, 1), "TextName"));
 
                 client.Click(client.Row(items, 1), null);
-                client.Run("type MingHunItemDialogUI/InputField 1");
+                client.Run("type MingHunItemDialogUI/NumberSelector/InputField 1");
                 client.Run("click MingHunItemDialogUI/ButtonRongZhu");
                 client.Run("click NormalDialogUI/ButtonOK");
                 var rongZhu = client.Request<CommonRequestModel>(RequestType.RongZhuMingHun);
@@ -364,10 +364,10 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("0/4320 (00:00:00)", client.Text("MiJingUI/TextTime"));
                 Assert.Equal("5000", client.Text("MiJingUI/TextDunWu"));
 
-                client.Run("type MiJingUI/InputField 0");
+                client.Run("type MiJingUI/NumberSelector/InputField 0");
                 client.Run("click MiJingUI/ButtonGanWu");
                 client.WaitForPopup("顿悟点不足，无法感悟");
-                client.Run("type MiJingUI/InputField 100");
+                client.Run("type MiJingUI/NumberSelector/InputField 100");
                 client.Run("click MiJingUI/ButtonGanWu");
                 Assert.Equal(100, client.Request<CommonRequestModel>(RequestType.GanWu).Count);
 

@@ -70,9 +70,9 @@ namespace XiuZhen.Tests.Client
             Assert.Contains("凡人界大道", client.Text(row + "TextName"));
             Assert.Equal("0/2048", client.Text(row + "TextLevel"));
 
-            client.Run("type " + row + "InputField 0");
+            client.Run("type " + row + "NumberSelector/InputField 0");
             client.Run("click " + row + "ButtonWuDao");
-            client.Run("type " + row + "InputField 3");
+            client.Run("type " + row + "NumberSelector/InputField 3");
             client.Run("click " + row + "ButtonWuDao");
             var request = client.Request<CommonRequestModel>(RequestType.DaoHangWuDao);
             Assert.Equal(new int?[] { 1, 3 }, new[] { request.Id, request.Count });
@@ -106,10 +106,11 @@ namespace XiuZhen.Tests.Client
             Assert.Contains("混元界福地", client.Text(row + "TextName"));
             Assert.Equal("次数0/4", client.Text(row + "TextSwapTime"));
 
-            client.Run("type " + row + "InputField 5");
+            client.Run("type " + row + "NumberSelector/InputField 0");
             client.Run("click " + row + "ButtonChuangDang");
-            client.WaitForPopup("扫荡次数不正确，超过最大扫荡次数");
-            client.Run("type " + row + "InputField 2");
+            client.WaitForPopup("扫荡次数已满");
+            client.Run("click " + row + "NumberSelector/ButtonIncrease");
+            client.Run("click " + row + "NumberSelector/ButtonIncrease");
             client.Run("click " + row + "ButtonChuangDang");
             var qianNeng = client.Request<CommonRequestModel>(RequestType.QianNeng);
             Assert.Equal(new int?[] { 7, 2 }, new[] { qianNeng.Id, qianNeng.Count });
@@ -196,10 +197,10 @@ namespace XiuZhen.Tests.Client
             client.Push(new CommonResponseModel(ResponseType.MoveDaoFa) { Id = 1, ValueInt32 = -1 });
             Assert.Contains("道法三", client.Text(row + "TextName"));
 
-            client.Run("type " + row + "InputField 0");
+            client.Run("type " + row + "NumberSelector/InputField 0");
             client.Run("click " + row + "ButtonAction");
             client.WaitForPopup("使用道法次数小于1，不能激活");
-            client.Run("type " + row + "InputField 5");
+            client.Run("type " + row + "NumberSelector/InputField 5");
             client.Run("click " + row + "ButtonAction");
             var jiHuo = client.Request<CommonRequestModel>(RequestType.JiHuoDaoFa);
             Assert.Equal(new int?[] { 3, 5 }, new[] { jiHuo.Id, jiHuo.Count });

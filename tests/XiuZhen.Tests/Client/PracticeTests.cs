@@ -150,12 +150,12 @@ namespace XiuZhen.Tests.Client
                 client.Run("click PracticeUI/ButtonGongFa");
                 Assert.Equal("5000", client.Text("GongFaUI/TextDunWu"));
 
-                client.Run("type GongFaUI/InputField 0");
+                client.Run("type GongFaUI/NumberSelector/InputField 0");
                 client.Run("click GongFaUI/ButtonGanWu");
                 client.WaitForPopup("顿悟点不足，无法感悟");
                 Assert.Equal(0, client.Count(RequestType.GanWu));
 
-                client.Run("type GongFaUI/InputField 30");
+                client.Run("type GongFaUI/NumberSelector/InputField 30");
                 client.Run("click GongFaUI/ButtonGanWu");
                 Assert.Equal(30, client.Request<CommonRequestModel>(RequestType.GanWu).Count);
 
@@ -166,7 +166,7 @@ namespace XiuZhen.Tests.Client
 
                 client.Run("click GongFaUI/ButtonReturn");
                 client.Run("click PracticeUI/ButtonLianDan");
-                Assert.Contains("LianDanUI/InputField [input] 30", client.Host.Screen());
+                Assert.Contains("LianDanUI/NumberSelector/InputField [input] 30", client.Host.Screen());
                 client.AssertWhole();
             }
         }

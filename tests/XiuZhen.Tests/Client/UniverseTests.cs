@@ -168,7 +168,6 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("6/15", client.Text("JieFaZheUI/TextFaZhe"));
                 Assert.Contains("修为法则", client.Text(row + "/TextName"));
 
-                client.Run("type " + row + "/InputField 2");
                 client.Run("type " + row + "/NumberSelector/InputField 2");
                 var adjust = client.Request<CommonRequestModel>(RequestType.AdjustFaZhe);
                 Assert.Equal((1, 2), (adjust.Id, adjust.Count));

@@ -83,7 +83,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("0/304", client.Text(Row + "TextSwapTime"));
                 Assert.Equal("0/1 (0/6)", client.Text("XianYuanUI/TextSweepStatus"));
 
-                client.Run("type " + Row + "InputField 3");
+                client.Run("type " + Row + "NumberSelector/InputField 3");
                 client.Run("click " + Row + "ButtonAll");
                 var request = client.Request<CommonRequestModel>(RequestType.SweepFudi);
                 Assert.Equal(new int?[] { 1, 3 }, new[] { request.Id, request.Count });

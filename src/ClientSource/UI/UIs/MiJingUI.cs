@@ -37,7 +37,7 @@ namespace XiuZhen.Client.UI
             ganWuButton = this.GetChildComponent<Button>("ButtonGanWu");
             jinDiButton = this.GetChildComponent<Button>("ButtonJinDi");
             wuxingText = this.GetChildComponent<Text>("TextWuXing");
-            inputField = this.GetChildComponent<InputField>("InputField");
+            inputField = this.GetChildComponent<InputField>("NumberSelector/InputField");
             descriptionText = this.GetChildComponent<Text>("TextDescription");
             jinDiText = this.GetChildComponent<Text>("TextJinDi");
             numberSelectorUI = this.AttachUIToChild<NumberSelectorUI>("NumberSelector");

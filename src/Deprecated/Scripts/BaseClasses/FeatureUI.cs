@@ -112,7 +112,7 @@ namespace XiuZhen.Client.UI
             Function2Button.gameObject.SetActive(!string.IsNullOrEmpty(Function2Name));
 
             dunWuText = GetChildComponent<Text>("TextDunWu");
-            inputField = GetChildComponent<InputField>("InputField");
+            inputField = GetChildComponent<InputField>("NumberSelector/InputField");
             ganWuButton = GetChildComponent<Button>("ButtonGanWu");
             numberSelectorUI = AttachUIToChild<NumberSelectorUI>("NumberSelector");
 

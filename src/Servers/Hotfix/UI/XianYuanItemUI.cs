@@ -34,7 +34,7 @@ namespace XiuZhen.Client.UI
             nameText = this.GetChildComponent<Text>("TextName");
             countText = this.GetChildComponent<Text>("TextCount");
             sweepText = this.GetChildComponent<Text>("TextSwapTime");
-            inputField = this.GetChildComponent<InputField>("InputField");
+            inputField = this.GetChildComponent<InputField>("NumberSelector/InputField");
             hidePanel = this.GetChildComponent<Transform>("HideFunction");
             exploreButton = this.GetChildComponent<Button>("ButtonAction");
             sweepButton = this.GetChildComponent<Button>("ButtonAll");

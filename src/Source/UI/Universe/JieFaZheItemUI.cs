@@ -28,7 +28,7 @@ namespace XiuZhen.Client.UI
             buffText = GetChildComponent<Text>("TextBuff");
             costText = GetChildComponent<Text>("TextCost");
 
-            inputField = GetChildComponent<InputField>("InputField");
+            inputField = GetChildComponent<InputField>("NumberSelector/InputField");
             actinoButton = GetChildComponent<Button>("ButtonAction");
             upgradeButtonText = GetChildComponent<Text>("ButtonAction/Text");
 

@@ -29,7 +29,7 @@ namespace XiuZhen.Client.UI
             nameText = GetChildComponent<Text>("TextName");
             costText = GetChildComponent<Text>("TextCost");
             countText = GetChildComponent<Text>("TextSwapTime");
-            inputField = GetChildComponent<InputField>("InputField");
+            inputField = GetChildComponent<InputField>("NumberSelector/InputField");
             chuangDangButton = GetChildComponent<Button>("ButtonChuangDang");
             chuangDangButtonText = chuangDangButton.GetChildComponent<Text>("Text");
             numberSelectorUI = AttachUIToChild<NumberSelectorUI>("NumberSelector");

@@ -33,7 +33,7 @@ namespace XiuZhen.Client.UI
             this.statusText = this.GetChildComponent<UnityEngine.UI.Text>("TextCount");
             this.costText = this.GetChildComponent<UnityEngine.UI.Text>("TextBuff");
 
-            this.inputField = this.GetChildComponent<UnityEngine.UI.InputField>("InputField");
+            this.inputField = this.GetChildComponent<UnityEngine.UI.InputField>("NumberSelector/InputField");
 
             this.wuDaoButton = this.GetChildComponent<UnityEngine.UI.Button>("ButtonWuDao");
             this.wuDaoButtonText = this.wuDaoButton.GetChildComponent<UnityEngine.UI.Text>("Text");

@@ -38,7 +38,7 @@ namespace XiuZhen.Client.UI
             this.huaLingButton = this.GetChildComponent<UnityEngine.UI.Button>("ButtonHuaLing");
             this.closeButton = this.GetChildComponent<UnityEngine.UI.Button>("ButtonClose");
 
-            this.inputField = this.GetChildComponent<UnityEngine.UI.InputField>("InputField");
+            this.inputField = this.GetChildComponent<UnityEngine.UI.InputField>("NumberSelector/InputField");
             this.daoNianText = this.GetChildComponent<UnityEngine.UI.Text>("TextDaoNian");
             this.messageText = this.GetChildComponent<UnityEngine.UI.Text>("TextMessage");
 

@@ -28,7 +28,7 @@ namespace XiuZhen.Client.UI
             descText = this.GetChildComponent<Text>("TextDescription");
             countText = this.GetChildComponent<Text>("TextCount");
             usedCountText = this.GetChildComponent<Text>("TextUsedCount");
-            inputField = this.GetChildComponent<InputField>("InputField");
+            inputField = this.GetChildComponent<InputField>("NumberSelector/InputField");
             jiHuoButton = this.GetChildComponent<Button>("ButtonAction");
             jiHuoButtonText = this.GetChildComponent<Text>("ButtonAction/Text");
             upButton = this.GetChildComponent<Button>("ButtonUp");

@@ -29,7 +29,7 @@ namespace XiuZhen.Client.UI
             this.rongLianButton = GetChildComponent<Button>("ButtonRongLian");
             this.rongZhuButton = GetChildComponent<Button>("ButtonRongZhu");
             this.closeButton = GetChildComponent<Button>("ButtonClose");
-            this.inputField = GetChildComponent<InputField>("InputField");
+            this.inputField = GetChildComponent<InputField>("NumberSelector/InputField");
             this.mingHunText = GetChildComponent<Text>("TextMingHun");
             this.messageText = GetChildComponent<Text>("TextMessage");
             this.numberSelectorUI = AttachUIToChild<NumberSelectorUI>("NumberSelector");
