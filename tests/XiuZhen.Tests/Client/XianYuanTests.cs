@@ -81,6 +81,7 @@ namespace XiuZhen.Tests.Client
                 client.LogIn();
                 client.Run("click MainUI/ButtonShare");
                 Assert.Equal("0/304", client.Text(Row + "TextSwapTime"));
+                Assert.Matches("^扫荡消耗<color=#66FF66>10</color>仙缘，耗时.+秒，获得.+修为$", client.Text(Row + "TextCost"));
                 Assert.Equal("0/1 (0/6)", client.Text("XianYuanUI/TextSweepStatus"));
 
                 client.Run("type " + Row + "NumberSelector/InputField 3");
