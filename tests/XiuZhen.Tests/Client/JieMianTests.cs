@@ -29,6 +29,7 @@ namespace XiuZhen.Tests.Client
                 const string row = "JieMianUI/Viewport/Content/JieMianItemUI/";
                 Assert.Equal("<color=#FFD400>太初界</color> <color=#66FF66>悟性+1</color>", client.Text(row + "TextName"));
                 Assert.Equal("此界目前拥有修真者 120", client.Text(row + "TextBuff"));
+                Assert.Equal("第八界", client.Text(row + "TextCost"));
                 Assert.Equal(2, client.Host.Find("JieMianUI/Viewport/Content").childCount);
 
                 client.Run("click JieMianUI/ButtonDaoZhong");
