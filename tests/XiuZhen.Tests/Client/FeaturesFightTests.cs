@@ -564,6 +564,24 @@ namespace XiuZhen.Tests.Client
             }
         }
 
+        [Fact]
+        public void AReplayWithAZhangAiDaoFaPlaysToItsEndAndCloses()
+        {
+            using (var client = new TestClient())
+            {
+                Open(client, "FeaturesUI/ButtonShiDao");
+                var battle = Battle(BattleResultType.TiaoZhanNormal, "1:玄冥子:300:0:0:-1");
+                battle.Records.Insert(0, new BattleRecord { AttackerId = 1, DamageType = DamageType.DaoFa, DaoFaId = 11, DaoFaRound = 2, DaoFaBigLevel = 1 });
+                battle.Records[0].BuffItems.Add(new BuffItemRecord { DaoFaId = 11, DaoFaRound = 2, DaoFaBigLevel = 1, DaoFaDamage = 10 });
+                client.Push(battle);
+                client.Frames(20);
+                Assert.Contains("攻击被削弱", client.Text("BattleRecordUI/LogView/Image/TextBattleLog"));
+                EndBattle(client);
+                Assert.False(client.Shows("BattleRecordUI"));
+                client.AssertWhole();
+            }
+        }
+
         [Theory]
         [InlineData("FeaturesUI/ButtonZhongZu", BattleResultType.None, "族长刚被挑战过，请稍后尝试挑战")]
         [InlineData("FeaturesUI/ButtonZhongZu", BattleResultType.NoCount, "当日挑战次数已用完，请道友百年后再来")]

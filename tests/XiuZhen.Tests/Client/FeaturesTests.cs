@@ -133,7 +133,7 @@ namespace XiuZhen.Tests.Client
         {
             Open("ButtonDaoFa", p => p["DaoYin"] = JObject.Parse("{'TotalDaoYin':100,'TotalQianNeng':100000}"));
             client.WaitFor(() => client.Count(RequestType.XunDaoStatus) == 2);
-            Assert.Equal("0/10(0/300)", client.Text("DaoFaUI/TextDaoFa"));
+            Assert.Equal("0/20(0/300)", client.Text("DaoFaUI/TextDaoFa"));
             Assert.Equal("(0/2)", client.Text("DaoFaUI/ButtonXunDao/TextCount"));
 
             client.Run("click DaoFaUI/ButtonXunDao");
@@ -142,7 +142,7 @@ namespace XiuZhen.Tests.Client
             client.WaitForPopup("寻道成功，获得50点道法值");
             client.Push(new CommonResponseModel(ResponseType.DaoFa) { Id = 1, ValueInt32 = 1 });
             client.WaitForPopup("恭喜成功领悟道法");
-            Assert.Equal("1/10(0/1200)", client.Text("DaoFaUI/TextDaoFa"));
+            Assert.Equal("1/20(0/1200)", client.Text("DaoFaUI/TextDaoFa"));
             client.Push(new CommonResponseModel(ResponseType.XunDaoStatus) { ValueInt32 = 1, ValueInt64 = Now() });
             Assert.Equal("(1/2)", client.Text("DaoFaUI/ButtonXunDao/TextCount"));
             client.Run("click DaoFaUI/ButtonXunDao");
