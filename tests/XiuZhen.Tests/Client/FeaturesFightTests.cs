@@ -126,6 +126,21 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
+        public void TheHubShowsTheTianFuJustActivated()
+        {
+            using (var client = new TestClient())
+            {
+                client.EditPlayer(p => p["TianFu"] = JObject.Parse("{'ActiveId':1,'Items':[{'Id':1,'Level':1},{'Id':2,'Level':1}]}"));
+                Open(client, "FeaturesUI/ButtonTianFu");
+                client.Click(client.Row("TianFuUI/Viewport/Content", 1), "ButtonUse");
+                client.Push(new CommonResponseModel(ResponseType.ActiveTianFu) { Id = 2 });
+                client.Run("click TianFuUI/ButtonReturn");
+                Assert.Equal("人族天赋二", client.Text("FeaturesUI/TianFu/TextValue"));
+                client.AssertWhole();
+            }
+        }
+
+        [Fact]
         public void J50_ZhongZuChallengesTheChiefAndChangesRace()
         {
             using (var client = new TestClient())

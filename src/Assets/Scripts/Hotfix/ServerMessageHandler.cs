@@ -644,6 +644,7 @@ namespace XiuZhen.Client
         protected void ActiveTianFu(Player player, CommonResponseModel model)
         {
             player.TianFu.ActiveId = model.Id.Value;
+            player.TianFu.Restore(player.ZhongZu.Id);
             var tianFu = GameData.Instance.TianFus.Find(t => t.Id == player.TianFu.ActiveId);
             PopupMessageManager.AddMessage("恭喜道友成功激活【" + tianFu.Name + "】天赋", Colors.Green);
         }
