@@ -40,6 +40,23 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
+        public void J32_TheInnerWorldRankingShowsATopLevelWorld()
+        {
+            using (var client = new TestClient())
+            {
+                client.LogIn();
+                client.Run("click MainUI/ButtonJieMian");
+                client.Run("click JieMianUI/ButtonJieMianRanking");
+                var ranking = new UniverseRankingResponseModel();
+                ranking.RankingRecords.Add(new UniverseRankingRecord { Id = 1, Name = "青云", OnwerName = "青云子", Level = 120, Shang = 1 });
+                client.Push(ranking);
+                const string row = "UniverseRankingUI/ScrollViewVertical/Viewport/Content/UniverseRankingItemUI/";
+                Assert.Equal("青云子\n<color=#FFD400>青云</color>", client.Text(row + "TextName"));
+                client.AssertWhole();
+            }
+        }
+
+        [Fact]
         public void J33_ThePlayerRankingShowsTitlesLunHuiLevelAndRace()
         {
             using (var client = new TestClient())
@@ -61,6 +78,21 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("<color=#00CCFF>太初界破界者</color>\n青云子", client.Text(Row + "TextName"));
                 Assert.Equal("<color=#CC66FF>一世轮回</color>\n<color=#CC66FF>五十层</color>·<color=#66FF66>3000</color>", client.Text(Row + "TextLevel"));
                 Assert.Equal("<color=#66FF66>人族·族长</color>\n1234年", client.Text(Row + "TextAge"));
+                client.AssertWhole();
+            }
+        }
+
+        [Fact]
+        public void J33_ThePlayerRankingShowsATopLevelPlayer()
+        {
+            using (var client = new TestClient())
+            {
+                client.LogIn();
+                client.Run("click MainUI/ButtonRanking");
+                var ranking = new RankingResponseModel();
+                ranking.RankingRecords.Add(new RankingRecord { Id = 1, Name = "道友", Level = 1000, LunHui = "[]" });
+                client.Push(ranking);
+                Assert.StartsWith("<color=#FF0000>圆满</color>", client.Text(Row + "TextLevel"));
                 client.AssertWhole();
             }
         }

@@ -38,7 +38,7 @@ namespace XiuZhen.Client.UI
 
         private string GetNameText(UniverseRankingRecord record)
         {
-            LocationData locationData = GameData.Instance.Locations[record.Level / 10];
+            LocationData locationData = GameData.Instance.Locations[Helper.GetMainLevel(record.Level, 10) - 1];
             string nameText = Helper.GetColoredText(record.Name, locationData.ColorId);
             return string.Join(Helper.NewLine, record.OnwerName, nameText);
         }

@@ -89,7 +89,7 @@ namespace XiuZhen.Client.UI
                 lunHui = Helper.GetColoredText(data.Name, data.ColorId);
             }
 
-            var levelData = GameData.Instance.Levels[record.Level];
+            var levelData = GameData.Instance.Levels[record.Level - 1];
 
             var xianyuan = string.Empty;
             if (showXianYuan)
