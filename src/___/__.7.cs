@@ -135,7 +135,7 @@ namespace XiuZhen.Data
             }
 
             this.QiangHuaAttribute = Math.Pow(1.5, this.QiangHuaLevel);
-            this.NextQiangHuaAttribute = Math.Pow(1.1, this.QiangHuaLevel + 1);
+            this.NextQiangHuaAttribute = Math.Pow(1.5, this.QiangHuaLevel + 1);
             this.Attribute = (Math.Pow(this.Level / 2.0, 4.2f) + this.Level * 30) * this.QiangHuaAttribute;
             this.NextAttribute = (Math.Pow((this.Level + 1) / 2.0, 4.2f) + (this.Level + 1) * 30) * this.QiangHuaAttribute;
             switch (this.AttributeType)
