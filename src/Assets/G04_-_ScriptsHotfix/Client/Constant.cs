@@ -23,7 +23,7 @@ namespace XiuZhen.Client
         public const string NoLevelName = "尚未修炼";
         public const string NoBuffDescription = "暂无加成";
         public const string FullBuffDescription = "已修炼圆满";
-        public const string FaiedAd = "淬炼道心失败，请稍后再试";
+        public const string FaiedAd = "观看广告失败，请稍后再试";
         public const string UIZoom = "UIZoom";
         public const string XianYuanChanged = "XianYuanChanged";
 
