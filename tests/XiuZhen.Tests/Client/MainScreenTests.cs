@@ -88,6 +88,23 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
+        public void J12_TheOfflineRewardIsShownOnce()
+        {
+            using (var client = new TestClient())
+            {
+                client.LogIn();
+                var reward = new OfflineRewardResponseModel { Time = 3600000 };
+                reward.Records.Add(new ResourceRecord(ResourceType.Exp, new Number(1e8)));
+                client.Push(reward);
+                Assert.StartsWith("离线了", client.Text("NormalDialogUI/TextMessage"));
+                Assert.Contains("修为", client.Text("NormalDialogUI/TextMessage"));
+                client.Run("click NormalDialogUI/ButtonOK");
+                client.Push(new ExpResponseModel(new Number(2e8), new Number(1e8)));
+                Assert.False(client.Shows("NormalDialogUI"));
+            }
+        }
+
+        [Fact]
         public void J13_BreakingThroughAsksTheServerWhenTheExpIsEnough()
         {
             using (var client = new TestClient())

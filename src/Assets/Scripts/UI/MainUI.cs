@@ -146,6 +146,11 @@ namespace XiuZhen.Client.UI
             {
                 upgradeText.text = Player.Level % 100 == 0 ? "飞升" : "渡劫";
             }
+            if (Global.OfflineMessage != null)
+            {
+                UIManager.ShowNormalDialog(Global.OfflineMessage);
+                Global.OfflineMessage = null;
+            }
             NeedUpdate = false;
         }
 
