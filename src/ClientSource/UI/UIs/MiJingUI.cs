@@ -56,7 +56,7 @@ namespace XiuZhen.Client.UI
             AutoPracticeCallBack(null);
             SendCommonRequest((short)RequestType.GetMiJingStatus);
             int totalTiaoZhanCount = player.JinDi.TaotalTiaoZhanCount;
-            jinDiContent = $"时间-{totalTiaoZhanCount * 0.01}% | 幸运+{totalTiaoZhanCount * 0.1}%";
+            jinDiContent = $"时间-{totalTiaoZhanCount * 0.01:G15}% | 幸运+{totalTiaoZhanCount * 0.1:G15}%";
             jinDiText.text = jinDiContent;
         }
 
@@ -115,7 +115,7 @@ namespace XiuZhen.Client.UI
         private void TiaoZhanJinDiCallBack(object obj)
         {
             int totalTiaoZhanCount = player.JinDi.TaotalTiaoZhanCount;
-            jinDiContent = $"时间-{totalTiaoZhanCount * 0.01}% | 幸运+{totalTiaoZhanCount * 0.1}%";
+            jinDiContent = $"时间-{totalTiaoZhanCount * 0.01:G15}% | 幸运+{totalTiaoZhanCount * 0.1:G15}%";
             FillContent(null);
             NeedUpdate = true;
         }

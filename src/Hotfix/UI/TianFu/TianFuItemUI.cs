@@ -92,9 +92,9 @@ namespace XiuZhen.Client.UI
             TianFuItem tianFu = player.TianFu.Items.Find(t => t.Id == tianFuData.Id);
             string attrName = Constant.GetAttrName(tianFuData.Property);
             StringBuilder builder = new StringBuilder();
-            builder.Append(string.Format("{0} + {1}%", attrName, tianFu.Buff));
+            builder.Append(string.Format("{0} + {1:G7}%", attrName, tianFu.Buff));
             builder.AppendLine();
-            builder.Append(string.Format("下一级 {0} +{1}%", attrName, tianFu.NextBuff));
+            builder.Append(string.Format("下一级 {0} +{1:G7}%", attrName, tianFu.NextBuff));
             return builder.ToString();
         }
 

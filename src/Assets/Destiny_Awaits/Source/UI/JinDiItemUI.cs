@@ -163,7 +163,7 @@ namespace XiuZhen.Client.UI
         /// <param name="level">Level.</param>
         private string GetCurrentLevelInfo(int level)
         {
-            var content = string.Format("当前禁地：悟道扫荡耗时-{0}%，道果几率+{1}%", level * 0.01, level * 0.1);
+            var content = string.Format("当前禁地：悟道扫荡耗时-{0:G15}%，道果几率+{1:G15}%", level * 0.01, level * 0.1);
             return content;
         }
 
@@ -187,7 +187,7 @@ namespace XiuZhen.Client.UI
             {
                 var monsterLevel = level + requireLevel;
                 var reward = Helper.GetBaseDaoHang(monsterLevel, true);
-                content = string.Format("下一禁地：悟道扫荡耗时-{0}%，道果几率+{1}%\r\n下一Boss：道行{2}年，等级 {3}", (level + 1) * 0.01, (level + 1) * 0.1, reward, monsterLevel.GetPlayerLevelName());
+                content = string.Format("下一禁地：悟道扫荡耗时-{0:G15}%，道果几率+{1:G15}%\r\n下一Boss：道行{2}年，等级 {3}", (level + 1) * 0.01, (level + 1) * 0.1, reward, monsterLevel.GetPlayerLevelName());
             }
             return content;
         }
