@@ -136,10 +136,13 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Kept in memory for the life of the process.</summary>
+    /// <summary>Kept in PlayerPrefs.json next to the program: read at the first use, written by Save.</summary>
     public static class PlayerPrefs
     {
-        private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
+        private static readonly string path = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.json");
+        private static readonly Dictionary<string, string> values = File.Exists(path)
+            ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path))
+            : new Dictionary<string, string>();
 
         public static string GetString(string key, string defaultValue)
         {
@@ -167,6 +170,10 @@ namespace UnityEngine
 
         public static void Save()
         {
+            lock (values)
+            {
+                File.WriteAllText(path, JsonSerializer.Serialize(values));
+            }
         }
     }
 

@@ -189,6 +189,8 @@ namespace XiuZhen.Tests
             Server.Dispose();
             UnityEngine.Object.Destroy(Host.Canvas);
             Directory.Delete(accounts, true);
+            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Save();
         }
     }
 }

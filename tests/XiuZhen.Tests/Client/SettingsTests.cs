@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using UnityEngine;
 using Xunit;
 using XiuZhen.Client;
@@ -158,6 +161,28 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("100%", client.Text("SettingUI/TextValue"));
                 Assert.Equal("100", Game.GetPlayerConfigItem(Global.Settings)[Constant.UIZoom]);
                 Assert.Equal(1, client.Host.Canvas.transform.localScale.y);
+            }
+        }
+
+        [Fact]
+        public void TheRememberedUserAndTheAgreementSurviveARestart()
+        {
+            using (var client = new TestClient())
+            {
+                client.LogIn();
+                var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "XiuZhen.Player.dll"))
+                {
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true
+                };
+                using (var player = Process.Start(start))
+                {
+                    player.StandardInput.WriteLine("screen");
+                    player.StandardInput.Close();
+                    var screen = player.StandardOutput.ReadToEnd();
+                    Assert.Contains("LoginUI/LoginPanel/PanelUserName/InputFieldUserName [input] qingyun", screen);
+                    Assert.Contains("LoginUI/ToggleOption [toggle] on", screen);
+                }
             }
         }
 
