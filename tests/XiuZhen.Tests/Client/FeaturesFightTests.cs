@@ -96,6 +96,7 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("44", client.Text("TianFuUI/TextBenYuan"));
                 Assert.Contains("人族天赋一【五阶】", client.Text(client.Row(rows, 0), "TextName"));
                 Assert.Equal("8/8", client.Text(client.Row(rows, 0), "TextCount"));
+                Assert.Equal("提升攻击", client.Text(client.Row(rows, 0), "TextUse"));
 
                 client.Click(client.Row(rows, 0), "ButtonAction");
                 client.WaitForPopup("此天赋在当前位面已满级");

@@ -147,13 +147,13 @@ namespace XiuZhen.Tests.Client
             using (var client = new TestClient())
             {
                 client.EditPlayer(p => p["Level"] = 881);
-                Enter(client, "\"Level\":9,\"TotalCultivator\":3");
+                Enter(client, "\"Level\":9,\"TotalCultivator\":3,\"TotalFaith\":100");
                 client.Run("click UniverseUI/ButtonFaZhe");
                 Assert.Equal("5/15", client.Text("JieFaZheUI/TextFaZhe"));
                 Assert.Equal("0/3(28)", client.Text("JieFaZheUI/TextXiuZhenZhe"));
                 var row = "JieFaZheUI/Viewport/Content/JieFaZheItemUI";
                 Assert.Contains("信仰法则", client.Text(row + "/TextName"));
-                Assert.Contains("0/∞", client.Text(row + "/TextMax"));
+                Assert.Contains("100/∞", client.Text(row + "/TextMax"));
 
                 client.Run("click JieFaZheUI/ButtonLingWu");
                 client.Request<CommonRequestModel>(RequestType.LingWuFaZhe);
@@ -163,16 +163,16 @@ namespace XiuZhen.Tests.Client
                 client.WaitForPopup("正在领悟法则中");
                 client.Push(new CommonResponseModel(ResponseType.LingWuFaZheStatus) { ValueInt64 = 1 });
                 client.Request<CommonRequestModel>(RequestType.LingWuFaZheStatus);
-                client.Push(new CommonResponseModel(ResponseType.UniverseFaZhe) { Id = 1 });
+                client.Push(new CommonResponseModel(ResponseType.UniverseFaZhe) { Id = 10 });
                 client.WaitForPopup("恭喜成功领悟法则");
                 Assert.Equal("6/15", client.Text("JieFaZheUI/TextFaZhe"));
-                Assert.Contains("修为法则", client.Text(row + "/TextName"));
+                Assert.Contains("空间法则", client.Text(row + "/TextName"));
 
                 client.Run("type " + row + "/NumberSelector/InputField 2");
                 var adjust = client.Request<CommonRequestModel>(RequestType.AdjustFaZhe);
-                Assert.Equal((1, 2), (adjust.Id, adjust.Count));
-                client.Push(new CommonResponseModel(ResponseType.AdjustFaZhe) { Id = 1, Count = 2 });
-                Assert.Equal("2/3(28)", client.Text("JieFaZheUI/TextXiuZhenZhe"));
+                Assert.Equal((10, 2), (adjust.Id, adjust.Count));
+                client.Push(new CommonResponseModel(ResponseType.AdjustFaZhe) { Id = 10, Count = 2 });
+                Assert.Equal("2/3(30)", client.Text("JieFaZheUI/TextXiuZhenZhe"));
                 client.AssertWhole();
             }
         }
