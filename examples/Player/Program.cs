@@ -38,14 +38,21 @@ namespace UnityPlayer
                 if (now >= waitUntil && commands.TryTake(out var command))
                 {
                     Console.WriteLine("> " + command);
-                    var parts = command.Trim().Split(' ');
+                    var parts = command.Trim().Split(' ', 2);
                     if (parts[0] == "quit")
                     {
                         break;
                     }
                     if (parts[0] == "wait" && parts.Length > 1)
                     {
-                        waitUntil = now + TimeSpan.FromSeconds(double.Parse(parts[1], CultureInfo.InvariantCulture));
+                        if (double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
+                        {
+                            waitUntil = now + TimeSpan.FromSeconds(seconds);
+                        }
+                        else
+                        {
+                            Console.WriteLine("usage: wait SECONDS");
+                        }
                     }
                     else
                     {

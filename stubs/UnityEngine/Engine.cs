@@ -160,6 +160,14 @@ namespace UnityEngine
             }
         }
 
+        public static void DeleteKey(string key)
+        {
+            lock (values)
+            {
+                values.Remove(key);
+            }
+        }
+
         public static void DeleteAll()
         {
             lock (values)

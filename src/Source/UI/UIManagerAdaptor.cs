@@ -59,7 +59,7 @@ namespace XiuZhen.Client.UI
         {
             RectTransform canvas = GameObject.Find(Config.Canvas).transform as RectTransform;
             Vector3 v = canvas.localScale;
-            canvas.localScale = new Vector3(v.x, percentage / 100.0f, v.z);
+            canvas.localScale = new Vector3(percentage / 100.0f, percentage / 100.0f, v.z);
         }
 
         public static void ShowInputDialog(string message, UnityAction<string> action = null)

@@ -148,13 +148,13 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J10_TheZoomScalesTheCanvasHeightWithinItsRange()
+        public void J10_TheZoomScalesTheCanvasWithinItsRange()
         {
             using (var client = OpenSettings())
             {
                 client.Run("click SettingUI/ButtonMinus");
                 Assert.Equal("99%", client.Text("SettingUI/TextValue"));
-                Assert.Equal(new Vector3(1, 0.99f, 1), client.Host.Canvas.transform.localScale);
+                Assert.Equal(new Vector3(0.99f, 0.99f, 1), client.Host.Canvas.transform.localScale);
 
                 client.Run("click SettingUI/ButtonPlus");
                 client.Run("click SettingUI/ButtonPlus");
@@ -165,7 +165,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void TheRememberedUserAndTheAgreementSurviveARestart()
+        public void TheRememberedUserAndTheAgreementSurviveARestartButNotThePassword()
         {
             using (var client = new TestClient())
             {
@@ -177,11 +177,14 @@ namespace XiuZhen.Tests.Client
                 };
                 using (var player = Process.Start(start))
                 {
+                    player.StandardInput.WriteLine("wait x");
                     player.StandardInput.WriteLine("screen");
                     player.StandardInput.Close();
                     var screen = player.StandardOutput.ReadToEnd();
                     Assert.Contains("LoginUI/LoginPanel/PanelUserName/InputFieldUserName [input] qingyun", screen);
                     Assert.Contains("LoginUI/ToggleOption [toggle] on", screen);
+                    Assert.Contains("usage: wait SECONDS", screen);
+                    Assert.DoesNotContain(TestClient.Password, screen);
                 }
             }
         }

@@ -18,6 +18,8 @@ namespace XiuZhen.Client
 
         public static HotfixHost Hotfix;
 
+        private static string password = string.Empty;
+
         public void Start()
         {
             var gameData = LitJson.JsonMapper.ToObject<GameData>(Resources.Load<TextAsset>("GameData").text);
@@ -49,15 +51,19 @@ namespace XiuZhen.Client
             get { return PlayerPrefs.GetString("Username", string.Empty); }
         }
 
+        /// <summary>
+        /// 密码只留在内存中，不写入 PlayerPrefs
+        /// </summary>
         public static string Password
         {
-            get { return PlayerPrefs.GetString("Password", string.Empty); }
+            get { return password; }
         }
 
         public static void SaveUser(string username, string password)
         {
             PlayerPrefs.SetString("Username", username);
-            PlayerPrefs.SetString("Password", password);
+            PlayerPrefs.DeleteKey("Password");
+            Game.password = password;
             PlayerPrefs.Save();
         }
 
