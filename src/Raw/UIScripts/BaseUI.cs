@@ -2,6 +2,7 @@ using XiuZhen.Data;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -52,7 +53,7 @@ namespace XiuZhen.Client.UI
             {
                 GameObject.Destroy(gameObject);
                 DestroyCore();
-                foreach (BaseUI u in subUIs)
+                foreach (BaseUI u in tempSubUIs)
                 {
                     u.Destroy();
                 }
@@ -300,7 +301,7 @@ namespace XiuZhen.Client.UI
 
         protected void SetButtonCompleteStatus(Button button, bool isCompleted)
         {
-            var text = button.GetChildComponent<Text>("Text").text.Replace("！", string.Empty);
+            var text = Regex.Replace(button.GetChildComponent<Text>("Text").text, "</?color[^>]*>", string.Empty).Replace("！", string.Empty);
             if (!isCompleted)
             {
                 text = Helper.GetColoredText(text + "！", Colors.Blue);

@@ -27,15 +27,16 @@ namespace XiuZhen.Client
             lock (locker)
             {
                 Close();
+                var tcp = new TcpClient();
                 try
                 {
-                    var tcp = new TcpClient();
                     tcp.Connect(Config.ServerHost, Config.ServerPort);
                     client = tcp;
                     new Thread(() => Receive(tcp)) { IsBackground = true }.Start();
                 }
                 catch (SocketException ex)
                 {
+                    tcp.Dispose();
                     LogManager.Log(ex.Message);
                     PopupMessageManager.AddWarning("无法连接服务器，请稍后再试");
                 }

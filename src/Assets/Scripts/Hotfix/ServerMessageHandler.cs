@@ -56,8 +56,9 @@ namespace XiuZhen.Client
                     MessageCenter.SendMessage("UINeedUpdated");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogManager.Log(GetType().FullName + ".handle() " + ex.Message + ex.StackTrace);
             }
         }
 
