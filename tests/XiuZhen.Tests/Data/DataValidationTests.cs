@@ -26,5 +26,17 @@ namespace XiuZhen.Tests.Data
             Assert.True(DataValidation.ValidateUserName("一二三四五六").IsValidated);
             Assert.True(DataValidation.ValidateUserAndName("user", "pwd", "道友").IsValidated);
         }
+
+        [Fact]
+        public void ValidateHuaLingRefusesACountOfZero()
+        {
+            var player = new Player("道友", 1);
+            player.DaoGuo.DaoNianItems.Add(new DaoNianItem(2, 1));
+
+            var result = DataValidation.ValidateHuaLing(player, 2, 1, 0);
+
+            Assert.False(result.IsValidated);
+            Assert.Equal("化灵失败，化灵数量错误", result.Message);
+        }
     }
 }

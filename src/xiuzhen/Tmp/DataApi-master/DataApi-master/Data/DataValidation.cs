@@ -806,6 +806,11 @@ namespace XiuZhen.Data
                 return Response("化灵失败，道念不存在");
             }
 
+            if (count <= 0)
+            {
+                return Response("化灵失败，化灵数量错误");
+            }
+
             if (item.Count < count)
             {
                 return Response("化灵失败，道念数量不够");
