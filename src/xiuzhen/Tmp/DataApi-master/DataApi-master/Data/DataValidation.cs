@@ -853,6 +853,11 @@ namespace XiuZhen.Data
             LocationData location = GameData.Instance.Locations.Find(l => l.Id == player.GetLunHuiLocation());
 
             DaoGuoItem daoGuo = player.DaoGuo.Items.Find(d => d.Id == daoGuoId);
+            if (daoGuo == null)
+            {
+                return Response("当前道果不存在");
+            }
+
             if (!daoGuo.IsActive)
             {
                 if (player.DaoGuo.ActiveDaoGuoCount >= location.ActiveDaoGuoCount)
@@ -1083,6 +1088,10 @@ namespace XiuZhen.Data
             }
 
             XiangXingItem item = player.XiangXing.Items.Find(i => i.Id == xiangXingId);
+            if (item == null)
+            {
+                return Response("该玩家暂时未拥有此相性");
+            }
             int maxLevel = ((player.Level - XiangXing.ActivedLevel) / 100 + 1) * 35;
             if (item.Level >= maxLevel)
             {
@@ -1255,6 +1264,10 @@ namespace XiuZhen.Data
         public static ValidationResult ValidateQainNeng(Player player, int locationId, int count)
         {
             XianYuanItem xianYuanItem = player.XianYuan.Items.Find(x => x.Id == locationId);
+            if (xianYuanItem == null)
+            {
+                return Response("福地未探索完成");
+            }
             int maxCount = player.DaoYin.Total / player.DaoYin.GetNeedDaoYin(xianYuanItem.Id);
 
             if (player.DaoYin.QianNengTask != null)
@@ -2118,6 +2131,11 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidateLunHui(Player player, int lunHuiId)
         {
+            if (lunHuiId < 1 || lunHuiId > GameData.Instance.LunHuis.Count)
+            {
+                return Response("未知错误");
+            }
+
             int lastLevel = GameData.Instance.LunHuis[lunHuiId - 1].RequiredLevel;
             int maxLunHui = player.LunHui.LunHuis.Count == 0 ? 0 : player.LunHui.LunHuis.Max();
 
@@ -2214,6 +2232,11 @@ namespace XiuZhen.Data
 
 
             XianYuanData bigData = GameData.Instance.XianYuans.Find(d => d.Id == id);
+            if (bigData == null)
+            {
+                return Response("未知错误");
+            }
+
             if (bigData.RequiredLevel > player.Level)
             {
                 return Response("境界不足");
