@@ -1533,7 +1533,7 @@ namespace XiuZhen.Data
             if (player.SetPassword2Count > 0)
                 return Response("无设置二级密码次数");
 
-            if (string.IsNullOrEmpty(password.Trim()))
+            if (string.IsNullOrEmpty(password) || string.IsNullOrWhiteSpace(password))
                 return Response("密码不能为空");
 
             return Response(string.Empty);
