@@ -6,7 +6,7 @@ namespace XiuZhen.Tests.Client
 {
     public class RankingTests
     {
-        private const string Row = "RankingUI/PanelContent/ScrollViewVertical/Content/RankingItemUI/";
+        private const string Row = "RankingUI/PanelContent/ScrollViewVertical/Viewport/Content/RankingItemUI/";
 
         [Fact]
         public void J32_TheInnerWorldRankingListsTheWorldsOfATab()

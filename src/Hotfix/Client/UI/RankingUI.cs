@@ -80,7 +80,7 @@ namespace XiuZhen.Client.UI
             {
                 UIManager.HideLoadingUI();
 
-                Transform content = scrollView.GetChildComponent<Transform>("Content");
+                Transform content = scrollView.GetChildComponent<Transform>("Viewport/Content");
 
                 UIManager.RemoveChildren(content);
 
