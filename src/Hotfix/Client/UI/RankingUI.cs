@@ -84,6 +84,7 @@ namespace XiuZhen.Client.UI
 
                 UIManager.RemoveChildren(content);
 
+                myRankText.text = "我的排名 未上榜";
                 foreach (var record in response.RankingRecords)
                 {
                     if (record.Name == player.Name)

@@ -75,6 +75,7 @@ namespace XiuZhen.Client.UI
                 }
                 else
                 {
+                    myRankText.text = "我界排名 未上榜";
                     foreach (var record in response.RankingRecords)
                     {
                         if (record.Name == Player.UniverseName)
