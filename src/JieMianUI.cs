@@ -60,13 +60,13 @@ namespace XiuZhen.Client.UI
             pojieButton.gameObject.SetActive(!isFinish && !((Player.Level - 1)%100 < 90));            
             daoZhongText.text = $"{Global.ServerDaoZhong}/{Player.Location.NeedDaoZhong}";
             var dao = GameData.Instance.DaoXins.Find(d => d.Id == Player.Location.NeedDaDao);
-            var items = Player.DaoXin.DaoXinItems.Find(d => d.Id == dao.Id);
+            var items = Player.DaoXin.DaoXinItems.Find(d => d.Id == dao?.Id);
             var made = 0;
             if (items != null)
             {                
                 made = items.MadeItems;
             }
-            daDaoText.text = $"{dao.Name} {made}/{dao.SubItems.Count}";
+            daDaoText.text = dao == null ? "" : $"{dao.Name} {made}/{dao.SubItems.Count}";
             NeedUpdate = false;
         }
 
