@@ -91,9 +91,13 @@ namespace XiuZhen.Client.UI
             if (jinDiItem != null)
             {
                 if (jinDiItem.TiaoZhanLevel >= jinDiItem.ExploredLevel ||
-                    (jinDiItem.TiaoZhanLevel + requireLevel) / 100 >= player.GetLunHuiLocation())
+                    (jinDiItem.TiaoZhanLevel + requireLevel) / 100 > player.GetLunHuiLocation())
                 {
                     tiaoZhanButton.gameObject.SetActive(false);
+                }
+                else
+                {
+                    tiaoZhanButton.gameObject.SetActive(true);
                 }
             }
 
