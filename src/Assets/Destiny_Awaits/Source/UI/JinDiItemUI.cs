@@ -157,6 +157,7 @@ namespace XiuZhen.Client.UI
 
             var exploredLevel = (shengWang - requireShengWang + 30) / 30;
             exploredLevel = exploredLevel >= jinDiData.LayersCount ? jinDiData.LayersCount : exploredLevel;
+            exploredLevel = exploredLevel < 0 ? 0 : exploredLevel;
             return exploredLevel;
         }
 
