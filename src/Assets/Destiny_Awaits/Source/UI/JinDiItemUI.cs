@@ -118,6 +118,8 @@ namespace XiuZhen.Client.UI
                 count = string.Format("{0}/{1}", jinDiItem.TiaoZhanLevel, jinDiItem.ExploredLevel);
             }
 
+            var shengWang = player.ShengWang.Items.Find(s => s.ZhongZu == jinDiData.ZhongZu).ShengWangValue;
+            hideItem.gameObject.SetActive(shengWang < requireShengWang || player.Level < requireLevel);
             NeedUpdate = true;
         }
 
