@@ -87,6 +87,7 @@ namespace XiuZhen.Client.UI
                 this.dingZhiChengHaoValue = this.player.GetDingZhiChengHao(true);
             }
 
+            this.jiHuoButton.gameObject.SetActive(!string.IsNullOrEmpty(this.player.DingZhiChengHao.ChengHao));
             this.NeedUpdate = true;
         }
 
