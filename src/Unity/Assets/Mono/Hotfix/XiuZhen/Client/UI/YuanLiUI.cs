@@ -74,7 +74,7 @@ namespace XiuZhen.Client.UI
             this.jiHuoButton.GetChildComponent<Text>("Text").text = this.isActived ? Constant.Hide : Constant.Active;
 
             this.yuanLiValue = ((int)this.player.YuanLi.Total).ToString();
-            this.isOpenedDingZhiChengHao = this.player.YuanLi.Current >= 1;
+            this.isOpenedDingZhiChengHao = this.player.YuanLi.Total >= 1 && this.player.DingZhiChengHao.UsedCount < (int)this.player.YuanLi.Total;
 
             this.NeedUpdate = false;
         }
