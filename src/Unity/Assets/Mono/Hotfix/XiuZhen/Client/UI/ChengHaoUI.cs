@@ -30,7 +30,7 @@ namespace XiuZhen.Client.UI
 
         protected override void UpdateCore()
         {
-            var buffValue = (this.player.ChengHao.Buff - 1.00) * 100 + this.player.DingZhiChengHao.Buff - 1.00;
+            var buffValue = (this.player.ChengHao.Buff - 1.00) * 100 + (this.player.DingZhiChengHao.Buff - 1.00) * 100;
             var remainTimestamp = Global.GetRealTimestamp(this.player.OfflineTimestamp);
             var remainText = string.Empty;
 
