@@ -266,7 +266,7 @@ namespace XiuZhen.Client.UI
             mingGeButton.gameObject.SetActive(Player.Level >= BenMing.MingGeActiveLevel);
             lunHuiButton.gameObject.SetActive(Player.Level >= LunHui.ActivedLevel);
             miJingButton.gameObject.SetActive(Player.Level >= 21);
-            zhongZuButton.gameObject.SetActive(Player.Level > 301);
+            zhongZuButton.gameObject.SetActive(Player.Level >= 301);
             shiDaoButton.gameObject.SetActive(Player.Level >= ShiDao.ActivedLevel);
             moYuButton.gameObject.SetActive(Player.Level >= WorldBoss.ActivedLevel);
 
@@ -321,6 +321,7 @@ namespace XiuZhen.Client.UI
         {
             if (Player.Level >= 301 && Player.ZhongZu.Id > 0)
             {
+                zhongZuText.transform.parent.gameObject.SetActive(true);
                 zhongZuText.text = Player.ZhongZu.ZhongZuName;
             }
             else
@@ -335,6 +336,7 @@ namespace XiuZhen.Client.UI
 
             if (!string.IsNullOrEmpty(Player.LunHui.LunHuiName))
             {
+                lunHuiText.transform.parent.gameObject.SetActive(true);
                 lunHuiText.text = Player.LunHui.LunHuiName;
             }
             else
@@ -349,6 +351,7 @@ namespace XiuZhen.Client.UI
 
             if (Player.DaoXin.DaoXinItems.Exists(d => d.IsFull))
             {
+                daoHangText.transform.parent.gameObject.SetActive(true);
                 var value = DaoHang.GetDaoHangValue(Player.DaoHang.Count);
                 daoHangText.text = string.Format("{0}年{1}天", value.Years, value.Days);
             }
@@ -362,6 +365,7 @@ namespace XiuZhen.Client.UI
             daoXinText.text = Player.DaoXin.TotalCount.ToString();
             if (Player.DaoYin.TotalDaoYin > 0)
             {
+                daoYinText.transform.parent.gameObject.SetActive(true);
                 daoYinText.text = Player.DaoYin.TotalDaoYin.ToString();
             }
             else
@@ -370,6 +374,7 @@ namespace XiuZhen.Client.UI
             }
             if (Player.DaoGuo.Items.Count > 0)
             {
+                daoYuanText.transform.parent.gameObject.SetActive(true);
                 daoYuanText.text = Player.DaoGuo.DaoYuanSummary;
             }
             else
@@ -378,6 +383,7 @@ namespace XiuZhen.Client.UI
             }
             if (Player.Level > XiangXing.ActivedLevel)
             {
+                xiangXingText.transform.parent.gameObject.SetActive(true);
                 xiangXingText.text = Constant.GetActivedXiangXingName(Player.XiangXing.ActiveXiangXingType);
             }
             else
@@ -386,6 +392,7 @@ namespace XiuZhen.Client.UI
             }
             if (Player.Level > 401 && Player.TianFu.ActiveId > 0)
             {
+                tianFuText.transform.parent.gameObject.SetActive(true);
                 tianFuText.text = Player.TianFu.TianFuName;
             }
             else
@@ -394,6 +401,7 @@ namespace XiuZhen.Client.UI
             }
             if (Player.Level > ChongWu.YuDaoActiveLevel && Player.YuDao.Level > 0)
             {
+                yuDaoText.transform.parent.gameObject.SetActive(true);
                 yuDaoText.text = Player.YuDao.LevelName;
             }
             else
@@ -402,6 +410,7 @@ namespace XiuZhen.Client.UI
             }
             if (Player.Level > ZhuangBei.ActivedLevel && Player.Equipment.Level > 0)
             {
+                qiDaoText.transform.parent.gameObject.SetActive(true);
                 qiDaoText.text = Player.Equipment.QiDaoLevelName;
             }
             else
