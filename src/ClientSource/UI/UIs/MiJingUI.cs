@@ -108,6 +108,7 @@ namespace XiuZhen.Client.UI
                 newTime = GameData.Instance.CommonConfig.MiJingMaxHours * 3600.0;
                 RemoveRepeat("updateYears");
             }
+            years = (int)(newTime / GameData.Instance.CommonConfig.YearScale);
 
             timeText.text = $"{years}/{timeLimit} ({Helper.GetTimeFormat(newTime)})";
         }

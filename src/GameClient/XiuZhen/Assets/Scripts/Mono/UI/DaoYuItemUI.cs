@@ -50,7 +50,7 @@ namespace XiuZhen.Client.UI
             bool canBeTianDao = cout >= 1;
 
             this.statusText.gameObject.SetActive(!canBeTianDao);
-            this.rongHeTianDaoButton.gameObject.SetActive(Player.DaoXin.TotalCount > this.daoXinData.MixTianDao);
+            this.rongHeTianDaoButton.gameObject.SetActive(Player.DaoXin.TotalCount >= this.daoXinData.MixTianDao);
 
             this.rongHeCountText.text = string.Format("{0}/{1}", daoXinItem.RongHeTimes, cout);
 
