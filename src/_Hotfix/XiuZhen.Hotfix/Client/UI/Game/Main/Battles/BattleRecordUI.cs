@@ -627,8 +627,12 @@ namespace XiuZhen.Client.UI
             }
             else
             {
-                if (playingTime >= battleLimitSeconds && playingRemainingTime > 0)
+                if (playingTime >= battleLimitSeconds && logPointer <= BattleResponseModel.Records.Count)
                 {
+                    for (; logPointer < BattleResponseModel.Records.Count; logPointer++)
+                    {
+                        UpdateBattleLogs(BattleResponseModel.Records[logPointer]);
+                    }
                     DisplayBattleResult();
                 }
 
