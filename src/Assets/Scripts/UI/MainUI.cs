@@ -128,6 +128,10 @@ namespace XiuZhen.Client.UI
             MessageCenter.RemoveMsgListener("DAOHANGWUDAOSTATUS", StartDaoHangStatus);
             MessageCenter.RemoveMsgListener("ShouHuJinDiStatusChanged", StartShouHuJinDiStatus);
             MessageCenter.RemoveMsgListener("QianNengStatus", StartQianNengStatus);
+            fudiCheckTimer?.Dispose();
+            daoHangCheckTimer?.Dispose();
+            shengWangCheckTimer?.Dispose();
+            qianNengCheckTimer?.Dispose();
         }
 
         protected override void UpdateCore()
