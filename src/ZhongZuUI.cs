@@ -78,6 +78,7 @@ namespace XiuZhen.Client.UI
                     PopupMessageManager.AddWarning("当日挑战次数已用完，请道友百年后再来");
                     break;
                 case BattleResultType.TiaoZhanZuZhang:
+                    tiaoZhanZuZhangTimestamp = Helper.GetTimestamp();
                     var text = tiaoZhanButton.GetChildComponent<Text>("Text");
                     UpdateCountDownText(Helper.GetTimestamp(), GameData.Instance.CommonConfig.TiaoZhanZuZhangInterval, text);
 

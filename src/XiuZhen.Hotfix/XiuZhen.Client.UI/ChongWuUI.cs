@@ -176,6 +176,7 @@ namespace XiuZhen.Client.UI
             ziZhiText.text = GetLevelName(chongWuItem.Jie, LevelType.Jie);
             levelText.text = Helper.GetPlayerLevelName(chongWuItem.Level);
             growText.text = $"{chongWuItem.Grow}/{chongWuItem.MaxGrow}";
+            chuanChengButton.gameObject.SetActive(chongWuItem.MaxGrow == chongWuItem.Grow);
             bloodText.text = Constant.GetBloodName(chongWuItem.XiangXingType);
             xiangXingText.text = Constant.GetXiangXingName(chongWuItem.XiangXingType);
             costLingShiText.text = chongWuItem.PracticeNeedLingShi.ToUnitString("", "", 2);
