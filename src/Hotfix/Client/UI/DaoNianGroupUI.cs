@@ -31,6 +31,7 @@ namespace XiuZhen.Client.UI
         {
             UIManager.ShowNormalDialog("将自动消耗低阶道念合成高级道念，是否开启？", DialogButtons.OkCancel, () =>
             {
+                MessageCenter.RemoveMsgListener("DaoNianChanged", DaoNianChanged);
                 MessageCenter.AddMsgListener("DaoNianChanged", DaoNianChanged);
                 AutoHeDao();
             });

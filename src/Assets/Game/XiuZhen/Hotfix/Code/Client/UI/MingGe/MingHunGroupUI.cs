@@ -30,6 +30,7 @@ namespace XiuZhen.Client.UI
         {
             UIManager.ShowNormalDialog("将自动消耗低阶命魂合成高阶命魂，是否继续？", DialogButtons.OkCancel, () =>
             {
+                MessageCenter.RemoveMsgListener("MingHunChanged", this.MingHunChanged);
                 MessageCenter.AddMsgListener("MingHunChanged", this.MingHunChanged);
                 this.AutoHeHun();
             });
