@@ -229,7 +229,7 @@ namespace XiuZhen.Client.UI
         {
             if (player.Level < 10000)
             {
-                PopupMessageManager.AddWarning(Constant.GetLevelNotEnough(100000));
+                PopupMessageManager.AddWarning(Constant.GetLevelNotEnough(10000));
             }
             else
             {

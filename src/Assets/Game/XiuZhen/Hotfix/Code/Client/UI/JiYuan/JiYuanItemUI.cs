@@ -62,7 +62,10 @@ namespace XiuZhen.Client.UI
                 result.AppendLine(string.Format("{0} {1}-{2}{3}", resourceName, value, value * 2, end));
             }
 
-            result.Remove(result.Length - 1, 1);
+            if (result.Length > 0)
+            {
+                result.Remove(result.Length - System.Environment.NewLine.Length, System.Environment.NewLine.Length);
+            }
             return result.ToString();
         }
 
