@@ -44,7 +44,7 @@ namespace XiuZhen.Data
 
         private void Refresh()
         {
-            if (BaseValue != 0)
+            if (BaseValue != 0 && !double.IsInfinity(BaseValue))
             {
                 while (BaseValue >= 10000 || BaseValue <= -10000)
                 {

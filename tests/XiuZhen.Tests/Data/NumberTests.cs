@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Xunit;
 using XiuZhen.Data;
 
@@ -16,6 +17,15 @@ namespace XiuZhen.Tests.Data
             Assert.Equal(15, (new Number(30000) / 2000).ToDouble(), 6);
             Assert.True((new Number(5) - new Number(5)).Equal(Number.Zero));
             Assert.Equal(-3, (new Number(2) - 5).ToDouble(), 6);
+        }
+
+        [Fact]
+        public void DividingByZeroEndsWithAnInfiniteValue()
+        {
+            var quotient = Task.Run(() => new Number(5) / Number.Zero);
+
+            Assert.True(quotient.Wait(5000), "the division hangs");
+            Assert.Equal(double.PositiveInfinity, quotient.Result.ToDouble());
         }
 
         [Fact]
