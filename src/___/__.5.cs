@@ -195,7 +195,7 @@ namespace XiuZhen.Data
         public List<YaoYuItem> YaoYuItems;
 
         public Number LingShiSpeed;
-        public int UpgradeNeedDaoYin;
+        public long UpgradeNeedDaoYin;
         public long UpgradeNeedQianNeng;
         public int UpgradeNeedDunWuDian;
         public string LevelName;
@@ -252,7 +252,7 @@ namespace XiuZhen.Data
             }
             else
             {
-                this.UpgradeNeedDaoYin = (int)(Math.Pow((this.Level - 60) * 4, 3.2) + this.Level) * 2;
+                this.UpgradeNeedDaoYin = (long)(Math.Pow((this.Level - 60) * 4, 3.2) + this.Level) * 2;
                 this.UpgradeNeedQianNeng = (long)(Math.Pow((this.Level - 60) * 2, 4.8) + this.Level) * 6 * 200;
             }
 
