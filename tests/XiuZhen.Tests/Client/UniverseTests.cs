@@ -243,6 +243,17 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
+        public void J62_TradeBeyondTenThousandLowersTheShangBuff()
+        {
+            using (var client = new TestClient())
+            {
+                Enter(client, "\"Level\":9,\"TotalShang\":20000");
+
+                Assert.EndsWith("(99.80%)", client.Text("UniverseUI/Shang/TextValue"));
+            }
+        }
+
+        [Fact]
         public void J64_RemovingAndUpgradingAJieWei()
         {
             using (var client = new TestClient())

@@ -222,7 +222,7 @@ namespace XiuZhen.Data
 			JieWeText = string.Format("{0}/{1}({2:f2}%)", jieWeiItems.Count, MaxJieWeiCount, GetJieWeiTotalBuff());
 			ShangBuff = 1;
 			if (TotalShang < -10000 || TotalShang > 10000)
-				ShangBuff -= (TotalShang / 10000 / 1000);
+				ShangBuff -= (TotalShang / 10000 / 1000.0);
 
 			var turnBuff = (Turns + 1) * ShangBuff;
 			FaithSpeed = (long)faZheItems.Find(f => f.Id == FatihFaZhe).TotalBuff;
