@@ -235,8 +235,8 @@ namespace XiuZhen.Data
 
 		public void AddResouce(long times = 1)
 		{
-			TotalShang = (TotalShang + ShangSpeed);
-			TotalFaith = TotalFaith + (long)(FaithSpeed * times * ShangBuff) - TotalCostFaith;
+			TotalShang = (TotalShang + ShangSpeed * times);
+			TotalFaith = TotalFaith + (long)(FaithSpeed * times * ShangBuff) - TotalCostFaith * times;
 
 			if (TotalFaith <= 0)
 			{
