@@ -43,6 +43,26 @@ namespace XiuZhen.Tests.Data
             Assert.Equal("修为+10%", Plain(player.DanYao.SingleBuffString[1]));
         }
 
+        [Fact]
+        public void CustomTitleMultipliesTheExpSpeed()
+        {
+            var player = new Player("道友", 1);
+            player.Restore();
+            var speedBuff = player.Exp.SpeedBuff.ToDouble();
+            GameData.Instance.DingZhiChengHaos.Add(new DingZhiChengHaoData { Id = 1, RequiredYuanLi = 1, Buff = 2 });
+            try
+            {
+                player.YuanLi.Total = 1;
+                player.RestoreExp();
+
+                Assert.Equal(speedBuff * 2, player.Exp.SpeedBuff.ToDouble(), 6);
+            }
+            finally
+            {
+                GameData.Instance.DingZhiChengHaos.Clear();
+            }
+        }
+
         private static string Plain(string text)
         {
             return Regex.Replace(text, "<[^>]*>", string.Empty);

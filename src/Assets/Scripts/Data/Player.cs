@@ -591,6 +591,8 @@ namespace XiuZhen.Data
 
             kvBuffBalances.Add(new KVBuffTypeNumber(BuffType.Exp, new Number(ChengHao.Buff)));
             kvBuffBalances.Add(new KVBuffTypeNumber(BuffType.Exp, new Number(LunHui.Buff)));
+            RestoreDingZhiChengHao();
+            kvBuffBalances.Add(new KVBuffTypeNumber(BuffType.Exp, new Number(DingZhiChengHao.Buff)));
 
             var buffAndString = Helper.GetBuffAndString(kvBuffBalances, true);
 
@@ -617,9 +619,6 @@ namespace XiuZhen.Data
 
             var kvBuffTime = buffAndString.BuffValues.Find(b => b.Key == BuffType.Time);
             TimeBuff = kvBuffTime.Value.ToDouble();
-
-            RestoreDingZhiChengHao();
-            kvBuffBalances.Add(new KVBuffTypeNumber(BuffType.Exp, new Number(DingZhiChengHao.Buff)));
         }
 
         public string GetDingZhiChengHao(bool ignoreActived)
