@@ -63,6 +63,22 @@ namespace XiuZhen.Tests.Data
             }
         }
 
+        [Fact]
+        public void DaoYuanBonusEndsWhenNoFruitIsActiveAnyMore()
+        {
+            var daoGuo = new DaoGuo();
+            daoGuo.Items.Add(new DaoGuoItem { Id = 1, Quality = 1, Type = 1, IsActive = true });
+            daoGuo.Items.Add(new DaoGuoItem { Id = 2, Quality = 1, Type = 4, IsActive = true });
+            daoGuo.Restore();
+            Assert.Equal(10, daoGuo.DaoYuanBuff);
+
+            daoGuo.Items.ForEach(i => i.IsActive = false);
+            daoGuo.Restore();
+
+            Assert.Equal(0, daoGuo.DaoYuanBuff);
+            Assert.Equal("暂无激活道源", daoGuo.DaoYuanSummary);
+        }
+
         private static string Plain(string text)
         {
             return Regex.Replace(text, "<[^>]*>", string.Empty);

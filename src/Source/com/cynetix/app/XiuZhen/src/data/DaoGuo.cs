@@ -114,6 +114,7 @@ namespace XiuZhen.Data
 			this.ActiveDaoYuanName = "暂无激活道源";
 			this.DaoGuoSummary = "暂无激活道果";
 			this.ActiveDaoYuanType = -1;
+			this.DaoYuanBuff = 0;
 			this.ActiveDaoGuoCount = 0;
 			this.DaoGuoCount = this.Items.Count;
 			var xiWuCount = 0;
