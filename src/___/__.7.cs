@@ -157,7 +157,7 @@ namespace XiuZhen.Data
 
                 case AttributeType.Speed:
                     this.Attribute *= 1.5f;
-                    this.NextAttribute *= 1.58f;
+                    this.NextAttribute *= 1.5f;
                     break;
             }
 

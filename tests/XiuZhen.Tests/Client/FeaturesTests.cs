@@ -309,5 +309,15 @@ namespace XiuZhen.Tests.Client
             client.WaitForPopup("装备强化成功，装备+1");
             Assert.Equal("+1", client.Text(row + "TextCount"));
         }
+
+        [Fact]
+        public void J44_ASpeedItemPreviewsWhatItsNextLevelGives()
+        {
+            Open("ButtonQiDao", p => p["ZhuangBei"] = JObject.Parse("{'Items':[{'Id':3,'Level':1},{'Id':5,'Level':2}]}"));
+            client.Run("click QiDaoUI/ButtonZhuangBei");
+            const string rows = "ZhuangBeiUI/Viewport/Content";
+            Assert.Contains("下一级 速度+92 ", client.Text(client.Row(rows, 0), "TextBuff"));
+            Assert.StartsWith("速度+92，", client.Text(client.Row(rows, 1), "TextBuff"));
+        }
     }
 }
