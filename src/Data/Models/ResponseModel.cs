@@ -64,7 +64,7 @@ namespace XiuZhen.Data
                     Rival = Helper.ReadString(br);
                     break;
                 case Types.Members:
-                    Members = new List<string>(Helper.ReadString(br).Split(';'));
+                    Members = new List<string>(Helper.ReadString(br).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
                     break;
                 case Types.IsScuessful:
                     IsScuessful = (Helper.ReadNumber(br) == 1);

@@ -32,6 +32,15 @@ namespace XiuZhen.Tests.Data
             Assert.Equal(JsonConvert.SerializeObject(original), JsonConvert.SerializeObject(copy));
         }
 
+        [Fact]
+        public void ABattleWithoutMembersIsReadWithoutMembers()
+        {
+            var copy = new BattleResponseModel();
+            copy.FromBytes(new BattleResponseModel().ToBytes());
+
+            Assert.Empty(copy.Members);
+        }
+
         private static void Fill(object target)
         {
             foreach (var field in target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
