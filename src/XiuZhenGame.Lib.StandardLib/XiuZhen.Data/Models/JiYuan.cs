@@ -85,7 +85,7 @@ namespace XiuZhen.Data
                 case ResourceType.DaoXin:
                 case ResourceType.XianYuan:
                 case ResourceType.DaoYin:
-                    value = 1 + (Level - 1) / 3;
+                    value = 1 + (level - 1) / 3;
                     break;
                 case ResourceType.DaoHang:
                     value = (locationId / 2 + level / 3) * 365 * 15;
