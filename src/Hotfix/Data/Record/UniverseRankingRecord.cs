@@ -62,7 +62,7 @@ namespace XiuZhen.Data
                     FaZheCount = (int)Helper.ReadNumber(br);
                     break;
                 case Types.TianDaoCount:
-                    TianDaoCount = (int)Helper.ReadNumber(br);
+                    TianDaoCount = Helper.ReadNumber(br);
                     break;
                 case Types.Shang:
                     Shang = Helper.ReadNumber(br);
