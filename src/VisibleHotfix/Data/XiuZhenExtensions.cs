@@ -5,7 +5,7 @@ namespace XiuZhen.Data {
     public static class Extensions {
         
         public static void Stop(this Timer timer) {
-            timer.Change(int.MaxValue, int.MaxValue);
+            timer.Change(Timeout.Infinite, Timeout.Infinite);
         }
 
         public static void Start(this Timer timer, int interval) {
