@@ -58,6 +58,7 @@ namespace XiuZhen.Data
             }
             CostShengYanCount = 0;
             UsedShengYanCount = 0;
+            MaxShengYanOrder = 0;
 
             foreach (var item in this.DaoFaItems)
             {
