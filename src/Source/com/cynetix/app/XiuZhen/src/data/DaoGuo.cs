@@ -70,6 +70,7 @@ namespace XiuZhen.Data
 				}
 			}
 
+			this.DaoLingSummary = "暂无道灵";
 			if (this.DaoLingItems.Count > 0)
 			{
 				this.DaoLingSummary = string.Join("|", this.DaoLingInfoItems);
