@@ -120,17 +120,17 @@ namespace XiuZhen.Data
                 }
             }
 
-            foreach (var a in this.Attributes)
-            {
-                a.DisplayText = $"{Math.Round(a.Buff, 2)}%|{a.CurrentGrow}/{a.MaxGrow}";
-            }
-
             var odd = this.MaxGrow % 10;
             for (int i = 0; i < this.Attributes.Count && odd > 0; i++)
             {
                 this.Attributes[i].MaxGrow++;
                 odd--;
                 if (i == this.Attributes.Count - 1) i = -1;
+            }
+
+            foreach (var a in this.Attributes)
+            {
+                a.DisplayText = $"{Math.Round(a.Buff, 2)}%|{a.CurrentGrow}/{a.MaxGrow}";
             }
         }
 
