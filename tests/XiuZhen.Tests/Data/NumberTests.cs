@@ -20,12 +20,12 @@ namespace XiuZhen.Tests.Data
         }
 
         [Fact]
-        public void DividingByZeroEndsWithAnInfiniteValue()
+        public async Task DividingByZeroEndsWithAnInfiniteValue()
         {
             var quotient = Task.Run(() => new Number(5) / Number.Zero);
 
-            Assert.True(quotient.Wait(5000), "the division hangs");
-            Assert.Equal(double.PositiveInfinity, quotient.Result.ToDouble());
+            Assert.Same(quotient, await Task.WhenAny(quotient, Task.Delay(5000)));
+            Assert.Equal(double.PositiveInfinity, (await quotient).ToDouble());
         }
 
         [Fact]
