@@ -32,31 +32,13 @@ namespace XiuZhen.Tests.Client
                 Assert.Equal("<color=#66FF66>灵</color>·五阶·7", client.Text(row + "TextLevel"));
                 Assert.Equal("300信仰", client.Text(row + "TextAge"));
 
-                client.Push(new UniverseRankingResponseModel());
-                Assert.Equal("未加入任何内世界", client.Text("UniverseRankingUI/TextRanking"));
-                Assert.False(client.Shows(row));
-                client.AssertWhole();
-            }
-        }
-
-        [Fact]
-        public void J32_ATabWithoutThePlayersWorldDropsTheRankOfTheTabBefore()
-        {
-            using (var client = new TestClient())
-            {
-                client.EditPlayer(p => p["UniverseName"] = "青云");
-                client.LogIn();
-                client.Run("click MainUI/ButtonJieMian");
-                client.Run("click JieMianUI/ButtonJieMianRanking");
-                var ranking = new UniverseRankingResponseModel();
-                ranking.RankingRecords.Add(new UniverseRankingRecord { Id = 2, Name = "青云", OnwerName = "青云子", Level = 15 });
-                client.Push(ranking);
-                Assert.Equal("我界排名 2", client.Text("UniverseRankingUI/TextRanking"));
-
-                client.Run("toggle UniverseRankingUI/ButtonRankingXinYang on");
                 ranking.RankingRecords[0].Name = "玄冥";
                 client.Push(ranking);
                 Assert.Equal("我界排名 未上榜", client.Text("UniverseRankingUI/TextRanking"));
+
+                client.Push(new UniverseRankingResponseModel());
+                Assert.Equal("未加入任何内世界", client.Text("UniverseRankingUI/TextRanking"));
+                Assert.False(client.Shows(row));
                 client.AssertWhole();
             }
         }
