@@ -27,7 +27,7 @@ namespace XiuZhen.Data
 
             if (universe != null)
             {
-                var buff = universe.GetFaZheBuff(2);
+                var buff = universe.GetFaZheBuff(Universe.TianDaoFaZhe);
                 daoXinAd = (int)(daoXinAd + buff);
             }
 
@@ -52,7 +52,7 @@ namespace XiuZhen.Data
 
             if (universe != null)
             {
-                var buff = universe.GetFaZheBuff(3) + 1;
+                var buff = universe.GetFaZheBuff(Universe.TimeFaZhe) + 1;
                 milliseconds /= buff;
             }
 
@@ -63,7 +63,7 @@ namespace XiuZhen.Data
         {
             if (universe != null)
             {
-                return (int)universe.GetFaZheBuff(4);
+                return (int)universe.GetFaZheBuff(Universe.XianYuanFaZhe);
             }
 
             return 0;
@@ -73,7 +73,7 @@ namespace XiuZhen.Data
         {
             if (universe != null)
             {
-                return player.WuXing + (int)universe.GetFaZheBuff(6);
+                return player.WuXing + (int)universe.GetFaZheBuff(Universe.WuXingFaZhe);
             }
 
             return player.WuXing;
@@ -85,7 +85,7 @@ namespace XiuZhen.Data
 
             if (universe != null)
             {
-                result = universe.GetFaZheBuff(7) + 1;
+                result = universe.GetFaZheBuff(Universe.DaoHangFaZhe) + 1;
             }
 
             return result;
@@ -95,7 +95,7 @@ namespace XiuZhen.Data
         {
             if (universe != null)
             {
-                return (int)universe.GetFaZheBuff(8);
+                return (int)universe.GetFaZheBuff(Universe.DaoYinFaZhe);
             }
 
             return 0;
@@ -107,7 +107,7 @@ namespace XiuZhen.Data
 
             if (universe != null)
             {
-                result = universe.GetFaZheBuff(9) + 1;
+                result = universe.GetFaZheBuff(Universe.RatioFaZhe) + 1;
             }
 
             return result * player.JinDi.GetDaoGuoRatio();
@@ -118,7 +118,7 @@ namespace XiuZhen.Data
         {
             if (universe != null)
             {
-                return (int)universe.GetFaZheBuff(10);
+                return (int)universe.GetFaZheBuff(Universe.KongJianFaZhe);
             }
 
             return 0;

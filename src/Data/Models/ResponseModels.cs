@@ -24,7 +24,7 @@ namespace XiuZhen.Data
 
         public override short Type
         {
-            get { return 51; }
+            get { return (short)ResponseType.BattleResponse; }
         }
 
         public int JinDiItemId = -1;
@@ -118,7 +118,7 @@ namespace XiuZhen.Data
         public int Attr4;
         public int Attr5;
         public int Attr6;
-        public override short Type => 134;
+        public override short Type => (short)ResponseType.ChongWuAttribute;
 
         private class Types
         {
@@ -162,7 +162,7 @@ namespace XiuZhen.Data
     {
         public int YaoHun;
         public int NeiDan;
-        public override short Type => 131;
+        public override short Type => (short)ResponseType.ChongWu;
 
         private class Types
         {

@@ -8,7 +8,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class DaoGuoResponseModel : DataModel
     {
-        public override short Type => 55;
+        public override short Type => (short)ResponseType.RongHeDaoGuo;
 
         private List<string> daoGuos;
         public List<string> DaoGuos

@@ -7,7 +7,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class ExpResponseModel : DataModel
     {
-        public override short Type => 4;
+        public override short Type => (short)ResponseType.Exp;
 
         public Number Current;
         public Number Delta;

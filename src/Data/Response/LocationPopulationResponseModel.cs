@@ -10,7 +10,7 @@ namespace XiuZhen.Data
     {
         public Dictionary<int, int> Populations = new Dictionary<int, int>();
 
-        public override short Type => 44;
+        public override short Type => (short)ResponseType.LocationPopulations;
 
         private class Types
         {

@@ -12,7 +12,7 @@ namespace XiuZhen.Data
         public long RequestTiaoZhanTimestamp;
         public Dictionary<int, int> Populations = new Dictionary<int, int>();
 
-        public override short Type => 52;
+        public override short Type => (short)ResponseType.LocationZhongZuStatus;
 
         private class Types
         {

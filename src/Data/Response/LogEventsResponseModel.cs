@@ -8,7 +8,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class LogEventsResponseModel : DataModel
     {
-        public override short Type => 11;
+        public override short Type => (short)ResponseType.LogEvents;
 
         public List<LogEventRecord> LogEvents = new List<LogEventRecord>();
 

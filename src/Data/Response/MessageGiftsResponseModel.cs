@@ -8,7 +8,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class MessageGiftsResponseModel : DataModel
     {
-        public override short Type => 36;
+        public override short Type => (short)ResponseType.RetreiveGifts;
 
         public List<MessageGiftRecord> MessageGiftRecords = new List<MessageGiftRecord>();
 

@@ -9,7 +9,7 @@ namespace XiuZhen.Data
     {
         public string MingGeItemJson = "";
 
-        public override short Type => 122;
+        public override short Type => (short)ResponseType.ChongZhuMingGe;
 
         private class Types
         {

@@ -12,7 +12,7 @@ namespace XiuZhen.Data
 
         public List<string> MingHuns = new List<string>();
         public int LocationId = 0;
-        public override short Type => 117;
+        public override short Type => (short)ResponseType.MingGeItem;
 
         private class Types
         {

@@ -8,7 +8,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class OfflineRewardResponseModel : DataModel
     {
-        public override short Type => 3;
+        public override short Type => (short)ResponseType.OfflineReward;
 
         public List<ResourceRecord> Records = new List<ResourceRecord>();
         public long Time;

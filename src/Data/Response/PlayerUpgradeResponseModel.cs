@@ -7,7 +7,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class PlayerUpgradeResponseModel : DataModel
     {
-        public override short Type => 6;
+        public override short Type => (short)ResponseType.UpgradePlayer;
 
         public CharactorUpgradeResult Result;
         public int Level;

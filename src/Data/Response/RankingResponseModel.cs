@@ -8,7 +8,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class RankingResponseModel : DataModel
     {
-        public override short Type => 13;
+        public override short Type => (short)ResponseType.Ranking;
         public int Spacing;
         private class Types
         {

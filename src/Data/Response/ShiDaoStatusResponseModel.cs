@@ -8,7 +8,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class ShiDaoStatusResponseModel : DataModel
     {
-        public override short Type => 54;
+        public override short Type => (short)ResponseType.ShiDaoStatus;
 
         public int ShiDaoCount;
 

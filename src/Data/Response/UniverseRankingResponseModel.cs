@@ -8,7 +8,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class UniverseRankingResponseModel : DataModel
     {
-        public override short Type => 145;
+        public override short Type => (short)ResponseType.UniverseRanking;
         public int Spacing;
         private class Types
         {

@@ -8,7 +8,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class WorldBossLogResponseModel : DataModel
     {
-        public override short Type => 107;
+        public override short Type => (short)ResponseType.WorldBossLogs;
 
         public List<WorldBossLogRecord> Records = new List<WorldBossLogRecord>();
 

@@ -8,7 +8,7 @@ namespace XiuZhen.Data
     /// </summary>
     public class WorldBossStatusResponseModel : DataModel
     {
-        public override short Type => 103;
+        public override short Type => (short)ResponseType.WorldBossStatus;
 
         public int AttackCount;
         public int JieYuan;
