@@ -76,10 +76,10 @@ namespace XiuZhen.Data
 					buff = buff * (chengHao.Buff / 100 + 1);
 					if (this.ActiveId > 5 && chengHao.ColorId > UpgradeIndex)
 					{
-						int[] list = this.GetChengHaoById(this.ActiveId);
-						if (list != null && list.Length > 0 && list[0] > 0)
+						int[] activeChengHao = this.GetChengHaoById(this.ActiveId);
+						if (activeChengHao != null && activeChengHao.Length > 0 && activeChengHao[0] > 0)
 						{
-							buff += list[0] * (Math.Pow(chengHao.ColorId - UpgradeIndex, 2) / 100) / 100;
+							buff += activeChengHao[0] * (Math.Pow(chengHao.ColorId - UpgradeIndex, 2) / 100) / 100;
 						}
 					}
 				}

@@ -58,15 +58,15 @@ namespace XiuZhen.Data
 			this.RestoreDaoNianItem();
 
 			this.DaoLingInfoItems.Clear();
-			for (var quality = 4; quality <= 9; quality++)
+			for (var quality = HuaLingLevel; quality <= 9; quality++)
 			{
 				if (this.DaoLingItems.ContainsKey(quality.ToString()))
 				{
-					var locationCount = this.DaoLingItems[quality.ToString()];
+					var count = this.DaoLingItems[quality.ToString()];
 					var colorId = GameData.Instance.DaoGuos.Find(d => d.Id == quality).ColorId;
-					var level = string.Format("{0}阶·{1}", Helper.GetLevelNumber(quality), locationCount);
-					level = Helper.GetColoredText(level, colorId);
-					this.DaoLingInfoItems.Add(level);
+					var text = string.Format("{0}阶·{1}", Helper.GetLevelNumber(quality), count);
+					text = Helper.GetColoredText(text, colorId);
+					this.DaoLingInfoItems.Add(text);
 				}
 			}
 
@@ -81,16 +81,16 @@ namespace XiuZhen.Data
 
 		public void AddDaoNian(int loction, int quality, int count)
 		{
-			var items = this.DaoNianItems.Find(d => d.LocationId == loction && d.Quality == quality);
-			if (items == null)
+			var item = this.DaoNianItems.Find(d => d.LocationId == loction && d.Quality == quality);
+			if (item == null)
 			{
-				items = new DaoNianItem(loction, quality);
-				items.Count = count;
-				this.DaoNianItems.Add(items);
+				item = new DaoNianItem(loction, quality);
+				item.Count = count;
+				this.DaoNianItems.Add(item);
 			}
 			else
 			{
-				items.Count += count;
+				item.Count += count;
 			}
 		}
 
@@ -165,22 +165,22 @@ namespace XiuZhen.Data
 
 				var maxQuality = 0;
 				var maxQualityLevel = 0;
-				DaoGuoItem maxsterItem = null;
+				DaoGuoItem maxQualityItem = null;
 				foreach (var item in maxLocationItems)
 				{
 					if (item.Quality > maxQuality || (item.Quality == maxQuality && item.Level > maxQualityLevel))
 					{
-						maxsterItem = item;
+						maxQualityItem = item;
 						maxQuality = item.Quality;
 						maxQualityLevel = item.Level;
 					}
 				}
 
-				this.ActiveDaoYuanType = maxsterItem.DaoYuanType;
-				this.ActiveDaoYuanName = maxsterItem.DaoYuan;
-				var maxType = (xiWuCount > woWuCount ? xiWuCount : woWuCount);
-				maxType = maxType > anWuCount ? maxType : anWuCount;
-				switch (maxType)
+				this.ActiveDaoYuanType = maxQualityItem.DaoYuanType;
+				this.ActiveDaoYuanName = maxQualityItem.DaoYuan;
+				var maxCount = (xiWuCount > woWuCount ? xiWuCount : woWuCount);
+				maxCount = maxCount > anWuCount ? maxCount : anWuCount;
+				switch (maxCount)
 				{
 					case 2:
 						this.DaoYuanBuff = 10;
