@@ -119,7 +119,7 @@ namespace XiuZhen.Data
 
 			for (var index = 1; index <= this.BigLevel; index++)
 			{
-				this.TotalLevel = (int)((index - 1) * 10) + this.TotalLevel;
+				this.TotalLevel = (index - 1) * 10 + this.TotalLevel;
 			}
 
 			this.NeedDaoYin = (this.TotalLevel + 1) * 2;

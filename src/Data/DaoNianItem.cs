@@ -43,15 +43,6 @@ namespace XiuZhen.Data
 
 		public override void Restore()
 		{
-			var daoGuo = GameData.Instance.DaoGuos.Find(d => d.Id == this.Quality);
-			if (daoGuo == null)
-			{
-				daoGuo = GameData.Instance.DaoGuos[GameData.Instance.DaoGuos.Count - 1];
-			}
-
-			var colorId = daoGuo.ColorId;
-			var levelName = Helper.GetLevelName(this.Quality, LevelType.Jie);
-			var nextLevelName = Helper.GetLevelName(this.Quality + 1, LevelType.Jie);
 			this.DaoNianName = this.GetName(Quality);
 			this.DaoLingName = this.DaoNianName.Replace("道念", "道灵");
 			this.DaoGuoName = this.DaoNianName.Replace("道念", "道果");

@@ -55,7 +55,7 @@ namespace XiuZhen.Data
 			if (faZheData.CostFaith == 0)
 				XingYangBuff = "该法则不消耗信仰";
 			else
-				XingYangBuff = "该法则效果每" + "1".GetColoredText(Colors.Green) + "修真者消耗" + ((long)faZheData.CostFaith).GetColoredText(Colors.Green) + "信仰";
+				XingYangBuff = "该法则效果每" + "1".GetColoredText(Colors.Green) + "修真者消耗" + faZheData.CostFaith.GetColoredText(Colors.Green) + "信仰";
 
 			UpgradeNeedLife = (this.TotalLevel + 1) * this.BigLevel * 23 + 80;
 			UpgradeNeedHuman = (this.TotalLevel + 1) * this.BigLevel * 21 + 80;
