@@ -176,25 +176,25 @@ namespace XiuZhen.Data
 			Age = Helper.GetTimestamp() - CreatedTimestamp;
 			AgeText = Helper.GetAgeInYears(Age) + "年";
 
-			LianHuaJieLingMilliSeconds = ((jieWeiItems.Count + 1) * KongJianFaZhe * 60 * CreateNeedChuDao);
-			LingWuFaZheMilliSeconds = ((faZheItems.Count + 1) * ShangFaZhe * 60 * CreateNeedChuDao);
+			LianHuaJieLingMilliSeconds = ((jieWeiItems.Count + 1) * 10 * 60 * 1000);
+			LingWuFaZheMilliSeconds = ((faZheItems.Count + 1) * 15 * 60 * 1000);
 
 			FaZheMaxPoint = (faZheItems.Count + 3) * 400;
 			JinLingMaxPoints = (jieWeiItems.Count + 3) * 300;
 
-			var locationId = Helper.GetMainLevel(Level, KongJianFaZhe);
+			var locationId = Helper.GetMainLevel(Level, 10);
 			var location = GameData.Instance.Locations[locationId - 1];
 			var daoXin = GameData.Instance.DaoXins.Find(d => d.Id == locationId);
-			var subLevel = (Level - 1) % KongJianFaZhe + 1;
+			var subLevel = (Level - 1) % 10 + 1;
 			var daoGuoName = "大道圆满";
-			if (subLevel < KongJianFaZhe)
+			if (subLevel < 10)
 			{
 				daoGuoName = daoXin.SubItems[subLevel - 1];
 			}
 			PowerUnitName = location.UnitName;
 			ColorId = location.ColorId;
 			DisplayName = Name.GetColoredText(ColorId) ?? "";
-			var daoGuoLevel = ((Level - 1) % KongJianFaZhe + 1) / 2 + 1;
+			var daoGuoLevel = ((Level - 1) % 10 + 1) / 2 + 1;
 			DisplayLevel = string.Format("{0}·{1}({2})", location.Name.TrimEnd('界').GetColoredText(ColorId), daoGuoName.GetColoredText(GameData.Instance.DaoGuos.Find(d => d.Id == daoGuoLevel).ColorId), this.LevelPercentage);
 
 			TurnsText = Turns == 0 ? "未发生" : Helper.GetLevelNumber(Turns) + "纪元";
@@ -205,7 +205,7 @@ namespace XiuZhen.Data
 			MaxLife = Level * (Turns + 1) * 150 + lifefaZheItem.TotalLevel * lifefaZheItem.BigLevel * 30 + 100;
 			MaxHuman = Level * (Turns + 1) * 150 + humanFaZheItem.TotalLevel * humanFaZheItem.BigLevel * 30 + 90;
 			MaxPower = Level * (Turns + 1) * 150 + powerFaZheItem.TotalLevel * powerFaZheItem.BigLevel * 30 + 110;
-			MaxCultivator = Level * 2 + KongJianFaZhe;
+			MaxCultivator = Level * 2 + 10;
 
 			MaxTaXuTimes = (3 + location.ExtraDaoXin * 2);
 			MaxInviteTimes = (3 + location.ExtraDaoXin);
@@ -221,8 +221,8 @@ namespace XiuZhen.Data
 			FaZheText = string.Format("{0}/{1}", faZheItems.Count, GameData.Instance.FaZhes.Count);
 			JieWeText = string.Format("{0}/{1}({2:f2}%)", jieWeiItems.Count, MaxJieWeiCount, GetJieWeiTotalBuff());
 			ShangBuff = 1;
-			if (TotalShang < -10000 || TotalShang > 10000)
-				ShangBuff -= (TotalShang / 10000 / 1000.0);
+			if (TotalShang < -ShangBuffInterval || TotalShang > ShangBuffInterval)
+				ShangBuff -= (TotalShang / ShangBuffInterval / 1000.0);
 
 			var turnBuff = (Turns + 1) * ShangBuff;
 			FaithSpeed = (long)faZheItems.Find(f => f.Id == FatihFaZhe).TotalBuff;

@@ -24,7 +24,7 @@ namespace XiuZhen.Data
 
         public MaterialsResponseModel()
         {
-            type = 159;
+            type = (short)ResponseType.Materials;
         }
 
         public MaterialsResponseModel(ResponseType type)
@@ -34,13 +34,13 @@ namespace XiuZhen.Data
 
         public MaterialsResponseModel(ResourceType type, Number number)
         {
-            this.type = 159;
+            this.type = (short)ResponseType.Materials;
             this.Materials.Add(new ResourceRecord(type, number));
         }
 
         public MaterialsResponseModel(ResourceType type, long value)
         {
-            this.type = 159;
+            this.type = (short)ResponseType.Materials;
             this.Materials.Add(new ResourceRecord(type, value));
         }
 
