@@ -78,14 +78,12 @@ namespace XiuZhen.Data
         public int GetXunDaoMilliSeconds()
         {
             int daoFaCount = DaoFaItems.Count;
-            int xundaoPoint = (daoFaCount + 1) * 5 * 60 * 1000;
-            return xundaoPoint;
+            return (daoFaCount + 1) * 5 * 60 * 1000;
         }
         public int GetMaxDaoFaPoints()
         {
             int daoFaCount = DaoFaItems.Count;
-            int startPoint = (int)Math.Pow(daoFaCount + 1, 2) * 300;
-            return startPoint;
+            return (int)Math.Pow(daoFaCount + 1, 2) * 300;
         }
         public string GetDaoFaSummary()
         {

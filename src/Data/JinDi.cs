@@ -29,10 +29,10 @@ namespace XiuZhen.Data
 
         public void Restore(int playerZhongZuId, ShengWang shengWang)
         {
-            var tmpd = Items.ToArray();
+            var oldItems = Items.ToArray();
             Items.Clear();
 
-            foreach (var i in tmpd)
+            foreach (var i in oldItems)
             {
                 if (Items.Find(item => item.Id == i.Id) == null)
                 {
@@ -72,9 +72,7 @@ namespace XiuZhen.Data
         /// <returns></returns>
         public double GetTimeRatio()
         {
-            int index = TaotalTiaoZhanCount;
-            double dd = 1 - index * 0.0001;
-            return dd;
+            return 1 - TaotalTiaoZhanCount * 0.0001;
         }
         /// <summary>
         /// 每次倍率加上 0.001，以1开始
@@ -82,9 +80,7 @@ namespace XiuZhen.Data
         /// <returns></returns>
         public double GetDaoGuoRatio()
         {
-            int index = TaotalTiaoZhanCount;
-            double dd = 1 + index * 0.001;
-            return dd;
+            return 1 + TaotalTiaoZhanCount * 0.001;
         }
     }
 
@@ -113,9 +109,9 @@ namespace XiuZhen.Data
         public void Restore(int zhongZuShengWang)
         {
             var firstData = GameData.Instance.JinDis.Find(j => j.Id == this.Id);
-            var endData = GameData.Instance.JinDis.Find(j => j.ZhongZu == this.ZhongZuId);
-            int totalLayer = endData.LayersCount;
-            int currentFirstId = endData.Id;
+            var zhongZuFirstData = GameData.Instance.JinDis.Find(j => j.ZhongZu == this.ZhongZuId);
+            int totalLayer = zhongZuFirstData.LayersCount;
+            int currentFirstId = zhongZuFirstData.Id;
             RequireShengWang = (this.Id - currentFirstId) * totalLayer * shengWangInterval;
             RequiredLevel = (this.Id - currentFirstId) * totalLayer + JinDi.ActivedLevel;
             if (zhongZuShengWang < RequireShengWang)
@@ -124,8 +120,8 @@ namespace XiuZhen.Data
             }
             else
             {
-                int r1 = (zhongZuShengWang - RequireShengWang)  / shengWangInterval;
-                ExploredLevel = r1 >= totalLayer? totalLayer: r1;
+                int exploredLayers = (zhongZuShengWang - RequireShengWang)  / shengWangInterval;
+                ExploredLevel = exploredLayers >= totalLayer? totalLayer: exploredLayers;
             }
         }
     }

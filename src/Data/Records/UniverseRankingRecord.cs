@@ -78,7 +78,7 @@ namespace XiuZhen.Data
             Helper.WriteNumber(bw, Types.Level, Level);
             Helper.WriteNumber(bw, Types.Age, Age);
             Helper.WriteNumber(bw, Types.XinYang, XinYang);
-            Helper.WriteNumber(bw, Types.FaZheCount, (long)(FaZheCount));
+            Helper.WriteNumber(bw, Types.FaZheCount, FaZheCount);
             Helper.WriteNumber(bw, Types.TianDaoCount, TianDaoCount);
             Helper.WriteNumber(bw, Types.Shang, Shang);
         }
