@@ -24,19 +24,19 @@ namespace XiuZhen.Data
         {
             if (LunHuis.Count > 0)
             {
-                int tianGongId = 0;
+                int maxLunHuiId = 0;
                 foreach (var item in LunHuis)
                 {
-                    if (tianGongId < item)
+                    if (maxLunHuiId < item)
                     {
-                        tianGongId = item;
+                        maxLunHuiId = item;
                     }
                 }
-                var tianGong = GameData.Instance.LunHuis[tianGongId - 1];
+                var lunHuiData = GameData.Instance.LunHuis[maxLunHuiId - 1];
 
-                Buff = (tianGong.Buff + 100d) / 100d;
-                BuffString = new Number(tianGong.Buff).ToUnitString(Colors.Green, "%", 2);
-                LunHuiName = Helper.GetColoredText(tianGong.Name, tianGong.ColorId);
+                Buff = (lunHuiData.Buff + 100d) / 100d;
+                BuffString = new Number(lunHuiData.Buff).ToUnitString(Colors.Green, "%", 2);
+                LunHuiName = Helper.GetColoredText(lunHuiData.Name, lunHuiData.ColorId);
             }
         }
     }

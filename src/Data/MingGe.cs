@@ -70,10 +70,10 @@ namespace XiuZhen.Data
         public List<XiuZhenTask> GetZhuZaoTasks()
         {
             var tasks = new List<XiuZhenTask>();
-            var reults = Items.FindAll(d => d.ZhuZaoTask != null);
-            foreach (var mgi in reults)
+            var zhuZaoItems = Items.FindAll(d => d.ZhuZaoTask != null);
+            foreach (var zhuZaoItem in zhuZaoItems)
             {
-                tasks.Add(mgi.ZhuZaoTask);
+                tasks.Add(zhuZaoItem.ZhuZaoTask);
             }
             return tasks;
         }

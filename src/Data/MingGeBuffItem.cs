@@ -34,9 +34,9 @@ namespace XiuZhen.Data
                     this.Buff = 1.5 * (100 + this.Progress) / 200d;
                     break;
             }
-            int p2 = locationId - BenMing.MingGeActiveLevel / 100 - 1;
-            int p3 = quality - 1;
-            this.Buff = Math.Pow(1.05, p2 + p3 * 3) * this.Buff;
+            int locationIndex = locationId - BenMing.MingGeActiveLevel / 100 - 1;
+            int qualityIndex = quality - 1;
+            this.Buff = Math.Pow(1.05, locationIndex + qualityIndex * 3) * this.Buff;
 
             if ((this.BuffType == BuffType.DaoXin || this.BuffType == BuffType.DaoYin || this.BuffType == BuffType.XianYuan || this.BuffType == BuffType.WuXing) && this.Progress == 100)
             {

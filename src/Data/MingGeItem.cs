@@ -68,14 +68,14 @@ namespace XiuZhen.Data
 
             var location = GameData.Instance.Locations.Find(l => l.Id == LocationId);
             var qualityName = $"{Helper.GetLevelNumber(Quality)}阶";
-            var cc = GameData.Instance.DaoGuos.Find(d => d.Id == Quality).ColorId;
+            var colorId = GameData.Instance.DaoGuos.Find(d => d.Id == Quality).ColorId;
 
-            var dt = GameData.Instance.DaoXins.Find(d => d.Id == this.LocationId);
-            var name = dt.SubItems[this.Type - 1];
+            var daoXinData = GameData.Instance.DaoXins.Find(d => d.Id == this.LocationId);
+            var name = daoXinData.SubItems[this.Type - 1];
             name = name.Substring(0, name.Length - 2);
 
-            FullName = Helper.GetColoredText(name + "之命格·" + qualityName, cc);
-            SummaryName = Helper.GetColoredText($"{name}·{Quality}", cc);
+            FullName = Helper.GetColoredText(name + "之命格·" + qualityName, colorId);
+            SummaryName = Helper.GetColoredText($"{name}·{Quality}", colorId);
         }
 
         public double GetBuff(BuffType buffType)

@@ -72,12 +72,12 @@ namespace XiuZhen.Data
         public void Restore()
         {
             this.IsMaxLevel = this.Level >= (this.LocationId + this.FeiShengCount) * 100;
-            var l = GameData.Instance.Locations.Find(x => x.Id == this.LocationId);
-            var p = GameData.Instance.ChongWus.Find(x => x.Id == this.Type);
-            var c = GameData.Instance.DaoGuos.Find(d => d.Id == this.Jie).ColorId;
-            this.LocationName = l.Name + (this.FeiShengCount == 0 ? string.Empty : "飞升+" + this.FeiShengCount);
-            this.Name = p.Name.Split('·')[0].Substring(2);
-            this.FullName = Helper.GetColoredText(this.LocationName, l.ColorId) + "·" + Helper.GetColoredText(this.Name, c);
+            var location = GameData.Instance.Locations.Find(x => x.Id == this.LocationId);
+            var chongWuData = GameData.Instance.ChongWus.Find(x => x.Id == this.Type);
+            var colorId = GameData.Instance.DaoGuos.Find(d => d.Id == this.Jie).ColorId;
+            this.LocationName = location.Name + (this.FeiShengCount == 0 ? string.Empty : "飞升+" + this.FeiShengCount);
+            this.Name = chongWuData.Name.Split('·')[0].Substring(2);
+            this.FullName = Helper.GetColoredText(this.LocationName, location.ColorId) + "·" + Helper.GetColoredText(this.Name, colorId);
 
             this.XiangXingType = (XiangXingType)this.XiangXingId;
 
@@ -276,8 +276,8 @@ namespace XiuZhen.Data
 
         private string GetLevelName()
         {
-            var l = GameData.Instance.Locations[(Level - 1) / 10 + 2];
-            string basicLevelName = l.Name;
+            var location = GameData.Instance.Locations[(Level - 1) / 10 + 2];
+            string basicLevelName = location.Name;
             basicLevelName = basicLevelName.Remove(basicLevelName.Length - 1);
 
             int xiaoji = Helper.GetSubLevel(Level, 10);
@@ -286,7 +286,7 @@ namespace XiuZhen.Data
             if (xiaoji > 0)
             {
                 levelText = Helper.GetColoredText("【" + Helper.GetLevelName(xiaoji, LevelType.Jie) + "】", colorId);
-                levelText = Helper.GetColoredText(basicLevelName + "阶·驭兽师", l.ColorId) + "·" + levelText;
+                levelText = Helper.GetColoredText(basicLevelName + "阶·驭兽师", location.ColorId) + "·" + levelText;
             }
             return levelText;
         }

@@ -87,9 +87,9 @@ namespace XiuZhen.Data
                     int count = (int)Helper.ReadNumber(br);
                     for (int i = 0; i < count; i += 1)
                     {
-                        var sect = new BuffItemRecord();
-                        sect.Read(br);
-                        this.BuffItems.Add(sect);
+                        var buffItem = new BuffItemRecord();
+                        buffItem.Read(br);
+                        this.BuffItems.Add(buffItem);
                     }
                     break;
             }

@@ -59,12 +59,12 @@ namespace XiuZhen.Data
         protected override void Write(BinaryWriter bw)
         {
             Helper.WriteNumber(bw, Types.Current, 1);
-            var numberRrcord1 = new NumberRecord(Current);
-            numberRrcord1.Write(bw);
+            var currentRecord = new NumberRecord(Current);
+            currentRecord.Write(bw);
 
             Helper.WriteNumber(bw, Types.Delta, 2);
-            var numberRrcord2 = new NumberRecord(Delta);
-            numberRrcord2.Write(bw);
+            var deltaRecord = new NumberRecord(Delta);
+            deltaRecord.Write(bw);
 
             Helper.WriteString(bw, Types.Reason, Reason);
         }
