@@ -65,9 +65,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidateCreateUniverse(Player player, string universeName)
         {
-            if (player.Level < 801)
+            if (player.Level < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             if (!string.IsNullOrEmpty(player.UniverseName))
@@ -90,22 +90,22 @@ namespace XiuZhen.Data
                 return Response("界名不能包含空格");
             }
 
-            if (player.WorldBoss.JieYuan < 1200)
+            if (player.WorldBoss.JieYuan < Universe.CreateNeedJieYuan)
             {
                 return Response("界源不足");
             }
 
-            if (player.WorldBoss.ChuDao < 1000)
+            if (player.WorldBoss.ChuDao < Universe.CreateNeedChuDao)
             {
                 return Response("初道不足");
             }
 
-            if (player.XianYuan.TotalCount < 2000)
+            if (player.XianYuan.TotalCount < Universe.CreateNeedXianYuan)
             {
                 return Response("仙缘不足");
             }
 
-            if (player.DaoXin.TotalRequestedCount < 1500)
+            if (player.DaoXin.TotalRequestedCount < Universe.CreateNeedDaoXin)
             {
                 return Response("道心不足");
             }
@@ -115,9 +115,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidateAssignJieWei(Player player, JieWeiItem jieWeiItem, string chengHao, string daoHao)
         {
-            if (player.Level < 801)
+            if (player.Level < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             if (jieWeiItem == null)
@@ -155,9 +155,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidateRemoveJieWei(Player player, JieWeiItem jieWeiItem)
         {
-            if (player.Level < 801)
+            if (player.Level < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             if (jieWeiItem == null)
@@ -175,9 +175,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidatRequestRuJie(Player player, string universeName)
         {
-            if (player.Level < 61)
+            if (player.Level < Universe.RuJieLevel)
             {
-                return Response(NotEnoughLevel(61));
+                return Response(NotEnoughLevel(Universe.RuJieLevel));
             }
 
             if (string.IsNullOrEmpty(universeName) || string.IsNullOrWhiteSpace(universeName))
@@ -210,9 +210,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidatGetUniverse(Player player, string universeName)
         {
-            if (player.Level < 61)
+            if (player.Level < Universe.RuJieLevel)
             {
-                return Response(NotEnoughLevel(61));
+                return Response(NotEnoughLevel(Universe.RuJieLevel));
             }
 
             if (string.IsNullOrEmpty(universeName) || string.IsNullOrWhiteSpace(universeName))
@@ -261,9 +261,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidatUniverseInvite(Player player)
         {
-            if (player.Level < 801)
+            if (player.Level < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             return Response(string.Empty);
@@ -293,9 +293,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidatLingWuFaZhe(Player player, Universe universe, string userName)
         {
-            if (player.GetLevelOrLunHuiLevel() < 801)
+            if (player.GetLevelOrLunHuiLevel() < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             if (string.IsNullOrEmpty(player.UniverseName) || universe == null)
@@ -328,9 +328,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidatLianHuaJieLing(Player player, Universe universe, string userName)
         {
-            if (player.GetLevelOrLunHuiLevel() < 801)
+            if (player.GetLevelOrLunHuiLevel() < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             if (string.IsNullOrEmpty(player.UniverseName) || universe == null)
@@ -448,9 +448,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidateYuJie(Player player, Universe universe)
         {
-            if (player.Level < 801)
+            if (player.Level < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             return Response(string.Empty);
@@ -458,9 +458,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidateUpgradeUniverse(Player player, Universe universe)
         {
-            if (player.Level < 801)
+            if (player.Level < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             if (universe == null)
@@ -488,9 +488,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidateUpgradeUniverseFaZhe(Player player, Universe universe, FaZheItem faZheItem)
         {
-            if (player.Level < 801)
+            if (player.Level < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             if (universe == null)
@@ -528,9 +528,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidateAdjustUniverseFaZhe(Player player, Universe universe, FaZheItem faZheItem)
         {
-            if (player.Level < 801)
+            if (player.Level < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             if (universe == null)
@@ -554,9 +554,9 @@ namespace XiuZhen.Data
         public static ValidationResult ValidateUpgradeUniverseJieWei(Player player, Universe universe,
                                                                      JieWeiItem jieWeiItem)
         {
-            if (player.Level < 801)
+            if (player.Level < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             if (universe == null)
@@ -589,9 +589,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidateTaXu(Player player, Universe universe, string userName)
         {
-            if (player.Level < 801)
+            if (player.Level < Universe.ActivedLevel)
             {
-                return Response(NotEnoughLevel(801));
+                return Response(NotEnoughLevel(Universe.ActivedLevel));
             }
 
             if (universe == null || universe.OwnerUserName != userName)
@@ -730,7 +730,7 @@ namespace XiuZhen.Data
                 return Response("熔铸失败，由于天道压制，目前已达该位面命格铸造上限");
             }
 
-            var needDunWu = count * quality * (locationId * 2 + DaoNianItem.NingDaoNeedDunWuDian);
+            var needDunWu = count * quality * (locationId * 2 + MingHunItem.RongZhuNeedDunWuDian);
 
             if (needDunWu > player.DunWuDian)
             {
@@ -1092,7 +1092,7 @@ namespace XiuZhen.Data
             {
                 return Response("该玩家暂时未拥有此相性");
             }
-            int maxLevel = ((player.Level - XiangXing.ActivedLevel) / 100 + 1) * 35;
+            int maxLevel = ((player.Level - XiangXing.ActivedLevel) / 100 + 1) * XiangXing.MaxLevel;
             if (item.Level >= maxLevel)
             {
                 return Response("此相性在当前位面已满级");
@@ -1103,13 +1103,13 @@ namespace XiuZhen.Data
                 return Response("相性点不足");
             }
 
-            int needXianYuan = (item.Level + 1) * 2;
+            int needXianYuan = (item.Level + 1) * XiangXing.CostXianYuan;
             if (player.XianYuan.TotalCount < needXianYuan)
             {
                 return Response(NotEnoughXianYuan);
             }
 
-            int needDunWuDian = (item.Level + 1) * 7;
+            int needDunWuDian = (item.Level + 1) * XiangXing.CostDunWuDian;
             if (player.DunWuDian < needDunWuDian)
             {
                 return Response(NotEnoughDunWuDian);
@@ -1120,9 +1120,9 @@ namespace XiuZhen.Data
 
         public static ValidationResult ValidateUpgradeTianFu(Player player, int tianFuId)
         {
-            if (player.Level < 401)
+            if (player.Level < TianFu.ActivedLevel)
             {
-                return Response(NotEnoughLevel(401));
+                return Response(NotEnoughLevel(TianFu.ActivedLevel));
             }
 
             TianFuItem item = player.TianFu.Items.Find(i => i.Id == tianFuId);
@@ -1130,7 +1130,7 @@ namespace XiuZhen.Data
             {
                 return Response("该玩家暂时未拥有此天赋");
             }
-            if (item.Level / 8 >= (player.Level - 401) / 100 + 1 || item.Level >= 72)
+            if (item.Level / TianFu.LevelCount >= (player.Level - TianFu.ActivedLevel) / 100 + 1 || item.Level >= TianFu.MaxLevel)
             {
                 return Response("此天赋在当前位面已满级");
             }
@@ -1140,13 +1140,13 @@ namespace XiuZhen.Data
                 return Response("天赋点不足");
             }
 
-            int needDaoXin = (item.Level + 1) * 7;
+            int needDaoXin = (item.Level + 1) * TianFu.CostDaoXin;
             if (player.DaoXin.TotalRequestedCount < needDaoXin)
             {
                 return Response(NotEnoughDaoXin);
             }
 
-            int needDunWuDian = (item.Level + 1) * 56;
+            int needDunWuDian = (item.Level + 1) * TianFu.CostDunWuDian;
             if (player.DunWuDian < needDunWuDian)
             {
                 return Response(NotEnoughDunWuDian);
@@ -1158,9 +1158,9 @@ namespace XiuZhen.Data
         public static ValidationResult ValidateActiveTianFu(Player player, int tianFuId)
         {
 
-            if (player.Level < 401)
+            if (player.Level < TianFu.ActivedLevel)
             {
-                return Response(NotEnoughLevel(401));
+                return Response(NotEnoughLevel(TianFu.ActivedLevel));
             }
 
             TianFuItem item = player.TianFu.Items.Find(i => i.Id == tianFuId);
@@ -1662,7 +1662,7 @@ namespace XiuZhen.Data
                 return Response("铸造次数已达当日上限！请次日尝试");
             }
 
-            if (item.Items.Count >= 3)
+            if (item.Items.Count >= MingGe.MaxMingGe)
             {
                 return Response("由于天道压制，目前已达个人命格铸造上限");
             }

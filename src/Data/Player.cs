@@ -339,7 +339,7 @@ namespace XiuZhen.Data
         public int GetAvilableTianFuDian()
         {
             var level = GetLevelOrLunHuiLevel();
-            var maxDian = (level - 401) / 10;
+            var maxDian = (level - TianFu.ActivedLevel) / 10;
             var dian = maxDian - TianFu.UsedTianFuDian;
             if (dian < 0)
             {
