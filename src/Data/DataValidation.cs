@@ -15,8 +15,7 @@ namespace XiuZhen.Data
 
         public static string NotEnoughLevel(int reqiredLevel)
         {
-            string level = Helper.GetPlayerLevelName(reqiredLevel);
-            return "当前境界不足，需" + level;
+            return "当前境界不足，需" + Helper.GetPlayerLevelName(reqiredLevel);
         }
 
         public static ValidationResult ValidateUpgradePlayerLevel(Player player)
@@ -39,8 +38,7 @@ namespace XiuZhen.Data
                 return Response("请输入密码");
             }
 
-            var validateResult = ValidateUserName(name);
-            return validateResult;
+            return ValidateUserName(name);
         }
 
         public static ValidationResult ValidateUserName(string name)
@@ -957,8 +955,8 @@ namespace XiuZhen.Data
         {
             var daoNianItemsCount = player.DaoGuo.DaoNianCount;
             int spaceSize = player.GongFa.GetDaoShuBuff(GongFa.KongJian);
-            int mingguCount = player.MingGe.MingHunCount;
-            if (daoNianItemsCount + daoNianCount + mingguCount > spaceSize)
+            int mingHunCount = player.MingGe.MingHunCount;
+            if (daoNianItemsCount + daoNianCount + mingHunCount > spaceSize)
             {
                 return Response("当前空间不足，请先升级空间法则");
             }
@@ -980,10 +978,10 @@ namespace XiuZhen.Data
                 return validateRongHeTianDaoResult;
             }
 
-            var validateDaoNianImtes = ValidateDaoNianKongJian(player, rongHeCount);
-            if (!validateDaoNianImtes.IsValidated)
+            var validateDaoNianKongJianResult = ValidateDaoNianKongJian(player, rongHeCount);
+            if (!validateDaoNianKongJianResult.IsValidated)
             {
-                return validateDaoNianImtes;
+                return validateDaoNianKongJianResult;
             }
 
             if (!player.DaoXin.AutoRongHeStatus)
@@ -1195,7 +1193,7 @@ namespace XiuZhen.Data
 
             var nextLevel = level + 1;
             int needXiuWei = nextLevel * (daoShuData.Level + GongFa.DaoShuXiuWeiCost);
-            var requiredExp = player.Exp.UpgradeExp * (double)needXiuWei / 100d;
+            var requiredExp = player.Exp.UpgradeExp * needXiuWei / 100d;
             if (player.Exp.CurrentExp < requiredExp)
             {
                 return Response(NotEnoughExp);
@@ -1818,7 +1816,7 @@ namespace XiuZhen.Data
                 return Response("已经淬炼满级");
             }
 
-            var needExp = player.Exp.UpgradeExp * (double)mingGeItem.GetCuiLianExpCostRate() / 100d;
+            var needExp = player.Exp.UpgradeExp * mingGeItem.GetCuiLianExpCostRate() / 100d;
             if (player.Exp.CurrentExp < needExp)
             {
                 return Response("修为不足");

@@ -244,8 +244,7 @@ namespace XiuZhen.Data
 
             RestoreDingZhiChengHao();
 
-            var addBuff = GongFa.GetDaoShuBuff(GongFa.ShenHun);
-            ShenHun.Count = addBuff;
+            ShenHun.Count = GongFa.GetDaoShuBuff(GongFa.ShenHun);
             ShenHun.Restore();
 
             TotalBuffsString = new Dictionary<FeatureType, string>();
@@ -320,8 +319,7 @@ namespace XiuZhen.Data
         {
             var lunHuiValue = LunHui.LunHuis[LunHui.LunHuis.Count - 1];
             var lunHuiData = GameData.Instance.LunHuis.Find(l => l.Id == lunHuiValue);
-            int level = lunHuiData.RequiredLevel;
-            return level;
+            return lunHuiData.RequiredLevel;
         }
 
         public int GetLunHuiLocation()
@@ -358,9 +356,7 @@ namespace XiuZhen.Data
             }
 
             var level = GetLevelOrLunHuiLevel();
-            var avilableDian = ((level - XiangXing.ActivedLevel) / 10 + 1) * 4 - usedDian;
-
-            return avilableDian;
+            return ((level - XiangXing.ActivedLevel) / 10 + 1) * 4 - usedDian;
         }
 
         public void ApplyRewards(string rewards)
@@ -372,19 +368,19 @@ namespace XiuZhen.Data
                 {
                     if (reward.Contains(":"))
                     {
-                        var reward2 = reward.Split(':');
-                        var type = (ResourceType)System.Enum.Parse(typeof(ResourceType), reward2[0]);
-                        var value = int.Parse(reward2[1]);
-                        AddMaterial(type, (long)value);
+                        var parts = reward.Split(':');
+                        var type = (ResourceType)System.Enum.Parse(typeof(ResourceType), parts[0]);
+                        var value = int.Parse(parts[1]);
+                        AddMaterial(type, value);
                     }
                 }
             }
             else if (rewards.Contains(":"))
             {
-                var reward2 = rewards.Split(':');
-                var resourceType = (ResourceType)System.Enum.Parse(typeof(ResourceType), reward2[0]);
-                var value = int.Parse(reward2[1]);
-                AddMaterial(resourceType, (long)value);
+                var parts = rewards.Split(':');
+                var resourceType = (ResourceType)System.Enum.Parse(typeof(ResourceType), parts[0]);
+                var value = int.Parse(parts[1]);
+                AddMaterial(resourceType, value);
             }
         }
 
@@ -649,12 +645,12 @@ namespace XiuZhen.Data
         private DingZhiChengHaoData GetCurrentDingZhiChengHaoData()
         {
             var dingZhiChengHaos = GameData.Instance.DingZhiChengHaos;
-            var dingZhiChengHaoDataIndex = 0;
+            var dingZhiChengHaoDataId = 0;
             foreach (var dingZhiChengHaData in dingZhiChengHaos)
             {
                 if (YuanLi.Total >= dingZhiChengHaData.RequiredYuanLi)
                 {
-                    dingZhiChengHaoDataIndex = dingZhiChengHaData.Id;
+                    dingZhiChengHaoDataId = dingZhiChengHaData.Id;
                 }
                 else
                 {
@@ -662,9 +658,7 @@ namespace XiuZhen.Data
                 }
             }
 
-            var dingZhiChengHaoData = dingZhiChengHaos.Find(d => d.Id == dingZhiChengHaoDataIndex);
-
-            return dingZhiChengHaoData;
+            return dingZhiChengHaos.Find(d => d.Id == dingZhiChengHaoDataId);
         }
 
         public string GetActivedChengHao(int chengHaoId, int chengHaoLocationId)
@@ -716,15 +710,15 @@ namespace XiuZhen.Data
             Buff.Clear();
             GongFa.Restore();
 
-            var delated = DaoHang.Count / 73000f;
-            Attributes.MinAttack = (delated + 1) * 1.01;
-            Attributes.MaxAttack = (delated + 1) * 1.11; //0.1为基础伤害
+            var daoHangBuff = DaoHang.Count / 73000f;
+            Attributes.MinAttack = (daoHangBuff + 1) * 1.01;
+            Attributes.MaxAttack = (daoHangBuff + 1) * 1.11; //0.1为基础伤害
 
-            Attributes.HP = (delated + 1) * 12.6;
-            Attributes.Defense = (delated + 1) * 1.3;
-            Attributes.Crit = delated;
-            Attributes.Dodge = delated;
-            Attributes.Speed = delated;
+            Attributes.HP = (daoHangBuff + 1) * 12.6;
+            Attributes.Defense = (daoHangBuff + 1) * 1.3;
+            Attributes.Crit = daoHangBuff;
+            Attributes.Dodge = daoHangBuff;
+            Attributes.Speed = daoHangBuff;
 
             var keyValues = new Dictionary<AttributeType, float>();
 
