@@ -607,7 +607,7 @@ namespace XiuZhen.Client.UI
             {
                 if (this.BattleResponseModel.JinDiItemId > 0)
                 {
-                    this.SendCommonRequest((short)RequestType.TiaoZhanJinDi, BattleResponseModel.JinDiItemId);
+                    this.SendCommonRequest(RequestType.TiaoZhanJinDi, BattleResponseModel.JinDiItemId);
                 }
                 else
                 {

@@ -71,7 +71,7 @@ namespace XiuZhen.Client.UI
 
         private void ActiveClick()
         {
-            this.SendCommonRequest((short)RequestType.ActiveChengHao, this.chengHao[1], this.chengHao[0]);
+            this.SendCommonRequest(RequestType.ActiveChengHao, this.chengHao[1], this.chengHao[0]);
         }
     }
 }

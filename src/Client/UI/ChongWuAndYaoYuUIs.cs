@@ -46,7 +46,7 @@ namespace XiuZhen.Client.UI
         {
             ValidationResult result = DataValidation.ValidateChuanChengChongWu(Player, chongWuItem.Id);
             string content = $"{chongWuItem.FullName}传承需要消耗{chongWuItem.FeiShengNeedLingShi}灵识，{chongWuItem.FeiShengNeedYaoHun}妖魂，{chongWuItem.FeiShengNeedNeiDan}内丹，传承后当前宠物消失，等级和强化被转移到新宠物上，确认是否需要传承？";
-            ProcessCommonRequest(result, content, 133, chongWuItem.Id);
+            ProcessCommonRequest(result, content, RequestType.ChuanChengChongWu, chongWuItem.Id);
         }
     }
 
@@ -216,7 +216,7 @@ namespace XiuZhen.Client.UI
             }
             UIManager.ShowNormalDialog(msg, DialogButtons.OkCancel, delegate
             {
-                SendCommonRequest(125, chongWuItem.Id, null, null);
+                SendCommonRequest(RequestType.QiYueChongWu, chongWuItem.Id, null, null);
             });
         }
 
@@ -226,7 +226,7 @@ namespace XiuZhen.Client.UI
             string neiDanIcon = GetCountValue(chongWuItem.EnhanceNeedNeiDan, Player.YuDao.NeiDan);
             string msg = $"是否消耗{yaoHunIcon}妖魂{neiDanIcon}内丹强化宠物，强化后成长将随机增加或减少";
             ValidationResult result = DataValidation.ValidateEnhanceChongWu(Player, chongWuItem.Id);
-            ProcessCommonRequest(result, msg, 126, chongWuItem.Id);
+            ProcessCommonRequest(result, msg, RequestType.EnhanceChongWu, chongWuItem.Id);
         }
 
         private void PracticeClick()
@@ -235,12 +235,12 @@ namespace XiuZhen.Client.UI
             {
                 ValidationResult result = DataValidation.ValidateFeiShengChongWu(Player, chongWuItem.Id);
                 string msg = $"{chongWuItem.FullName}飞升需要消耗{chongWuItem.FeiShengNeedLingShi.ToUnitString("", "", 2)}灵识，{chongWuItem.FeiShengNeedYaoHun}妖魂，{chongWuItem.FeiShengNeedNeiDan}内丹，飞升后可以突破位面现在，请确认是否需要飞升？";
-                ProcessCommonRequest(result, msg, 132, chongWuItem.Id);
+                ProcessCommonRequest(result, msg, RequestType.FeiShengChongWu, chongWuItem.Id);
             }
             else
             {
                 ValidationResult result = DataValidation.ValidatePracticeChongWu(Player, chongWuItem.Id);
-                ProcessCommonRequest(result, 127, chongWuItem.Id, null, null);
+                ProcessCommonRequest(result, RequestType.PracticeChongWu, chongWuItem.Id, null, null);
             }
         }
 
@@ -360,13 +360,13 @@ namespace XiuZhen.Client.UI
         private void Attack()
         {
             ValidationResult result = DataValidation.ValidateTiaoZhanYaoYu(Global.Player, yaoYuItem.Id);
-            ProcessCommonRequest(result, 121, yaoYuItem.Id, null, null);
+            ProcessCommonRequest(result, RequestType.TiaoZhanYaoYu, yaoYuItem.Id, null, null);
         }
 
         private void Sweep()
         {
             ValidationResult result = DataValidation.ValidateSweepYaoYu(Global.Player, yaoYuItem.Id);
-            ProcessCommonRequest(result, 122, yaoYuItem.Id, null, null);
+            ProcessCommonRequest(result, RequestType.SweepYaoYu, yaoYuItem.Id, null, null);
         }
 
         private string sweepOriginalValue = "";
@@ -388,7 +388,7 @@ namespace XiuZhen.Client.UI
 
         private void SweepFinished()
         {
-            SendCommonRequest(123);
+            SendCommonRequest(RequestType.SweepYaoYuStatus);
         }
     }
 
@@ -409,7 +409,7 @@ namespace XiuZhen.Client.UI
             neiDanText = this.GetChildComponent<Text>("PanelYaoDan/TextYaoDan");
             Content = this.GetChildComponent<Transform>("Viewport/Content");
             MessageCenter.AddMsgListener("BATTLE", BattleCallback);
-            SendCommonRequest(123);
+            SendCommonRequest(RequestType.SweepYaoYuStatus);
         }
 
         protected override void DestroyCore()
@@ -505,7 +505,7 @@ namespace XiuZhen.Client.UI
         {
             UIManager.ShowNormalDialog("确定放生此宠物？", DialogButtons.OkCancel, delegate
             {
-                SendCommonRequest(124, chongWuItem.Id, null, null);
+                SendCommonRequest(RequestType.ReleasePet, chongWuItem.Id, null, null);
             });
         }
 

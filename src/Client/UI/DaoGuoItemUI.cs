@@ -107,41 +107,41 @@ namespace XiuZhen.Client.UI
         void JiHuoDaoGuoButtonClick()
         {
             var verificationResult = DataValidation.ValidateJiHuoDaoGuo(player, daoGuo.Id);
-            ProcessCommonRequest(verificationResult, (short)RequestType.JiHuoDaoGuo, daoGuo.Id);
+            ProcessCommonRequest(verificationResult, RequestType.JiHuoDaoGuo, daoGuo.Id);
         }
 
         void SellButtonClick()
         {
             UIManager.ShowNormalDialog("是否吞噬" + nameText.text + "?", DialogButtons.OkCancel, () =>
             {
-                SendCommonRequest((short)RequestType.SellDaoGuo, daoGuo.Id);
+                SendCommonRequest(RequestType.SellDaoGuo, daoGuo.Id);
             });
         }
 
         void HuaDaoButtonClick()
         {
             var verificationResult = DataValidation.ValidateHuaDao(player, daoGuo.Id);
-            ProcessCommonRequest(verificationResult, $"是否把{nameText.text}转换为道念？转化后道果消失！顿悟点不返回！道念不能直接转化为道果！", (short)RequestType.HuaDao, daoGuo.Id);
+            ProcessCommonRequest(verificationResult, $"是否把{nameText.text}转换为道念？转化后道果消失！顿悟点不返回！道念不能直接转化为道果！", RequestType.HuaDao, daoGuo.Id);
         }
 
         void SuDaoButtonClick()
         {
             var verificationResult = DataValidation.ValidateSuDao(player, daoGuo.Id);
             var costMessage = GetCostMessage(true);
-            ProcessCommonRequest(verificationResult, $"是否消耗{costMessage}重塑{nameText.text}道源？重塑后道源随机生成", (short)RequestType.SuDao, daoGuo.Id);
+            ProcessCommonRequest(verificationResult, $"是否消耗{costMessage}重塑{nameText.text}道源？重塑后道源随机生成", RequestType.SuDao, daoGuo.Id);
         }
 
         void YuDaoButtonClick()
         {
             var verificationResult = DataValidation.ValidateYuDao(player, daoGuo.Id);
             var costMessage = GetCostMessage(false);
-            ProcessCommonRequest(verificationResult, $"是否消耗{costMessage}育道{nameText.text}属性？育道后属性随机生成", (short)RequestType.YuDao, daoGuo.Id);
+            ProcessCommonRequest(verificationResult, $"是否消耗{costMessage}育道{nameText.text}属性？育道后属性随机生成", RequestType.YuDao, daoGuo.Id);
         }
 
         void UpgradeButtonClick()
         {
             var verificationResult = DataValidation.ValidateUpgradeDaoGuo(player, daoGuo.Id);
-            ProcessCommonRequest(verificationResult, (short)RequestType.UpgradeDaoGuo, daoGuo.Id);
+            ProcessCommonRequest(verificationResult, RequestType.UpgradeDaoGuo, daoGuo.Id);
         }
 
         string GetDaoGuoBuffText(List<int> attributeTypes)

@@ -39,7 +39,7 @@ namespace XiuZhen.Client.UI
             var locationData = GameData.Instance.Locations.Find(l => l.Id == Player.GetLunHuiLocation());
             descriptionText.text = string.Format(descriptionText.text, locationData.HasDaoGuoCount, locationData.ActiveDaoGuoCount);
 
-            SendCommonRequest((short)RequestType.DaoGuoStatus);
+            SendCommonRequest(RequestType.DaoGuoStatus);
         }
 
         protected override void UpdateCore()
@@ -60,7 +60,7 @@ namespace XiuZhen.Client.UI
         {
             var verificationResult = DataValidation.ValidateAutoRongHeStatus(Player);
             var message = Player.DaoXin.AutoRongHeStatus ? "关闭融天后，可以使用单次融合天道" : "开启融天后，可以自动融合天道";
-            ProcessCommonRequest(verificationResult, message, (short)RequestType.AutoRongHeStatus);
+            ProcessCommonRequest(verificationResult, message, RequestType.AutoRongHeStatus);
         }
 
         void DaoNianButtonClick()

@@ -56,7 +56,7 @@ namespace XiuZhen.Client.UI
                     if (daoNian.Count >= heDaoCount)
                     {
                         var exchangeCount = daoNian.Count / heDaoCount;
-                        SendCommonRequest((short)RequestType.HeDao, locationId, exchangeCount, i);
+                        SendCommonRequest(RequestType.HeDao, locationId, exchangeCount, i);
                         return;
                     }
                 }

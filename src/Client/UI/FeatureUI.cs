@@ -321,7 +321,7 @@ namespace XiuZhen.Client.UI
             int.TryParse(inputField.text, out dunWuDian);
             if (dunWuDian > 0)
             {
-                var model = new Data.CommonRequestModel(43);
+                var model = new Data.CommonRequestModel(RequestType.GanWu);
                 model.Count = dunWuDian;
                 NetworkManager.Send(model);
                 Global.DunWuDianSelected = dunWuDian;

@@ -177,12 +177,12 @@ namespace XiuZhen.Client.UI
                 PopupMessageManager.AddWarning("此功能在道友选择种族之后开启");
                 return;
             }
-            ShowUI<TianFuUI>(401);
+            ShowUI<TianFuUI>(TianFu.ActivedLevel);
         }
 
         private void ZhongZuButtonClick()
         {
-            ShowUI<ZhongZuUI>(301);
+            ShowUI<ZhongZuUI>(ZhongZu.ActivedLevel);
         }
 
         private void MingGeButtonClick()
@@ -261,12 +261,12 @@ namespace XiuZhen.Client.UI
             qiDaoButton.gameObject.SetActive(Player.Level >= ZhuangBei.ActivedLevel);
             yuDaoButton.gameObject.SetActive(Player.Level >= ChongWu.YuDaoActiveLevel);
             xiangXingButton.gameObject.SetActive(Player.Level >= XiangXing.ActivedLevel);
-            tianFuButton.gameObject.SetActive(Player.Level >= 401);
-            zhongZuButton.gameObject.SetActive(Player.Level >= 301);
+            tianFuButton.gameObject.SetActive(Player.Level >= TianFu.ActivedLevel);
+            zhongZuButton.gameObject.SetActive(Player.Level >= ZhongZu.ActivedLevel);
             mingGeButton.gameObject.SetActive(Player.Level >= BenMing.MingGeActiveLevel);
             lunHuiButton.gameObject.SetActive(Player.Level >= LunHui.ActivedLevel);
             miJingButton.gameObject.SetActive(Player.Level >= 21);
-            zhongZuButton.gameObject.SetActive(Player.Level >= 301);
+            zhongZuButton.gameObject.SetActive(Player.Level >= ZhongZu.ActivedLevel);
             shiDaoButton.gameObject.SetActive(Player.Level >= ShiDao.ActivedLevel);
             moYuButton.gameObject.SetActive(Player.Level >= WorldBoss.ActivedLevel);
 
@@ -319,7 +319,7 @@ namespace XiuZhen.Client.UI
 
         private void UpdateFeatureStatus()
         {
-            if (Player.Level >= 301 && Player.ZhongZu.Id > 0)
+            if (Player.Level >= ZhongZu.ActivedLevel && Player.ZhongZu.Id > 0)
             {
                 zhongZuText.transform.parent.gameObject.SetActive(true);
                 zhongZuText.text = Player.ZhongZu.ZhongZuName;
@@ -390,7 +390,7 @@ namespace XiuZhen.Client.UI
             {
                 xiangXingText.transform.parent.gameObject.SetActive(false);
             }
-            if (Player.Level > 401 && Player.TianFu.ActiveId > 0)
+            if (Player.Level > TianFu.ActivedLevel && Player.TianFu.ActiveId > 0)
             {
                 tianFuText.transform.parent.gameObject.SetActive(true);
                 tianFuText.text = Player.TianFu.TianFuName;

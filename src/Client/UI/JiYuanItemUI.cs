@@ -106,7 +106,7 @@ namespace XiuZhen.Client.UI
         private void GetJiYuan()
         {
             var result = DataValidation.ValidateGetJiYuan(this.player, this.jiYuanItem.LocationId, this.jiYuanItem.Level);
-            this.ProcessCommonRequest(result, 99, this.jiYuanItem.LocationId, this.jiYuanItem.Level);
+            this.ProcessCommonRequest(result, RequestType.GetJiYuan, this.jiYuanItem.LocationId, this.jiYuanItem.Level);
         }
     }
 

@@ -38,16 +38,16 @@ namespace XiuZhen.Client.UI
             jieMianRankingButton = GetChildComponent<Button>("ButtonJieMianRanking");
             Content = GetChildComponent<Transform>("Viewport/Content");
 
-            ruJieButton.gameObject.SetActive(Player.Level >= 61 && string.IsNullOrEmpty(Player.UniverseName));
+            ruJieButton.gameObject.SetActive(Player.Level >= Universe.RuJieLevel && string.IsNullOrEmpty(Player.UniverseName));
             jieMianText.text = Helper.GetColoredText(Player.Location.Name, Player.Location.ColorId) ?? "";
             ruJieButton.onClick.AddListener(RuJieButtonClick);
             pojieButton.onClick.AddListener(PoJieClick);
             jieMianRankingButton.onClick.AddListener(JieMianRankingButtonClick);
             getDaoZhongButton.onClick.AddListener(GetDaoZhongClick);
 
-            SendCommonRequest((short)RequestType.UniverseInfo);
-            SendCommonRequest((short)RequestType.DaoZhong);
-            SendCommonRequest((short)RequestType.LocationPopulations, Player.GetLocationId());            
+            SendCommonRequest(RequestType.UniverseInfo);
+            SendCommonRequest(RequestType.DaoZhong);
+            SendCommonRequest(RequestType.LocationPopulations, Player.GetLocationId());            
 
             UIManager.RemoveChildren(Content);            
         }
@@ -82,7 +82,7 @@ namespace XiuZhen.Client.UI
             }
             else
             {
-                ShowUI<RuJieDialogUI>(61);
+                ShowUI<RuJieDialogUI>(Universe.RuJieLevel);
             }
         }
 
@@ -99,7 +99,7 @@ namespace XiuZhen.Client.UI
             }
             else
             {
-                SendCommonRequest((short)RequestType.GanWuDaoZhong);
+                SendCommonRequest(RequestType.GanWuDaoZhong);
             }
         }
         
@@ -137,7 +137,7 @@ namespace XiuZhen.Client.UI
                 return;
             }
 
-            SendCommonRequest((short)RequestType.PoJie);
+            SendCommonRequest(RequestType.PoJie);
         }        
 
         protected override void FillContentCore()

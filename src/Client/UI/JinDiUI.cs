@@ -264,7 +264,7 @@ namespace XiuZhen.Client.UI
                 if (item.ZhongZu == zhongZuId)
                 {
                     var requireShengWang = ((item.Id - firstJinDiId) * layer + 1) * 30;
-                    var requireLevel = (item.Id - firstJinDiId) * layer + 301;
+                    var requireLevel = (item.Id - firstJinDiId) * layer + JinDi.ActivedLevel;
                     var condition = shengWang >= requireShengWang && (requireLevel <= player.Level);
                     if (condition || !shouldClose)
                     {

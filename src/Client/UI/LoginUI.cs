@@ -97,7 +97,7 @@ namespace XiuZhen.Client.UI
             Task.Run(() =>
             {
                 NetworkManager.InitializeSocket();
-                var model = new InputValuesRequestModel(104, userName, password2);
+                var model = new InputValuesRequestModel(RequestType.ResetPasswordByPwd2, userName, password2);
                 SendRequest(model);
             });
         }

@@ -100,7 +100,7 @@ namespace XiuZhen.Client.UI
         {
             if (Player.IsTestGroup)
             {
-                SendCommonRequest(131, Convert.ToInt32(resourceInputField.text), Convert.ToInt32(resourceTypeInputField.text));
+                SendCommonRequest(RequestType.AddResource, Convert.ToInt32(resourceInputField.text), Convert.ToInt32(resourceTypeInputField.text));
             }
         }
 
@@ -108,7 +108,7 @@ namespace XiuZhen.Client.UI
         {
             if (Player.IsTestGroup)
             {
-                SendCommonRequest(27, Convert.ToInt32(expInputField.text));
+                SendCommonRequest(RequestType.AddExp, Convert.ToInt32(expInputField.text));
             }
         }
 
@@ -116,7 +116,7 @@ namespace XiuZhen.Client.UI
         {
             if (Player.IsTestGroup)
             {
-                SendCommonRequest(52, Convert.ToInt32(levelInputField.text), Convert.ToInt32(levelPowerField.text));
+                SendCommonRequest(RequestType.AddLevel, Convert.ToInt32(levelInputField.text), Convert.ToInt32(levelPowerField.text));
 
             }
         }
@@ -143,7 +143,7 @@ namespace XiuZhen.Client.UI
             expSpeedText.text = Global.GetExpDisplayString(BuffHelper.GetExpBuff(Player, Universe), Colors.Green);
             totalExpText.text = Global.GetExpDisplayString(Player.Exp.CurrentExp, Colors.Green);
             totalBuffText.text = "总加成 " + Player.Exp.SpeedBuffString;
-            neiShiJieButton.gameObject.SetActive(Player.GetLevelOrLunHuiLevel() >= 801 || Universe != null);
+            neiShiJieButton.gameObject.SetActive(Player.GetLevelOrLunHuiLevel() >= Universe.ActivedLevel || Universe != null);
             var leftSeconds = Global.GetExpCostSeconds(Player.Exp.CurrentExp, Player.Exp.UpgradeExp, BuffHelper.GetExpBuff(Player, Universe));
             UpdateCountDownText(Helper.GetTimestamp(), leftSeconds, upgradeText);
             if (leftSeconds <= 0)
@@ -202,7 +202,7 @@ namespace XiuZhen.Client.UI
                     }
                 }
             }
-            ProcessCommonRequest(validationResult, tip, 4);
+            ProcessCommonRequest(validationResult, tip, RequestType.UpgradePlayer);
         }
 
         void ExpPracticed(object obj)
@@ -252,9 +252,9 @@ namespace XiuZhen.Client.UI
         {
             if (Universe == null)
             {
-                if (Player.GetLevelOrLunHuiLevel() >= 801)
+                if (Player.GetLevelOrLunHuiLevel() >= Universe.ActivedLevel)
                 {
-                    ShowUI<CreateDialogUI>(801);
+                    ShowUI<CreateDialogUI>(Universe.ActivedLevel);
                 }
                 else
                 {
@@ -334,21 +334,21 @@ namespace XiuZhen.Client.UI
         }
 
         void CheckDaoHangStatus(object obj) {
-            SendCommonRequest(47);
+            SendCommonRequest(RequestType.DaoHangWuDaoStatus);
         }
 
         void CheckFudiStatus(object obj) {
-            SendCommonRequest(33);
+            SendCommonRequest(RequestType.SweepFudiStatus);
         }
 
         void CheckShengWangStatus(object obj)
         {
-            SendCommonRequest(65);
+            SendCommonRequest(RequestType.GetShouHuJinDiStatus);
         }
 
         void CheckQianNengStatus(object obj)
         {
-            SendCommonRequest(83);
+            SendCommonRequest(RequestType.QianNengStatus);
         }
     }
 }

@@ -83,10 +83,10 @@ namespace XiuZhen.Client.UI
             switch (message.MessageType)
             {
                 case MessageType.UniverseInviteMessage:
-                    SendCommonRequest(141, message.Ident);
+                    SendCommonRequest(RequestType.AcceptUniverseInvite, message.Ident);
                     break;
                 case MessageType.UniversRequestMessage:
-                    SendCommonRequest(142, message.Ident);
+                    SendCommonRequest(RequestType.AcceptUniverseRequest, message.Ident);
                     break;
             }
         }
@@ -94,7 +94,7 @@ namespace XiuZhen.Client.UI
         void ConsumMessageGift()
         {
             var result = DataValidation.ValidatConsumUniverseGift(Player, message.Ident);
-            ProcessCommonRequest(result, 143, message.Ident);
+            ProcessCommonRequest(result, RequestType.ConsumMessageGift, message.Ident);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace XiuZhen.Client.UI
         {
             content = GetChildComponent<Transform>("Viewport/Content");
             UIManager.RemoveChildren(content);
-            SendCommonRequest(140);
+            SendCommonRequest(RequestType.RetreiveMessageGifts);
         }
 
         protected override void UpdateCore()

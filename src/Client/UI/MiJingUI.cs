@@ -50,11 +50,11 @@ namespace XiuZhen.Client.UI
             miXiuButton.gameObject.SetActive(player.IsInLunHui());
 
             jinDiButton.onClick.AddListener(JinDiClick);
-            jinDiButton.gameObject.SetActive(player.Level >= 301 && player.ZhongZu != null && player.ZhongZu.Id > 0);
+            jinDiButton.gameObject.SetActive(player.Level >= JinDi.ActivedLevel && player.ZhongZu != null && player.ZhongZu.Id > 0);
             MessageCenter.AddMsgListener("TiaoZhanJinDi", TiaoZhanJinDiCallBack);
             MessageCenter.AddMsgListener("AutoPractice", AutoPracticeCallBack);
             AutoPracticeCallBack(null);
-            SendCommonRequest((short)RequestType.GetMiJingStatus);
+            SendCommonRequest(RequestType.GetMiJingStatus);
             int totalTiaoZhanCount = player.JinDi.TaotalTiaoZhanCount;
             jinDiContent = $"时间-{totalTiaoZhanCount * 0.01:G15}% | 幸运+{totalTiaoZhanCount * 0.1:G15}%";
             jinDiText.text = jinDiContent;
@@ -139,11 +139,11 @@ namespace XiuZhen.Client.UI
         {
             if (player.MiJing.StartTime != 0)
             {
-                SendCommonRequest((short)RequestType.StopMiJing);
+                SendCommonRequest(RequestType.StopMiJing);
             }
             else
             {
-                SendCommonRequest((short)RequestType.StartMiJing);
+                SendCommonRequest(RequestType.StartMiJing);
             }
         }
 
@@ -167,7 +167,7 @@ namespace XiuZhen.Client.UI
                 long secondsUsed = Helper.GetTimestamp() - player.AutoUpgradeTimestamp;
                 if (time < secondsUsed)
                 {
-                    SendCommonRequest((short)RequestType.AutoPractice, 20);
+                    SendCommonRequest(RequestType.AutoPractice, 20);
                 }
                 else
                 {
@@ -191,7 +191,7 @@ namespace XiuZhen.Client.UI
             int.TryParse(inputField.text, out value);
             if (value > 0)
             {
-                var request = new CommonRequestModel((short)RequestType.GanWu)
+                var request = new CommonRequestModel(RequestType.GanWu)
                 {
                     Count = value
                 };

@@ -100,7 +100,7 @@ namespace XiuZhen.Client.UI
         private void CuiLianMingGeBuffItem()
         {
             var validationResult = DataValidation.ValidateCuiLianMingGeBuffItem(player, mingGeItem.LocationId, mingGeItem.Id, buffItem.Id);
-            ProcessCommonRequest(validationResult, (short)RequestType.CuiLianMingGeBuffItem, mingGeItem.LocationId, mingGeItem.Id, buffItem.Id);
+            ProcessCommonRequest(validationResult, RequestType.CuiLianMingGeBuffItem, mingGeItem.LocationId, mingGeItem.Id, buffItem.Id);
         }
     }
 }

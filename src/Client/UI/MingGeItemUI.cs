@@ -92,14 +92,14 @@ namespace XiuZhen.Client.UI
         private void ActivateMingGe()
         {
             var validationResult = DataValidation.ValidateActiveMingGe(player, mingGeItem.Id, mingGeItem.LocationId, Helper.GetTimestamp());
-            ProcessCommonRequest(validationResult, (short)RequestType.ActiveMingGe, mingGeItem.Id, mingGeItem.LocationId);
+            ProcessCommonRequest(validationResult, RequestType.ActiveMingGe, mingGeItem.Id, mingGeItem.LocationId);
         }
 
         private void RongLianMingGe()
         {
             UIManager.ShowNormalDialog("是否熔炼？熔炼后该命格会转化为命魂，已消耗的顿悟点返回一半", DialogButtons.OkCancel, () =>
                 {
-                    SendCommonRequest((short)RequestType.RongLianMingGe, mingGeItem.Id, mingGeItem.LocationId);
+                    SendCommonRequest(RequestType.RongLianMingGe, mingGeItem.Id, mingGeItem.LocationId);
                 });
         }
 
@@ -108,7 +108,7 @@ namespace XiuZhen.Client.UI
             int cost = mingGeItem.GetChongZhuGongDeCost();
             var validationResult = DataValidation.ValidateChongZhuMingGe(player, mingGeItem.Id, mingGeItem.LocationId);
             string message = $"是否消耗{Helper.GetColoredText(cost, Colors.Green)}功德重铸？重铸后加成属性将随机改变";
-            ProcessCommonRequest(validationResult, message, (short)RequestType.ChongZhuMingGe, mingGeItem.Id, mingGeItem.LocationId);
+            ProcessCommonRequest(validationResult, message, RequestType.ChongZhuMingGe, mingGeItem.Id, mingGeItem.LocationId);
         }
 
         private void ShengJieMingGe()
@@ -117,7 +117,7 @@ namespace XiuZhen.Client.UI
             string hunName = MingHunItemUI.GetMingHunName(cost);
             string message = $"是否消耗{cost}个{hunName}升阶当前命格？升阶后所有能力进度将减半";
             var validationResult = DataValidation.ValidateShengJieMingGe(player, mingGeItem.Id, mingGeItem.LocationId);
-            ProcessCommonRequest(validationResult, message, (short)RequestType.ShengJieMingGe, mingGeItem.Id, mingGeItem.LocationId);
+            ProcessCommonRequest(validationResult, message, RequestType.ShengJieMingGe, mingGeItem.Id, mingGeItem.LocationId);
         }
 
         protected override void FillContentCore()

@@ -74,7 +74,7 @@ namespace XiuZhen.Client.UI
             else
             {
                 var validationResult = DataValidation.ValidateMingGeZhuZao(player, location.Id);
-                ProcessCommonRequest(validationResult, (short)RequestType.ZhuZaoMingGe, location.Id);
+                ProcessCommonRequest(validationResult, RequestType.ZhuZaoMingGe, location.Id);
             }
         }
 
@@ -100,7 +100,7 @@ namespace XiuZhen.Client.UI
 
         private void ZhuZaoFinished()
         {
-            SendCommonRequest((short)RequestType.ZhuZaoMingGeStatus);
+            SendCommonRequest(RequestType.ZhuZaoMingGeStatus);
         }
 
         private void AutoZhuZao()
@@ -112,7 +112,7 @@ namespace XiuZhen.Client.UI
             int cost = daoShuBuff > remainTimes ? remainTimes : daoShuBuff;
             var validationResult = DataValidation.ValidateAutoZhuZaoMingGe(player, location.Id, cost);
             string message = $"自动铸造命格{Helper.GetColoredText(cost.ToString(), Colors.Green)}次，仅保留一个最高阶命格，其他命格自动转化为命魂";
-            ProcessCommonRequest(validationResult, message, (short)RequestType.AutoZhuZaoMingGe, daoXinData.Id);
+            ProcessCommonRequest(validationResult, message, RequestType.AutoZhuZaoMingGe, daoXinData.Id);
         }
     }
 }

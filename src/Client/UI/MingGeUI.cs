@@ -31,7 +31,7 @@ namespace XiuZhen.Client.UI
             this.mingGeButton.onClick.AddListener(() => { this.ShowMingGeUI(); });
             this.mingHunButton.onClick.AddListener(() => { this.ShowMingHunUI(); });
 
-            this.SendCommonRequest(110);
+            this.SendCommonRequest(RequestType.ZhuZaoMingGeStatus);
         }
 
         protected override void UpdateCore()
@@ -58,7 +58,7 @@ namespace XiuZhen.Client.UI
             var result = DataValidation.ValidateAutoZhuZaoMingGeStatus(this.player);
             var tips = this.player.MingGe.AutoZhuZaoStatus ? "关闭自动铸造后，可以使用单次铸造命格" : "开启自动铸造后，可以自动铸造命格";
 
-            this.ProcessCommonRequest(result, tips, 109);
+            this.ProcessCommonRequest(result, tips, RequestType.AutoZhuZaoMingGeStatus);
         }
 
         private void ShowMingHunUI()

@@ -57,7 +57,7 @@ namespace XiuZhen.Client.UI
                 if (item.Count >= need)
                 {
                     var value = item.Count / need;
-                    this.SendCommonRequest(112, this.locationId, value, i);
+                    this.SendCommonRequest(RequestType.RongLianMingHun, this.locationId, value, i);
                     return;
                 }
             }

@@ -128,7 +128,7 @@ namespace XiuZhen.Client.UI
                 string.Empty,
                 () =>
                 {
-                    this.SendCommonRequest(112, this.Item.LocationId, count, this.Item.Quality);
+                    this.SendCommonRequest(RequestType.RongLianMingHun, this.Item.LocationId, count, this.Item.Quality);
                     UIManager.HideIUI(this);
                 });
         }
@@ -140,7 +140,7 @@ namespace XiuZhen.Client.UI
             var tips = "是否把" + this.GetName(this.Item.Quality, "命魂") + "转换为命格？转化后命魂消失，命格属性随机！";
             this.ProcessCommonRequest(result, tips, () =>
             {
-                this.SendCommonRequest(113, this.Item.LocationId, count, this.Item.Quality);
+                this.SendCommonRequest(RequestType.RongZhuMingHun, this.Item.LocationId, count, this.Item.Quality);
                 UIManager.HideIUI(this);
             });
         }

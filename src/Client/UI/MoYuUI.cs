@@ -62,8 +62,8 @@ namespace XiuZhen.Client.UI
             //info
             var colorInfo = Helper.GetColoredText(player.LunHuiLocation.BossInfo, Colors.Green);
             bossInfoText.text = string.Format(bossInfoText.text, colorInfo);
-            SendCommonRequest(100, player.GetLunHuiLocation());
-            SendCommonRequest(101);
+            SendCommonRequest(RequestType.GetWorldBossInfo, player.GetLunHuiLocation());
+            SendCommonRequest(RequestType.WorldBossLogs);
 
             MessageCenter.AddMsgListener("BATTLE", BattleCallback);
             MessageCenter.AddMsgListener("WorldBossRewards", GetWorldBossRewards);
@@ -108,7 +108,7 @@ namespace XiuZhen.Client.UI
         private void ZhanDouButtonClick()
         {
             var validationResult = DataValidation.ValidateWorldBossAttack(Global.Player);
-            ProcessCommonRequest(validationResult, 98);
+            ProcessCommonRequest(validationResult, RequestType.AttackWorldBoss);
         }
 
         private void XinMoButtonClick()
@@ -157,8 +157,8 @@ namespace XiuZhen.Client.UI
                         ui.WorldBossStatusResponseModel = worldBossStatusResponse;
                         ui.Start();
                         UIManager.ShowIUI(ui);
-                        SendCommonRequest(101);
-                        SendCommonRequest(100, player.GetLunHuiLocation());
+                        SendCommonRequest(RequestType.WorldBossLogs);
+                        SendCommonRequest(RequestType.GetWorldBossInfo, player.GetLunHuiLocation());
                     }
                     break;
                 case BattleResultType.TiaoZhanXinMo:

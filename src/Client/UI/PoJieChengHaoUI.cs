@@ -18,7 +18,7 @@ namespace XiuZhen.Client.UI
             MessageCenter.AddMsgListener("Ranking", this.RankingResponse);
             MessageCenter.AddMsgListener("BATTLE", this.BattleCallback);
 
-            this.SendCommonRequest((short)RequestType.GetPoJieZhe);
+            this.SendCommonRequest(RequestType.GetPoJieZhe);
         }
 
         protected override void UpdateCore()

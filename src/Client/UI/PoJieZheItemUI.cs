@@ -34,7 +34,7 @@ namespace XiuZhen.Client.UI
         private void Attack()
         {
             var result = DataValidation.ValidateAttackPoJieZhe(Global.Player);
-            this.ProcessCommonRequest(result, (short)RequestType.AttackPoJieZhe, this.record.Name);
+            this.ProcessCommonRequest(result, RequestType.AttackPoJieZhe, this.record.Name);
         }
     }
 }

@@ -129,13 +129,13 @@ namespace XiuZhen.Client.UI
         private void TiaoZhanButtonClick()
         {
             var validationResult = DataValidation.ValidateTiaoZhanQiLing(player, xianYuanItem.Id, player.ZhuangBei);
-            ProcessCommonRequest(validationResult, 96, xianYuanItem.Id);
+            ProcessCommonRequest(validationResult, RequestType.TiaoZhanQiLing, xianYuanItem.Id);
         }
 
         private void GetDaoLingButtonClick()
         {
             var validationResult = DataValidation.ValidateGetQiLing(player, xianYuanItem.Id);
-            ProcessCommonRequest(validationResult, 97, xianYuanItem.Id);
+            ProcessCommonRequest(validationResult, RequestType.GetQiLing, xianYuanItem.Id);
         }
     }
 }

@@ -105,7 +105,7 @@ namespace XiuZhen.Client.UI
             }
             var message = $"是否消耗{needDunWuDianValue}顿悟{needNeedDaoYinValue}{needNeedQianNengValue}修炼器道?";
             var validationResult = DataValidation.ValidateUpgradeQiDao(this.player);
-            this.ProcessCommonRequest(validationResult, message, 92);
+            this.ProcessCommonRequest(validationResult, message, RequestType.UpgardeQiDao);
         }
 
         private void UpgradeLuDingButtonClick()
@@ -114,7 +114,7 @@ namespace XiuZhen.Client.UI
             var needQiLingValue = this.GetCountValue(player.Equipment.LuDingNeedQiLing, player.Materials.QiLing);
             var message = $"是否消耗{needQiangHuaShiValue}强化石,{needQiLingValue}器灵升级炼器炉?";
             var validationResult = DataValidation.ValidateUpgradeLuDing(player);
-            this.ProcessCommonRequest(validationResult, message, 93);
+            this.ProcessCommonRequest(validationResult, message, RequestType.UpgardeLuDing);
         }
 
         private void BattleCallback(object obj)

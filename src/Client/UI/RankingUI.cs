@@ -197,7 +197,7 @@ namespace XiuZhen.Client.UI
         private void SendRankingRequest(RankType requestRankType)
         {
             UIManager.ShowLoadingUI();
-            var requestModel = new CommonRequestModel(10)
+            var requestModel = new CommonRequestModel(RequestType.Ranking)
             {
                 Id = (int)(this.rankType = (int)requestRankType)
             };

@@ -218,7 +218,7 @@ namespace XiuZhen.Client.UI
             else
             {
                 ValidationResult validationResult = DataValidation.ValidateSetPassword2(this.player, this.password2Text.text);
-                ProcessCommonRequest(validationResult, 103, this.password2Text.text);
+                ProcessCommonRequest(validationResult, RequestType.SetPassword2, this.password2Text.text);
             }
         }
 
@@ -238,7 +238,7 @@ namespace XiuZhen.Client.UI
             }
             else
             {
-                InputValuesRequestModel requestModel = new InputValuesRequestModel(48, oldPasswordText.text, newPasswordText.text);
+                InputValuesRequestModel requestModel = new InputValuesRequestModel(RequestType.ResetPassword, oldPasswordText.text, newPasswordText.text);
                 SendRequest(requestModel);
             }
         }
@@ -276,7 +276,7 @@ namespace XiuZhen.Client.UI
             {
                 UIManagerAdaptor.ShowInputDialog("请输入二级密码以删除账号", (string password2) =>
                 {
-                    CommonRequestModel requestModel = new CommonRequestModel(105);
+                    CommonRequestModel requestModel = new CommonRequestModel(RequestType.DeleteAccount);
                     requestModel.Name = password2;
                     SendRequest(requestModel);
                 });
@@ -286,7 +286,7 @@ namespace XiuZhen.Client.UI
         private void ChangeDaoHaoButtonClick()
         {
             ValidationResult validationResult = DataValidation.ValidateUserName(this.changeDaoHaoText.text);
-            ProcessCommonRequest(validationResult, 49, this.changeDaoHaoText.text);
+            ProcessCommonRequest(validationResult, RequestType.ChangeDaoHao, this.changeDaoHaoText.text);
         }
 
         private void ChangeDaoHaoCallback(object obj)

@@ -68,7 +68,7 @@ namespace XiuZhen.Client.UI
 
         private string GetTianFuPinJie(int level)
         {
-            int stage = (level - 1) / 8 + 1;
+            int stage = (level - 1) / TianFu.LevelCount + 1;
             string pinJie = GetLevelName(stage, LevelType.Jie);
             return (tianFuData.Name + "【" + pinJie + "】").GetColoredText(stage);
         }
@@ -81,9 +81,9 @@ namespace XiuZhen.Client.UI
             builder.AppendLine("升级消耗 ");
             builder.AppendFormat("天赋点 {0}", "1".GetColoredText(Colors.Green));
             builder.AppendLine();
-            builder.AppendFormat("道心 {0}", GetCountValue(nextLevel * 7, player.DaoXin.TotalCount));
+            builder.AppendFormat("道心 {0}", GetCountValue(nextLevel * TianFu.CostDaoXin, player.DaoXin.TotalCount));
             builder.AppendLine();
-            builder.AppendFormat("顿悟点 {0}", GetCountValue(nextLevel * 56, player.DunWuDian));
+            builder.AppendFormat("顿悟点 {0}", GetCountValue(nextLevel * TianFu.CostDunWuDian, player.DunWuDian));
             return builder.ToString();
         }
 
@@ -101,8 +101,8 @@ namespace XiuZhen.Client.UI
         private string GetTianFuCount()
         {
             TianFuItem tianFu = player.TianFu.Items.Find(t => t.Id == tianFuData.Id);
-            int count = (tianFu.Level - 1) % 8 + 1;
-            return string.Format("{0}/{1}", count, 8);
+            int count = (tianFu.Level - 1) % TianFu.LevelCount + 1;
+            return string.Format("{0}/{1}", count, TianFu.LevelCount);
         }
     }
 }

@@ -167,7 +167,7 @@ namespace XiuZhen.Client.UI
         private void SendRankingRequest(UniverseRankType requestRankType)
         {
             UIManager.ShowLoadingUI();
-            var requestModel = new CommonRequestModel(144)
+            var requestModel = new CommonRequestModel(RequestType.UniverseRanking)
             {
                 Id = (int)(this.rankType = (int)requestRankType)
             };

@@ -157,17 +157,17 @@ namespace XiuZhen.Client.UI
 
         private void JieWeiButtonClick()
         {
-            ShowUI<JieWeiUI>(3, 851);
+            ShowUI<JieWeiUI>(Universe.JeiWeiActiveLevel, 851);
         }
 
         private void FaZheButtonClick()
         {
-            ShowUI<JieFaZheUI>(5, 881);
+            ShowUI<JieFaZheUI>(Universe.FaZheActivedLevel, 881);
         }
 
         private void ChuanDaoButtonClick()
         {
-            ShowUI<InviteDialogUI>(1, 801);
+            ShowUI<InviteDialogUI>(1, Universe.ActivedLevel);
         }
 
         private void ZaoHuaButtonClick()
@@ -214,12 +214,12 @@ namespace XiuZhen.Client.UI
 
         private void UpdateButtonsStatus()
         {
-            jieWeiButton.gameObject.SetActive(Universe.Level >= 3);
-            faZheButton.gameObject.SetActive(Universe.Level >= 5);
-            yanJieButton.gameObject.SetActive(Universe.Level >= 21);
-            heJieButton.gameObject.SetActive(Universe.Level >= 41);
-            chuangShiButton.gameObject.SetActive(Universe.Level >= 51);
-            shiJieButton.gameObject.SetActive(Universe.Level >= 31);
+            jieWeiButton.gameObject.SetActive(Universe.Level >= Universe.JeiWeiActiveLevel);
+            faZheButton.gameObject.SetActive(Universe.Level >= Universe.FaZheActivedLevel);
+            yanJieButton.gameObject.SetActive(Universe.Level >= Universe.YanJieActivedLevel);
+            heJieButton.gameObject.SetActive(Universe.Level >= Universe.HeiJieActivedLevel);
+            chuangShiButton.gameObject.SetActive(Universe.Level >= Universe.ChuanShiActivedLevel);
+            shiJieButton.gameObject.SetActive(Universe.Level >= Universe.ShiJieActivedLevel);
             zaoHuaButton.gameObject.SetActive(Universe.Level >= 60);
             mieShiButton.gameObject.SetActive(Universe.Level >= 70);
         }

@@ -47,8 +47,8 @@ namespace XiuZhen.Client.UI
 
             progressBar = AttachUIToChild<ProgressBarUI>("ProgressBar");
             MessageCenter.AddMsgListener("EXPLOREFUDI", ExploreFudi);
-            SendCommonRequest((short)RequestType.FudiStatus);
-            SendCommonRequest((short)RequestType.SweepFudiStatus);
+            SendCommonRequest(RequestType.FudiStatus);
+            SendCommonRequest(RequestType.SweepFudiStatus);
         }
 
         protected override void DestroyCore()
@@ -125,7 +125,7 @@ namespace XiuZhen.Client.UI
             if (player.XianYuan.Count < GameData.Instance.CommonConfig.DailyXianYuanCount ||
                 player.IsTestGroup)
             {
-                SendCommonRequest((short)RequestType.GetXianYuan);
+                SendCommonRequest(RequestType.GetXianYuan);
             }
             else
             {
@@ -147,7 +147,7 @@ namespace XiuZhen.Client.UI
 
         private void ExploreFinished()
         {
-            SendCommonRequest((short)RequestType.FudiStatus);
+            SendCommonRequest(RequestType.FudiStatus);
         }
 
         private void RewardButtonClick()

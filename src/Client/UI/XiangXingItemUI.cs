@@ -27,7 +27,7 @@ namespace XiuZhen.Client.UI
             costText = this.GetChildComponent<Text>("TextCost");
             upgradeButton = this.GetChildComponent<Button>("ButtonAction");
             upgradeButton.onClick.AddListener(UpgradeButtonClick);
-            totalLevel = ((player.Level - XiuZhen.Data.XiangXing.ActivedLevel) / 100 + 1) * 35;
+            totalLevel = ((player.Level - XiuZhen.Data.XiangXing.ActivedLevel) / 100 + 1) * XiuZhen.Data.XiangXing.MaxLevel;
         }
 
         protected override void UpdateCore()
@@ -70,9 +70,9 @@ namespace XiuZhen.Client.UI
             builder.AppendLine("升级消耗 ");
             builder.AppendFormat("相性点 {0}", "1".GetColoredText(Colors.Green));
             builder.AppendLine();
-            builder.AppendFormat("仙缘 {0}", GetCountValue(nextLevel * 2, player.XianYuan.TotalCount));
+            builder.AppendFormat("仙缘 {0}", GetCountValue(nextLevel * XiangXing.CostXianYuan, player.XianYuan.TotalCount));
             builder.AppendLine();
-            builder.AppendFormat("顿悟点 {0}", GetCountValue(nextLevel * 7, player.DunWuDian));
+            builder.AppendFormat("顿悟点 {0}", GetCountValue(nextLevel * XiangXing.CostDunWuDian, player.DunWuDian));
             return builder.ToString();
         }
     }

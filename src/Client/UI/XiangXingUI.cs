@@ -68,7 +68,7 @@ namespace XiuZhen.Client.UI
             UIManager.ShowNormalDialog("重塑肉体导致所有相性回归初始状态，已经消耗的顿悟点不返回，仙缘返回80%，相性点100%返回，请谨慎选择！",
                 DialogButtons.OkCancel, delegate
                 {
-                    SendCommonRequest(72, null, null, null);
+                    SendCommonRequest(RequestType.ResetXiangXing, null, null, null);
                 });
         }
     }

@@ -79,7 +79,7 @@ namespace XiuZhen.Client.UI
             }
 
             var validationResut = DataValidation.ValidateUpgradeYuDao(Global.Player);
-            ProcessCommonRequest(validationResut, $"是否消耗{costDunWuDian}顿悟{costDaoYin}{costQianNeng}修炼驭道?", (short)RequestType.UpgradeYuDao);
+            ProcessCommonRequest(validationResut, $"是否消耗{costDunWuDian}顿悟{costDaoYin}{costQianNeng}修炼驭道?", RequestType.UpgradeYuDao);
         }
     }
 }

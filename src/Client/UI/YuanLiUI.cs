@@ -122,7 +122,7 @@ namespace XiuZhen.Client.UI
                 }
                 else
                 {
-                    this.SendCommonRequest((short)RequestType.DingZhiChengHao, dingZhiChengHao);
+                    this.SendCommonRequest(RequestType.DingZhiChengHao, dingZhiChengHao);
                 }
             }
         }
@@ -137,7 +137,7 @@ namespace XiuZhen.Client.UI
             else
             {
                 int active = this.player.DingZhiChengHao.IsActived ? 0 : 1;
-                this.SendCommonRequest((short)RequestType.ActiveDingZhiChengHao, active);
+                this.SendCommonRequest(RequestType.ActiveDingZhiChengHao, active);
             }
         }
 

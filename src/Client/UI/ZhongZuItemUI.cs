@@ -72,7 +72,7 @@ namespace XiuZhen.Client.UI
                                            "3.换种族后天赋将会被清空！"
                                            , DialogButtons.OkCancel, () =>
                 {
-                    SendCommonRequest((short)RequestType.ChangeZhongZu, zhongZuData.Id);
+                    SendCommonRequest(RequestType.ChangeZhongZu, zhongZuData.Id);
                 }
                 );
             }

@@ -39,7 +39,7 @@ namespace XiuZhen.Client.UI
             tiaoZhanButton.gameObject.SetActive(false);
             tiaoZhanButton.onClick.AddListener(TiaoZhanClick);
 
-            SendCommonRequest((short)RequestType.LocationZhongZuStatus);
+            SendCommonRequest(RequestType.LocationZhongZuStatus);
             UIManager.RemoveChildren(content);
             NeedUpdate = false;
         }
@@ -145,7 +145,7 @@ namespace XiuZhen.Client.UI
             }
             else
             {                
-                SendCommonRequest((short)RequestType.TiaoZhanZuZhang);
+                SendCommonRequest(RequestType.TiaoZhanZuZhang);
             }                        
         }
 

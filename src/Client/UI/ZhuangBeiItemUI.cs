@@ -88,13 +88,13 @@ namespace XiuZhen.Client.UI
         private void EnhanceButtonClick()
         {
             var validationResult = DataValidation.ValidateEnhanceZhuangBei(player, zhuangBeiItem.Id);
-            ProcessCommonRequest(validationResult, 95, zhuangBeiItem.Id);
+            ProcessCommonRequest(validationResult, RequestType.EnhanceZhuangBei, zhuangBeiItem.Id);
         }
 
         private void UpgradeButtonClick()
         {
             var validationResult = DataValidation.ValidateUpgradeZhuangBei(player, zhuangBeiItem.Id);
-            ProcessCommonRequest(validationResult, 94, zhuangBeiItem.Id);
+            ProcessCommonRequest(validationResult, RequestType.UpgardeZhuangBei, zhuangBeiItem.Id);
         }
 
         private string GetZhuangBeiName()

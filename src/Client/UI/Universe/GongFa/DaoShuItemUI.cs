@@ -60,7 +60,7 @@ namespace XiuZhen.Client.UI
         private void UpgradeButtonClick()
         {
             var result = DataValidation.ValidateUpgradeDaoShu(player, daoShuData);
-            ProcessCommonRequest(result, (short)RequestType.UpgradeDaoShu, daoShuData.Id);
+            ProcessCommonRequest(result, RequestType.UpgradeDaoShu, daoShuData.Id);
         }
     }
 }

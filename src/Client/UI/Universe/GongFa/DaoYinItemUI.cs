@@ -85,7 +85,7 @@ namespace XiuZhen.Client.UI
         {
             int count = int.Parse(inputField.text);
             var result = DataValidation.ValidateQainNeng(player, xianYuanItem.Id, count);
-            ProcessCommonRequest(result, (short)RequestType.QianNeng, xianYuanItem.Id, count);
+            ProcessCommonRequest(result, RequestType.QianNeng, xianYuanItem.Id, count);
         }
 
         private void QianNengStatusChanged(object obj)

@@ -33,8 +33,8 @@ namespace XiuZhen.Client.UI
             descriptionText.text = string.Format(descriptionText.text, range);
             wenDaoButton.onClick.AddListener(WenDaoButtonClick);
 
-            SendCommonRequest((short)RequestType.WenDaoStatus);
-            SendCommonRequest((short)RequestType.QianNengStatus);
+            SendCommonRequest(RequestType.WenDaoStatus);
+            SendCommonRequest(RequestType.QianNengStatus);
         }
 
         protected override void UpdateCore()
@@ -70,18 +70,18 @@ namespace XiuZhen.Client.UI
 
         private void WenDaoFinished()
         {
-            SendCommonRequest((short)RequestType.WenDaoStatus);
+            SendCommonRequest(RequestType.WenDaoStatus);
         }
 
         private void QianNengFinished()
         {
-            SendCommonRequest((short)RequestType.QianNengStatus);
+            SendCommonRequest(RequestType.QianNengStatus);
         }
 
         private void WenDaoButtonClick()
         {
             ValidationResult result = DataValidation.ValidateWenDao(Player);
-            ProcessCommonRequest(result, (short)RequestType.WenDao);
+            ProcessCommonRequest(result, RequestType.WenDao);
         }
 
         protected override void FillContentCore()
