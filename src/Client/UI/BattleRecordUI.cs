@@ -440,17 +440,17 @@ namespace XiuZhen.Client.UI
             var defenderName = string.Empty;
             var damage = record.Damage;
             var damageString = ((long)record.Damage).ToString();
-            double leftNoDamageValue = 0, rightNoDamageValue = 0;
+            double attackerHealValue = 0, attackerDamageValue = 0;
 
             foreach (var item in record.BuffItems)
             {
                 switch (item.DaoFaId)
                 {
                     case 13: case 16:
-                        rightNoDamageValue = rightNoDamageValue + item.DaoFaDamage;
+                        attackerDamageValue = attackerDamageValue + item.DaoFaDamage;
                         break;
                     case 18:
-                        leftNoDamageValue = leftNoDamageValue + item.DaoFaDamage;
+                        attackerHealValue = attackerHealValue + item.DaoFaDamage;
                         break;
                 }
             }
@@ -462,8 +462,8 @@ namespace XiuZhen.Client.UI
                 rightPlayerCurrentHP -= (damage);
                 rightPlayerCurrentHP = rightPlayerCurrentHP < 0 ? 0 : rightPlayerCurrentHP;
 
-                leftPlayerCurrentHP -= rightNoDamageValue;
-                leftPlayerCurrentHP += leftNoDamageValue;
+                leftPlayerCurrentHP -= attackerDamageValue;
+                leftPlayerCurrentHP += attackerHealValue;
 
                 leftPlayerCurrentHP = leftPlayerCurrentHP < 0 ? 0 : leftPlayerCurrentHP;
                 leftPlayerCurrentHP = leftPlayerCurrentHP > leftPlayerMaxHP ? leftPlayerMaxHP : leftPlayerCurrentHP;
@@ -475,8 +475,8 @@ namespace XiuZhen.Client.UI
                 leftPlayerCurrentHP -= (damage);
                 leftPlayerCurrentHP = leftPlayerCurrentHP < 0 ? 0 : leftPlayerCurrentHP;
 
-                rightPlayerCurrentHP -= rightNoDamageValue;
-                rightPlayerCurrentHP += leftNoDamageValue;
+                rightPlayerCurrentHP -= attackerDamageValue;
+                rightPlayerCurrentHP += attackerHealValue;
 
                 rightPlayerCurrentHP = rightPlayerCurrentHP > rightPlayerMaxHP ? rightPlayerMaxHP : rightPlayerCurrentHP;
                 rightPlayerCurrentHP = rightPlayerCurrentHP < 0 ? 0 : rightPlayerCurrentHP;
@@ -495,11 +495,11 @@ namespace XiuZhen.Client.UI
                 var daoFaName = daoFa.Name + "【" + daoFaLevel + "】";
                 daoFaName = Helper.GetColoredText(daoFaName, record.DaoFaBigLevel);
 
-                if (daoFa.Type == 1)
+                if (daoFa.Type == (int)DaoFaType.ShangHai)
                 {
                     battleLog.AppendFormat("{0}对{1}发动道法{2}，造成了{3}点伤害", attackerName, defenderName, daoFaName, Helper.GetColoredText(damageString, Colors.Red));
                 }
-                else if (daoFa.Type == 3)
+                else if (daoFa.Type == (int)DaoFaType.ZhangAi)
                 {
                     if (record.DaoFaRound == 0)
                     {
@@ -510,7 +510,7 @@ namespace XiuZhen.Client.UI
                         battleLog.AppendFormat("{0}对{1}发动道法{2}成功，{3}持续{4}回合", attackerName, defenderName, daoFaName, Helper.GetColoredText(Constant.GetZhangAiDaoFaType((XiangXingType)daoFa.XiangXingType), Colors.Blue), Helper.GetColoredText((record.DaoFaRound).ToString(), Colors.Blue));
                     }
                 }
-                else if (daoFa.Type == 4)
+                else if (daoFa.Type == (int)DaoFaType.FuZhu)
                 {
                     battleLog.AppendFormat("{0}对{1}发动道法{2}成功,{3}持续{4}回合", attackerName, defenderName, daoFaName, Helper.GetColoredText(Constant.GetFuZhuDaoFaType((XiangXingType)daoFa.XiangXingType), Colors.Blue), Helper.GetColoredText((record.DaoFaRound).ToString(), Colors.Blue));
                 }
@@ -541,9 +541,9 @@ namespace XiuZhen.Client.UI
                     newLine = true;
                 }
 
-                var daoFaName = GameData.Instance.DaoFas.Find(d => d.Id == item.DaoFaId);
+                var daoFaData = GameData.Instance.DaoFas.Find(d => d.Id == item.DaoFaId);
                 var daoFaLevel = GetLevelName(item.DaoFaBigLevel, LevelType.Jie);
-                var daoFa = daoFaName.Name + "【" + daoFaLevel + "】";
+                var daoFa = daoFaData.Name + "【" + daoFaLevel + "】";
                 daoFa = Helper.GetColoredText(daoFa, item.DaoFaBigLevel);
                 var round = Helper.GetColoredText((item.DaoFaRound).ToString(), Colors.Blue);
                 var value = Helper.GetColoredText(((long)item.DaoFaDamage).ToString(), Colors.Red);

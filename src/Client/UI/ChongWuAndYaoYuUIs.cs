@@ -85,7 +85,7 @@ namespace XiuZhen.Client.UI
     {
         private Text nameText;
 
-        private Text upgradeText;
+        private Text practiceText;
 
         private ChongWuItem chongWuItem;
 
@@ -128,7 +128,7 @@ namespace XiuZhen.Client.UI
 
         private Text critText;
 
-        private Text dogeText;
+        private Text dodgeText;
 
         private Text speedText;
 
@@ -138,7 +138,7 @@ namespace XiuZhen.Client.UI
         {
             chongWuItem = this.Get<ChongWuItem>("chongWuItem");
             nameText = this.GetChildComponent<Text>("Header/TextName");
-            upgradeText = this.GetChildComponent<Text>("ButtonXiuLian/Text");
+            practiceText = this.GetChildComponent<Text>("ButtonXiuLian/Text");
             qiYueButton = this.GetChildComponent<Button>("ButtonQiYue");
             practiceButton = this.GetChildComponent<Button>("ButtonXiuLian");
             upgradeButton = this.GetChildComponent<Button>("ButtonQiangHua");
@@ -157,7 +157,7 @@ namespace XiuZhen.Client.UI
             defenseText = this.GetChildComponent<Text>("PanelAttributes/PanelBase/Content/GirdLayout/Viewport/Content/FangYu/TextValue");
             hpText = this.GetChildComponent<Text>("PanelAttributes/PanelBase/Content/GirdLayout/Viewport/Content/XueLiang/TextValue");
             critText = this.GetChildComponent<Text>("PanelAttributes/PanelBase/Content/GirdLayout/Viewport/Content/BaoJi/TextValue");
-            dogeText = this.GetChildComponent<Text>("PanelAttributes/PanelBase/Content/GirdLayout/Viewport/Content/ShanBi/TextValue");
+            dodgeText = this.GetChildComponent<Text>("PanelAttributes/PanelBase/Content/GirdLayout/Viewport/Content/ShanBi/TextValue");
             speedText = this.GetChildComponent<Text>("PanelAttributes/PanelBase/Content/GirdLayout/Viewport/Content/SuDu/TextValue");
             chuanChengButton.gameObject.SetActive(chongWuItem.MaxGrow == chongWuItem.Grow);
             qiYueButton.onClick.AddListener(QiYueClick);
@@ -184,7 +184,7 @@ namespace XiuZhen.Client.UI
             defenseText.text = chongWuItem.Attributes[1].DisplayText;
             hpText.text = chongWuItem.Attributes[2].DisplayText;
             critText.text = chongWuItem.Attributes[3].DisplayText;
-            dogeText.text = chongWuItem.Attributes[4].DisplayText;
+            dodgeText.text = chongWuItem.Attributes[4].DisplayText;
             speedText.text = chongWuItem.Attributes[5].DisplayText;
             qiYueButton.GetChildComponent<Text>("Text").text = chongWuItem.Active ? "契约·解" : "契约·合";
             LingShiChanged(null);
@@ -198,11 +198,11 @@ namespace XiuZhen.Client.UI
                 return;
             }
             Number remainValue = chongWuItem.IsMaxLevel ? chongWuItem.FeiShengNeedLingShi : chongWuItem.PracticeNeedLingShi;
-            long timestamp = Global.GetExpCostSeconds(Player.YuDao.LingShi, remainValue, Player.YuDao.LingShiSpeed);
-            UpdateCountDownText(Helper.GetTimestamp(), timestamp, upgradeText, null);
-            if (timestamp <= 0)
+            long totalMilliseconds = Global.GetExpCostSeconds(Player.YuDao.LingShi, remainValue, Player.YuDao.LingShiSpeed);
+            UpdateCountDownText(Helper.GetTimestamp(), totalMilliseconds, practiceText, null);
+            if (totalMilliseconds <= 0)
             {
-                upgradeText.text = chongWuItem.IsMaxLevel ? "飞升" : chongWuItem.Level % 100 == 0 ? "渡劫" : "修炼";
+                practiceText.text = chongWuItem.IsMaxLevel ? "飞升" : chongWuItem.Level % 100 == 0 ? "渡劫" : "修炼";
             }
             NeedUpdate = true;
         }
@@ -327,18 +327,18 @@ namespace XiuZhen.Client.UI
                 LocationData location = GameData.Instance.Locations[yaoYuItem.Id - 1];
                 string locationName = location.Name;
                 locationName = locationName.Remove(locationName.Length - 1);
-                int color1Id = 1;
+                int colorLevel = 1;
                 if (nextLevel > 2)
                 {
-                    color1Id = nextLevel - 2;
+                    colorLevel = nextLevel - 2;
                 }
-                string color1 = Helper.GetColoredText("【" + GetLevelName(nextLevel, LevelType.Jie) + "】", color1Id);
-                string name = Helper.GetColoredText(locationName + "阶", location.ColorId) + color1;
+                string levelString = Helper.GetColoredText("【" + GetLevelName(nextLevel, LevelType.Jie) + "】", colorLevel);
+                string name = Helper.GetColoredText(locationName + "阶", location.ColorId) + levelString;
                 int count = (location.Id - 6) * 2;
-                string count1 = "无";
+                string countString = "无";
                 if (count > 0)
                 {
-                    count1 = count.ToString();
+                    countString = count.ToString();
                 }
                 List<BuffFeatureData> pets = Helper.GetAvailablePets(yaoYuItem.Id, yaoYuItem.Progress, Global.Player);
                 string petNames = "无";
@@ -352,7 +352,7 @@ namespace XiuZhen.Client.UI
                 }
                 b.Append("随机宠物：" + petNames);
                 b.AppendLine();
-                b.Append("妖域护卫：" + name + ",道行：" + Helper.GetColoredText(Helper.GetBaseDaoHang((location.Id - 1) * 100 + nextLevel * 10, true).ToString(), Colors.Green) + "年,道法：" + Helper.GetColoredText(count1, Colors.Green));
+                b.Append("妖域护卫：" + name + ",道行：" + Helper.GetColoredText(Helper.GetBaseDaoHang((location.Id - 1) * 100 + nextLevel * 10, true).ToString(), Colors.Green) + "年,道法：" + Helper.GetColoredText(countString, Colors.Green));
             }
             return b.ToString();
         }
@@ -375,9 +375,9 @@ namespace XiuZhen.Client.UI
         {
             if (yaoYuItem.SweepTask != null)
             {
-                long timestamp = GetMillisecondsByTimeRatio(yaoYuItem.SweepTask.TotalTimes * 60000);
+                long totalMilliseconds = GetMillisecondsByTimeRatio(yaoYuItem.SweepTask.TotalTimes * 60000);
                 Text t = sweepButton.GetChildComponent<Text>("Text");
-                UpdateCountDownText(yaoYuItem.SweepTask.StartTime, timestamp, t, SweepFinished);
+                UpdateCountDownText(yaoYuItem.SweepTask.StartTime, totalMilliseconds, t, SweepFinished);
             }
             else
             {

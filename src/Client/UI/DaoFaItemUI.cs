@@ -85,8 +85,7 @@ namespace XiuZhen.Client.UI
                     prefix = Constant.GetZhangAiDaoFaType(daoFaItem.XiangXingType);
                     break;
             }
-            string summary = string.Format("{0}+{1:f2}%，下一级 {2}+{3:f2}%", prefix, daoFaItem.Buff, prefix, daoFaItem.NextBuff);
-            return summary;
+            return string.Format("{0}+{1:f2}%，下一级 {2}+{3:f2}%", prefix, daoFaItem.Buff, prefix, daoFaItem.NextBuff);
         }
     }
 }

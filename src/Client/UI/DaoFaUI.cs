@@ -9,7 +9,7 @@ namespace XiuZhen.Client.UI
         Player player;
         Text daoYinText;
         Text qianNengText;
-        Text dunWunDianText;
+        Text dunWuDianText;
         Text daoFaText;
         Text xunDaoCountText;
         Button xunDaoButton;
@@ -29,7 +29,7 @@ namespace XiuZhen.Client.UI
             Content = this.GetChildComponent<Transform>("Viewport/Content");
             daoYinText = this.GetChildComponent<Text>("TextDaoYin");
             qianNengText = this.GetChildComponent<Text>("TextQianNeng");
-            dunWunDianText = this.GetChildComponent<Text>("TextDunWuDian");
+            dunWuDianText = this.GetChildComponent<Text>("TextDunWuDian");
             daoFaText = this.GetChildComponent<Text>("TextDaoFa");
             xunDaoButton = this.GetChildComponent<Button>("ButtonXunDao");
             xunDaoCountText = xunDaoButton.GetChildComponent<Text>("TextCount");
@@ -49,7 +49,7 @@ namespace XiuZhen.Client.UI
         {
             daoYinText.text = player.DaoYin.TotalDaoYin.ToString();
             qianNengText.text = player.DaoYin.TotalQianNeng.ToString();
-            dunWunDianText.text = player.DunWuDian.ToString();
+            dunWuDianText.text = player.DunWuDian.ToString();
             daoFaText.text = player.GongFa.GetDaoFaSummary();
             xunDaoCountText.text = string.Format("({0}/{1})", player.GongFa.XunDaoRequestedCount, player.XunDaoCount);
             shengYanButton.gameObject.SetActive((player.GongFa.DaoFaItems.Count > 0));

@@ -103,7 +103,7 @@ namespace XiuZhen.Client.UI
 
             Number exp = this.daoXinItem.DaoHangTurns == 0
               ? Number.Zero
-              : (BuffHelper.GetExpBuff(Player, Universe) * (double)minutes * (double)inputValue * 60000d) / (double)GameData.Instance.CommonConfig.ExpInterval;
+              : (BuffHelper.GetExpBuff(Player, Universe) * minutes * inputValue * 60000d) / GameData.Instance.CommonConfig.ExpInterval;
 
             string expText = Global.GetExpDisplayString(exp, Colors.Green);
 

@@ -71,9 +71,9 @@ namespace XiuZhen.Client.UI
             var locationData = GameData.Instance.Locations.Find(d => d.Id == locationId);
 
             var locationName = Helper.GetColoredText(locationData.Name, locationData.ColorId);
-            var daoXingName = Helper.GetColoredText(daoXinData.Name, daoXinData.ColorId);
+            var daoXinName = Helper.GetColoredText(daoXinData.Name, daoXinData.ColorId);
 
-            return locationName + "·" + daoXingName;
+            return locationName + "·" + daoXinName;
         }
 
         protected override void FillContentCore()

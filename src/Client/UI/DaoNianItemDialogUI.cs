@@ -83,13 +83,13 @@ namespace XiuZhen.Client.UI
             int total = count * (DaoNianItem.HeDaoBaseCout + Item.Quality);
             string value = Helper.GetColoredText(count.ToString(), Colors.Green);
             string totalCost = GetValidateMessage(Item.Count, total) + this.Item.DaoNianName;
-            string actualGetDaoGuo = value + this.Item.NextName;
+            string nextDaoNian = value + this.Item.NextName;
 
             if (Item.Quality == 9)
             {
                 this.messageFormat = this.messageFormat.Replace("【合道】消耗{0}，生成{1}", "【合道】{0}{1}");
                 totalCost = "已达最高级";
-                actualGetDaoGuo = "";
+                nextDaoNian = "";
             }
 
             int xianYuan = count * Item.Quality * (Item.LocationId + DaoNianItem.NingDaoNeedXianYuan);
@@ -101,10 +101,10 @@ namespace XiuZhen.Client.UI
             int dunWuDian = count * Item.Quality * (Item.LocationId * 2 + DaoNianItem.NingDaoNeedDunWuDian);
             string dunWuDianMessage = GetValidateMessage(Player.DunWuDian, dunWuDian);
 
-            string dejavu = Helper.GetColoredText("【寂寞】", Colors.Red);
+            string daoLing = Helper.GetColoredText("【寂寞】", Colors.Red);
             if (Item.Quality >= DaoGuo.HuaLingLevel)
             {
-                dejavu = value + Item.DaoLingName;
+                daoLing = value + Item.DaoLingName;
             }
 
             string daoNian = value + Item.DaoNianName;
@@ -113,7 +113,7 @@ namespace XiuZhen.Client.UI
 
             return String.Format(this.messageFormat, new object[] {
                 totalCost, 
-                actualGetDaoGuo,
+                nextDaoNian,
                 xianYuanMessage,
                 daoXinMessage,
                 dunWuDianMessage,
@@ -121,7 +121,7 @@ namespace XiuZhen.Client.UI
                 value + Item.DaoGuoName,
                 daoNian,
                 requiredDunWuDianMessage,
-                dejavu
+                daoLing
             });
         }
 

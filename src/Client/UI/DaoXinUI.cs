@@ -144,10 +144,10 @@ namespace XiuZhen.Client.UI
         void AddDaDaoItems()
         {
             UIManager.RemoveChildren(content);
-            bool unlock = false;
+            bool locked = false;
             foreach (DaoXinData item in GameData.Instance.DaoXins)
             {
-                if (item.RequiredLevel <= player.Level || !unlock)
+                if (item.RequiredLevel <= player.Level || !locked)
                 {
                     this.CreateChildUIFromPrefab<DaoXinItemUI>(content,
                         ui =>
@@ -155,7 +155,7 @@ namespace XiuZhen.Client.UI
                             ui.Set("daoXinData", item);
                         });
                     if (item.RequiredLevel > player.Level)
-                        unlock = true;
+                        locked = true;
                 }
             }
         }

@@ -45,14 +45,14 @@ namespace XiuZhen.Client.UI
             this.nameText.text = this.daoXinItem.Name;
             this.buffText.text = this.daoXinItem.DaoYuSummary;
 
-            int cout = Player.DaoXin.TotalCount / this.daoXinData.MixTianDao;
+            int count = Player.DaoXin.TotalCount / this.daoXinData.MixTianDao;
 
-            bool canBeTianDao = cout >= 1;
+            bool canBeTianDao = count >= 1;
 
             this.statusText.gameObject.SetActive(!canBeTianDao);
             this.rongHeTianDaoButton.gameObject.SetActive(Player.DaoXin.TotalCount >= this.daoXinData.MixTianDao);
 
-            this.rongHeCountText.text = string.Format("{0}/{1}", daoXinItem.RongHeTimes, cout);
+            this.rongHeCountText.text = string.Format("{0}/{1}", daoXinItem.RongHeTimes, count);
 
             this.NeedUpdate = false;
         }
@@ -67,8 +67,7 @@ namespace XiuZhen.Client.UI
                 long time = GetMillisecondsByTimeRatio(this.daoXinData.MixTianDaoTime * 1000);
                 if (Player.DaoXin.AutoRongHeStatus)
                 {
-                    int count = task.TotalTimes;
-                    time = count * time;
+                    time = task.TotalTimes * time;
                 }
 
                 var timeText = this.rongHeTianDaoButton.GetChildComponent<UnityEngine.UI.Text>("Text");

@@ -169,10 +169,10 @@ namespace XiuZhen.Client.UI
             Action <TabToggleButtonUI> action = LocationSelected;
             allLocations = new List<TabToggleButtonUI>();
 
-            var familyFeaturesAll = Helper.GetBuffFeatures(FeatureType);
+            var allBuffFeatures = Helper.GetBuffFeatures(FeatureType);
             foreach (var location in locations)
             {
-                var filterFeatures = familyFeaturesAll.FindAll(d => Helper.GetLocationId(d.RequiredLevel) == location.Id);
+                var filterFeatures = allBuffFeatures.FindAll(d => Helper.GetLocationId(d.RequiredLevel) == location.Id);
                 if (filterFeatures.Count == 0)
                 {
                     continue;
@@ -212,12 +212,12 @@ namespace XiuZhen.Client.UI
             if (hideFullToggle.isOn)
             {
                 var locations = GameData.Instance.Locations.FindAll(l => l.Id <= player.GetLocationId());
-                var familyFeaturesAll = Helper.GetBuffFeatures(FeatureType);
+                var allBuffFeatures = Helper.GetBuffFeatures(FeatureType);
                 TabToggleButtonUI matchLocationUI = null;
                 for (int i = 0; i < locations.Count; i++)
                 {
                     var locationData = locations[i];
-                    var filterFeatures = familyFeaturesAll.FindAll(d => Helper.GetLocationId(d.RequiredLevel) == locationData.Id);
+                    var filterFeatures = allBuffFeatures.FindAll(d => Helper.GetLocationId(d.RequiredLevel) == locationData.Id);
                     if (filterFeatures.Count == 0)
                     {
                         continue;
@@ -279,13 +279,13 @@ namespace XiuZhen.Client.UI
         {
             selectedLocation = tabToggleUI;
             locationId = tabToggleUI.Get<int>("locationId");
-            var familyFeaturesAll = Helper.GetBuffFeatures(FeatureType);
-            var familyFeatures = familyFeaturesAll.FindAll(d => Helper.GetLocationId(d.RequiredLevel) == locationId);
+            var allBuffFeatures = Helper.GetBuffFeatures(FeatureType);
+            var buffFeatures = allBuffFeatures.FindAll(d => Helper.GetLocationId(d.RequiredLevel) == locationId);
             var content = scrollView.GetChildComponent<Transform>("Content");
             UIManager.RemoveChildren(content);
             var lockUI = false;
             scrollView.verticalNormalizedPosition = 1;
-            foreach (var itemData in familyFeatures)
+            foreach (var itemData in buffFeatures)
             {
                 if (lockUI) break;
                 if (hideFullToggle.isOn)

@@ -71,27 +71,27 @@ namespace XiuZhen.Client.UI
 
         private string GetJiYuanTitle(JiYuanItem jiYuanItem)
         {
-            var location = jiYuanItem.LocationId;
-            var d = jiYuanItem.Level;
-            var maxIndex = d > this.player.LunHuiLocation.Bosses.Count ? this.player.LunHuiLocation.Bosses.Count : d;
+            var locationId = jiYuanItem.LocationId;
+            var level = jiYuanItem.Level;
+            var maxIndex = level > this.player.LunHuiLocation.Bosses.Count ? this.player.LunHuiLocation.Bosses.Count : level;
             var boss = this.player.LunHuiLocation.Bosses[maxIndex - 1];
-            var dao = GameData.Instance.DaoXins.Find(dd => dd.Id == location);
-            var dname = dao.SubItems[d - 1];
-            dname = dname.Substring(0, dname.Length - 2);
-            var dName = dname + Constant.Piont + GetLevelName(d, LevelType.Jie);
+            var dao = GameData.Instance.DaoXins.Find(dd => dd.Id == locationId);
+            var subItemName = dao.SubItems[level - 1];
+            subItemName = subItemName.Substring(0, subItemName.Length - 2);
+            var title = subItemName + Constant.Piont + GetLevelName(level, LevelType.Jie);
 
-            dName = Helper.GetColoredText(dName, d);
+            title = Helper.GetColoredText(title, level);
 
-            var tian = GameData.Instance.Locations.Find(dd => dd.Id == location);
-            var tName = Helper.GetColoredText(tian.Name, tian.ColorId);
-            dName = tName + Constant.Piont + dName;
+            var locationData = GameData.Instance.Locations.Find(dd => dd.Id == locationId);
+            var locationName = Helper.GetColoredText(locationData.Name, locationData.ColorId);
+            title = locationName + Constant.Piont + title;
 
             if (jiYuanItem.Count > 1)
             {
-                dName = string.Format("{0}【{1}】", dName, jiYuanItem.Count);
+                title = string.Format("{0}【{1}】", title, jiYuanItem.Count);
             }
 
-            return dName;
+            return title;
         }
 
         private void JiYuanConsumed(object obj)

@@ -28,7 +28,7 @@ namespace XiuZhen.Client.UI
             }
             nameText.text = Helper.GetColoredText(location.Name, location.ColorId) + " " + daoZhongDescription;
             descriptionText.text = location.Description;           
-            buffText.text = string.Format($"此界目前拥有修真者 {population}", Array.Empty<object>());
+            buffText.text = $"此界目前拥有修真者 {population}";
         }
 
         protected override void UpdateCore()

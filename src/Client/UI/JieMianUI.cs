@@ -60,11 +60,11 @@ namespace XiuZhen.Client.UI
             pojieButton.gameObject.SetActive(!isFinish && !((Player.Level - 1)%100 < 90));            
             daoZhongText.text = $"{Global.ServerDaoZhong}/{Player.Location.NeedDaoZhong}";
             var dao = GameData.Instance.DaoXins.Find(d => d.Id == Player.Location.NeedDaDao);
-            var items = Player.DaoXin.DaoXinItems.Find(d => d.Id == dao?.Id);
+            var item = Player.DaoXin.DaoXinItems.Find(d => d.Id == dao?.Id);
             var made = 0;
-            if (items != null)
+            if (item != null)
             {                
-                made = items.MadeItems;
+                made = item.MadeItems;
             }
             daDaoText.text = dao == null ? "" : $"{dao.Name} {made}/{dao.SubItems.Count}";
             NeedUpdate = false;

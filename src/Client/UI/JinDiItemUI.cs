@@ -39,7 +39,7 @@ namespace XiuZhen.Client.UI
             hideItem = this.GetChildComponent<Transform>("HideItem");
            
 			nameText.text = jinDiData.Name;
-            tiaoZhanButton.onClick.AddListener(TianZhanButtonClick);
+            tiaoZhanButton.onClick.AddListener(TiaoZhanButtonClick);
 
             var jinDiItem = player.JinDi.Items.Find(j => j.Id == jinDiData.Id);
             if (jinDiItem == null)
@@ -123,7 +123,7 @@ namespace XiuZhen.Client.UI
             NeedUpdate = true;
         }
 
-        private void TianZhanButtonClick()
+        private void TiaoZhanButtonClick()
         {
             tiaoZhanButton.enabled = false;
             var jinDiItem = player.JinDi.Items.Find(i => i.Id == jinDiData.Id); 
@@ -170,8 +170,7 @@ namespace XiuZhen.Client.UI
         /// <param name="level">Level.</param>
         private string GetCurrentLevelInfo(int level)
         {
-            var content = string.Format("当前禁地：悟道扫荡耗时-{0:G15}%，道果几率+{1:G15}%", level * 0.01, level * 0.1);
-            return content;
+            return string.Format("当前禁地：悟道扫荡耗时-{0:G15}%，道果几率+{1:G15}%", level * 0.01, level * 0.1);
         }
 
         /// <summary>

@@ -173,9 +173,7 @@ namespace XiuZhen.Client.UI
                     jinDiPassCount += jinDiItem.ExploredLevel;
                 }
             }
-            var str = string.Format("{0}/{1}", jinDiPassCount, jinDiCount);
-
-            return str;
+            return string.Format("{0}/{1}", jinDiPassCount, jinDiCount);
         }
 
         private void ShouHuJinDiStatus(object obj)

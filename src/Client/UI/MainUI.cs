@@ -71,7 +71,7 @@ namespace XiuZhen.Client.UI
 
             upgradeButton.onClick.AddListener(ButtonUpgradeClick);
             jieMianButton.onClick.AddListener(JieMianClick);
-            daoXinButton.onClick.AddListener(AdButtonClick);
+            daoXinButton.onClick.AddListener(DaoXinButtonClick);
             featuresButton.onClick.AddListener(FeaturesButtonClick);
             practiceButton.onClick.AddListener(PracticeButtonClick);
             xianyuanButton.onClick.AddListener(XianYuanButtonClick);
@@ -220,7 +220,7 @@ namespace XiuZhen.Client.UI
             return true;
         }
 
-        void AdButtonClick()
+        void DaoXinButtonClick()
         {
             ShowUI<DaoXinUI>(21);
         }

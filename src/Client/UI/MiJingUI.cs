@@ -102,7 +102,7 @@ namespace XiuZhen.Client.UI
             int currentTime = player.MiJing.TotalTimestamp / 1000;
             int years = currentTime / GameData.Instance.CommonConfig.YearScale;
             long secsToUpdate = (Helper.GetTimestamp() - Get<long>("startTime")) / 1000;
-            double newTime = currentTime + secsToUpdate + 0.0;
+            double newTime = currentTime + secsToUpdate;
             if (newTime > GameData.Instance.CommonConfig.MiJingMaxHours * 3600.0)
             {
                 newTime = GameData.Instance.CommonConfig.MiJingMaxHours * 3600.0;
@@ -164,14 +164,14 @@ namespace XiuZhen.Client.UI
             if (player.IsInLunHui())
             {
                 long time = GameData.Instance.CommonConfig.AutoUpgradeTime;
-                long secondsUsed = Helper.GetTimestamp() - player.AutoUpgradeTimestamp;
-                if (time < secondsUsed)
+                long millisecondsUsed = Helper.GetTimestamp() - player.AutoUpgradeTimestamp;
+                if (time < millisecondsUsed)
                 {
                     SendCommonRequest(RequestType.AutoPractice, 20);
                 }
                 else
                 {
-                    PopupMessageManager.AddWarning("正在秘修中，请" + Helper.GetTimeFormat((time - secondsUsed) / 1000) + "后再尝试秘修");
+                    PopupMessageManager.AddWarning("正在秘修中，请" + Helper.GetTimeFormat((time - millisecondsUsed) / 1000) + "后再尝试秘修");
                 }
             }
             else

@@ -10,7 +10,7 @@ namespace XiuZhen.Client.UI
         private Player player;
         private MingGeBuffItem buffItem;
         private Text nameText;
-        private Text progresText;
+        private Text progressText;
         private Button cuiLianButton;
         private MingGeItem mingGeItem;
 
@@ -20,14 +20,14 @@ namespace XiuZhen.Client.UI
             buffItem = Get<MingGeBuffItem>("buffItem");
             mingGeItem = Get<MingGeItem>("mingGeItem");
             nameText = this.GetChildComponent<Text>("TextName");
-            progresText = this.GetChildComponent<Text>("TextCount");
+            progressText = this.GetChildComponent<Text>("TextCount");
             cuiLianButton = this.GetChildComponent<Button>("ButtonCuiLian");
             cuiLianButton.onClick.AddListener(CuiLianMingGeBuffItem);
         }
 
         protected override void UpdateCore()
         {
-            progresText.text = $"进度{buffItem.Progress}/100";
+            progressText.text = $"进度{buffItem.Progress}/100";
             nameText.text = BuildDescription();
             if (buffItem.Progress == 100)
             {

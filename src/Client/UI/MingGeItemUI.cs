@@ -70,22 +70,22 @@ namespace XiuZhen.Client.UI
             shengJieButton.gameObject.SetActive((mingGeItem.Quality < 9));
 
             Number expCost = player.Exp.UpgradeExp * mingGeItem.GetCuiLianExpCostRate() / 100;
-            int daoXinCost = mingGeItem.GetCuiLianDunWuDianCost();
+            int dunWuDianCost = mingGeItem.GetCuiLianDunWuDianCost();
 
             var expColor = Colors.Green;
-            var daoXinColor = Colors.Green;
+            var dunWuDianColor = Colors.Green;
 
             if (expCost > player.Exp.CurrentExp)
             {
                 expColor = Colors.Red;
             }
-            if (daoXinCost > player.DunWuDian)
+            if (dunWuDianCost > player.DunWuDian)
             {
-                daoXinColor = Colors.Red;
+                dunWuDianColor = Colors.Red;
             }
 
             var expStr = Global.GetExpDisplayString(expCost);
-            costText.text = "淬炼消耗" + Helper.GetColoredText(expStr, expColor) + "修为，" + Helper.GetColoredText(daoXinCost, daoXinColor) + "顿悟点";
+            costText.text = "淬炼消耗" + Helper.GetColoredText(expStr, expColor) + "修为，" + Helper.GetColoredText(dunWuDianCost, dunWuDianColor) + "顿悟点";
             NeedUpdate = false;
         }
 

@@ -53,16 +53,16 @@ namespace XiuZhen.Client.UI
 
         private string GenerateRequirements(LocationData location)
         {
-            var result1 = DataValidation.ValidateMingGeDaoXin(player, location.Id);
-            var result2 = DataValidation.ValidateMingGeXianYuan(player, location.Id);
-            var result3 = DataValidation.ValidateMingGeBengMing(player, location.Id);
-            string color1 = result1.IsValidated ? Colors.Green : Colors.Red;
-            string color2 = result2.IsValidated ? Colors.Green : Colors.Red;
-            string color3 = result3.IsValidated ? Colors.Green : Colors.Red;
-            string text1 = result1.IsValidated ? "大道圆满" : "大道未圆满";
-            string text2 = result2.IsValidated ? "福地探索完成" : "福地未探索完成";
-            string text3 = result3.IsValidated ? "本命修炼圆满" : "本命未修炼圆满";
-            return Helper.GetColoredText(text1, color1) + "\r\n" + Helper.GetColoredText(text2, color2) + "\r\n" + Helper.GetColoredText(text3, color3);
+            var daoXinResult = DataValidation.ValidateMingGeDaoXin(player, location.Id);
+            var xianYuanResult = DataValidation.ValidateMingGeXianYuan(player, location.Id);
+            var bengMingResult = DataValidation.ValidateMingGeBengMing(player, location.Id);
+            string daoXinColor = daoXinResult.IsValidated ? Colors.Green : Colors.Red;
+            string xianYuanColor = xianYuanResult.IsValidated ? Colors.Green : Colors.Red;
+            string bengMingColor = bengMingResult.IsValidated ? Colors.Green : Colors.Red;
+            string daoXinText = daoXinResult.IsValidated ? "大道圆满" : "大道未圆满";
+            string xianYuanText = xianYuanResult.IsValidated ? "福地探索完成" : "福地未探索完成";
+            string bengMingText = bengMingResult.IsValidated ? "本命修炼圆满" : "本命未修炼圆满";
+            return Helper.GetColoredText(daoXinText, daoXinColor) + "\r\n" + Helper.GetColoredText(xianYuanText, xianYuanColor) + "\r\n" + Helper.GetColoredText(bengMingText, bengMingColor);
         }
 
         private void ZhuZaoMingGe()
@@ -86,8 +86,7 @@ namespace XiuZhen.Client.UI
                 Text text = actionButton.GetChildComponent<Text>("Text");
                 if (player.MingGe.AutoZhuZaoStatus)
                 {
-                    int count2 = mainItem.ZhuZaoTask.TotalTimes;
-                    time = count2 * time;
+                    time = mainItem.ZhuZaoTask.TotalTimes * time;
                 }
                 UpdateCountDownText(mainItem.ZhuZaoTask.StartTime, time, text, ZhuZaoFinished);
             }

@@ -68,9 +68,7 @@ namespace XiuZhen.Client.UI
         private string GetLocationName(int locationId)
         {
             var location = GameData.Instance.Locations.Find(d => d.Id == locationId);
-            var lName = Helper.GetColoredText(location.Name, location.ColorId);
-
-            return lName ?? "";
+            return Helper.GetColoredText(location.Name, location.ColorId) ?? "";
         }
 
         protected override void FillContentCore()

@@ -42,13 +42,13 @@ namespace XiuZhen.Client.UI
             this.messageFormat = this.messageText.text;
 
             var textLocation = this.GetChildComponent<Text>("TextName");
-            textLocation.text = this.GetTianDaoName(this.Item.LocationId);
+            textLocation.text = this.GetLocationName(this.Item.LocationId);
             this.mingHunText.text = string.Format("【{0}】{1}", this.GetName(this.Item.Quality, "命魂"), this.Item.Count);
         }
 
         protected override void UpdateCore()
         {
-            this.messageText.text = this.GetDaoNianMessage();
+            this.messageText.text = this.GetMingHunMessage();
             this.NeedUpdate = false;
         }
 
@@ -66,36 +66,35 @@ namespace XiuZhen.Client.UI
             return nName;
         }
 
-        private string GetTianDaoName(int locationId)
+        private string GetLocationName(int locationId)
         {
             var location = GameData.Instance.Locations.Find(d => d.Id == locationId);
-            var nLocation = Helper.GetColoredText(location.Name, location.ColorId);
-            return nLocation ?? "";
+            return Helper.GetColoredText(location.Name, location.ColorId) ?? "";
         }
 
-        private string GetDaoNianMessage()
+        private string GetMingHunMessage()
         {
             var count = int.Parse(this.inputField.text);
             var forged = count * (1 + this.Item.Quality);
             var value = Helper.GetColoredText(count.ToString(), Colors.Green);
 
-            string quality;
+            string totalCost;
             if (forged <= this.Item.Count)
             {
-                quality = Helper.GetColoredText(forged.ToString(), Colors.Green);
+                totalCost = Helper.GetColoredText(forged.ToString(), Colors.Green);
             }
             else
             {
-                quality = Helper.GetColoredText(forged.ToString(), Colors.Red);
+                totalCost = Helper.GetColoredText(forged.ToString(), Colors.Red);
             }
 
-            quality += this.GetName(this.Item.Quality, "命魂");
+            totalCost += this.GetName(this.Item.Quality, "命魂");
 
             var valueNew = value + this.GetName(this.Item.Quality + 1, "命魂");
             if (this.Item.Quality == 9)
             {
                 this.messageFormat = this.messageFormat.Replace("【合魂】消耗{0}，生成{1}", "【合魂】{0}{1}");
-                quality = "已达最高级";
+                totalCost = "已达最高级";
                 valueNew = "";
             }
 
@@ -110,9 +109,9 @@ namespace XiuZhen.Client.UI
                 rongZhuConverted = Helper.GetColoredText(rongZhu.ToString(), Colors.Green);
             }
 
-            var value2 = value + this.GetName(this.Item.Quality, "命魂");
+            var mingHun = value + this.GetName(this.Item.Quality, "命魂");
 
-            return string.Format(this.messageFormat, quality, valueNew, rongZhuConverted, value2, value + this.GetName(this.Item.Quality, "命格"));
+            return string.Format(this.messageFormat, totalCost, valueNew, rongZhuConverted, mingHun, value + this.GetName(this.Item.Quality, "命格"));
         }
 
         private void CloseButtonClick()

@@ -32,8 +32,7 @@ namespace XiuZhen.Client.UI
             }
 
             var color = dao.ColorId;
-            var nName = Helper.GetColoredText(GetLevelName(quality, LevelType.Jie) + "命魂", color);
-            return nName;
+            return Helper.GetColoredText(GetLevelName(quality, LevelType.Jie) + "命魂", color);
         }
 
         protected override void UpdateCore()

@@ -22,7 +22,6 @@ namespace XiuZhen.Client.UI
             int extend = 0;
             if (Global.Player.GongFa.DaoShuItems.Count > 0)
             {
-                var item = GameData.Instance.DaoShus.Find(d => d.Id == GongFa.KongJian);
                 extend = Global.Player.GongFa.GetDaoShuBuff(GongFa.KongJian);
             }
 

@@ -84,8 +84,7 @@ namespace XiuZhen.Client.UI
             jiYuanButton.enabled = true;
             zhanDouButton.enabled = true;
 
-            var xinMo = $"{player.LunHuiLocation.Name}·魔域心魔·{Helper.GetLevelName(Player.WorldBoss.XinMoLevel, LevelType.Jie)}";
-            xinMoNameText.text = xinMo;
+            xinMoNameText.text = $"{player.LunHuiLocation.Name}·魔域心魔·{Helper.GetLevelName(Player.WorldBoss.XinMoLevel, LevelType.Jie)}";
             bossNameText.text = string.IsNullOrEmpty(bossInfo) ? "探查天魔中---" : bossInfo;
             chuDaoText.text = player.WorldBoss.ChuDao.ToString();
             jieYuanText.text = player.WorldBoss.JieYuan.ToString();
@@ -113,8 +112,8 @@ namespace XiuZhen.Client.UI
 
         private void XinMoButtonClick()
         {
-            var validateationResult = DataValidation.ValidateAttackXinMo(Global.Player);
-            ProcessCommonRequest(validateationResult, 158);
+            var validationResult = DataValidation.ValidateAttackXinMo(Global.Player);
+            ProcessCommonRequest(validationResult, RequestType.AttackXinMo);
         }
 
         private void GetWorldBossRewards(object obj)
@@ -187,10 +186,10 @@ namespace XiuZhen.Client.UI
             for (var j = lrm.Records.Count - 1; j >= 0; j--)
             {
                 var record = lrm.Records[j];
-                var colorLevelName = GetLevelName(record.Stage, LevelType.Jie);
+                var levelName = GetLevelName(record.Stage, LevelType.Jie);
                 var bossName = Helper.GetColoredText(record.BossName, Global.Player.LunHuiLocation.ColorId);
-                var level = Helper.GetColoredText(colorLevelName, record.Stage);
-                var bossInfo = $"{bossName}·{level}";
+                var colorLevelName = Helper.GetColoredText(levelName, record.Stage);
+                var bossInfo = $"{bossName}·{colorLevelName}";
                 sb.AppendLine(string.Format(logMessage, record.Years, record.PlayerName, bossInfo, Colors.Green));
             }
             bossLog = sb.ToString();

@@ -48,8 +48,7 @@ namespace XiuZhen.Client.UI
 
         private void RankingResponse(object obj)
         {
-            var baseResponse = (RankingResponseModel)obj;
-            this.response = baseResponse;
+            this.response = (RankingResponseModel)obj;
 
             this.NeedUpdate = true;
         }

@@ -181,14 +181,14 @@ namespace XiuZhen.Client.UI
                 else
                 {
                     logBuilder.AppendLine(string.Format("第<color={3}>{0}</color>年,<color={3}>{1}</color>历经千辛万苦，突破至<color={3}>{2}</color>境界",
-                        age, player.Name, GetPlayerLoctionName((int)(logEvent[1]*10)+1),Colors.Green));
+                        age, player.Name, GetPlayerLocationName((int)(logEvent[1]*10)+1),Colors.Green));
                 }
             }
 
             logText.text = logBuilder.ToString();
         }
 
-        private string GetPlayerLoctionName(int level)
+        private string GetPlayerLocationName(int level)
         {
             var levelData = GameData.Instance.Levels.Find(l => l.Level == level);
             var locationId = ((level - 1) / 100 + 1);

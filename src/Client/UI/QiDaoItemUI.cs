@@ -15,8 +15,8 @@ namespace XiuZhen.Client.UI
         private Text costText;
 
         private Button tiaoZhanButton;
-        private Button getDaoLingButton;
-        private Text chuangDangButtonText;
+        private Button getQiLingButton;
+        private Text saoDangButtonText;
         private string originalCostText;
         private string originalButtonValue;
 
@@ -36,13 +36,13 @@ namespace XiuZhen.Client.UI
             bossText = this.GetChildComponent<Text>("TextBoss");
             costText = this.GetChildComponent<Text>("TextCost");
             tiaoZhanButton = this.GetChildComponent<Button>("ButtonTiaoZhan");
-            getDaoLingButton = this.GetChildComponent<Button>("ButtonSaoDang");
-            chuangDangButtonText = getDaoLingButton.GetChildComponent<Text>("Text");
-            originalButtonValue = chuangDangButtonText.text;
+            getQiLingButton = this.GetChildComponent<Button>("ButtonSaoDang");
+            saoDangButtonText = getQiLingButton.GetChildComponent<Text>("Text");
+            originalButtonValue = saoDangButtonText.text;
             nameText.text = Helper.GetColoredText(xianYuanData.Name, xianYuanData.ColorId);
             originalCostText = costText.text;
             tiaoZhanButton.onClick.AddListener(TiaoZhanButtonClick);
-            getDaoLingButton.onClick.AddListener(GetDaoLingButtonClick);
+            getQiLingButton.onClick.AddListener(GetQiLingButtonClick);
         }
 
         protected override void UpdateCore()
@@ -58,7 +58,7 @@ namespace XiuZhen.Client.UI
             }
 
             tiaoZhanButton.gameObject.SetActive(currentQiLing < xianYuanData.SubItems.Count);
-            getDaoLingButton.gameObject.SetActive(currentQiLing > 0);
+            getQiLingButton.gameObject.SetActive(currentQiLing > 0);
 
             countText.text = $"{currentQiLing}/{xianYuanData.SubItems.Count}";
             bossText.text = this.GetBossInfo(currentQiLing + 1);
@@ -70,7 +70,7 @@ namespace XiuZhen.Client.UI
             else
             {
                 RemoveRepeat("updateTime");
-                chuangDangButtonText.text = originalButtonValue;
+                saoDangButtonText.text = originalButtonValue;
 
                 var qiLingCount = player.Equipment.GetQiLingCount(xianYuanItem.Id);
                 var qiangHuaShiCount = player.Equipment.GetQiangHuaShiCount(xianYuanItem.Id);
@@ -93,7 +93,7 @@ namespace XiuZhen.Client.UI
             var qiLingCount = player.Equipment.GetQiLingCount(this.xianYuanItem.Id);
             var qiangHuaShiCount = player.Equipment.GetQiangHuaShiCount(this.xianYuanItem.Id);
 
-            chuangDangButtonText.text = Helper.GetTimeFormat(seconds);
+            saoDangButtonText.text = Helper.GetTimeFormat(seconds);
             costText.text = $"已完成扫荡{cycle}轮，可得{qiLingCount * cycle}器灵,{qiangHuaShiCount * cycle}强化石";
         }
 
@@ -132,7 +132,7 @@ namespace XiuZhen.Client.UI
             ProcessCommonRequest(validationResult, RequestType.TiaoZhanQiLing, xianYuanItem.Id);
         }
 
-        private void GetDaoLingButtonClick()
+        private void GetQiLingButtonClick()
         {
             var validationResult = DataValidation.ValidateGetQiLing(player, xianYuanItem.Id);
             ProcessCommonRequest(validationResult, RequestType.GetQiLing, xianYuanItem.Id);

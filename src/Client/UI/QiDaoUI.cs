@@ -96,14 +96,14 @@ namespace XiuZhen.Client.UI
         private void UpgradeQiDaoButtonClick()
         {
             var needDunWuDianValue = this.GetCountValue(player.Equipment.NeedDunWuDian, player.DunWuDian);
-            var needNeedDaoYinValue = string.Empty;
-            var needNeedQianNengValue = string.Empty;
+            var needDaoYinValue = string.Empty;
+            var needQianNengValue = string.Empty;
             if (player.Equipment.NeedDaoYin > 0)
             {
-                needNeedDaoYinValue = $"{this.GetCountValue(player.Equipment.NeedDaoYin, player.DaoYin.TotalDaoYin)}道音";
-                needNeedQianNengValue = $"{this.GetCountValue(player.Equipment.NeedQianNeng, player.DaoYin.TotalQianNeng)}潜能";
+                needDaoYinValue = $"{this.GetCountValue(player.Equipment.NeedDaoYin, player.DaoYin.TotalDaoYin)}道音";
+                needQianNengValue = $"{this.GetCountValue(player.Equipment.NeedQianNeng, player.DaoYin.TotalQianNeng)}潜能";
             }
-            var message = $"是否消耗{needDunWuDianValue}顿悟{needNeedDaoYinValue}{needNeedQianNengValue}修炼器道?";
+            var message = $"是否消耗{needDunWuDianValue}顿悟{needDaoYinValue}{needQianNengValue}修炼器道?";
             var validationResult = DataValidation.ValidateUpgradeQiDao(this.player);
             this.ProcessCommonRequest(validationResult, message, RequestType.UpgardeQiDao);
         }

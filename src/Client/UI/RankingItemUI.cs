@@ -111,10 +111,10 @@ namespace XiuZhen.Client.UI
             var valueText = string.Empty;
             var nameText = string.Empty;
 
-            var zuzhang = GameData.Instance.ZhongZus.Find(z => z.Id == record.ZhongZuId);
-            if (zuzhang != null)
+            var zhongzu = GameData.Instance.ZhongZus.Find(z => z.Id == record.ZhongZuId);
+            if (zhongzu != null)
             {
-                var zhongzuName = zuzhang.Name;
+                var zhongzuName = zhongzu.Name;
                 if (record.IsZuZhang == 1)
                 {
                     zhongzuName += "·族长";

@@ -199,7 +199,7 @@ namespace XiuZhen.Client.UI
             UIManager.ShowLoadingUI();
             var requestModel = new CommonRequestModel(RequestType.Ranking)
             {
-                Id = (int)(this.rankType = (int)requestRankType)
+                Id = this.rankType = (int)requestRankType
             };
             NetworkManager.Send(requestModel);
         }

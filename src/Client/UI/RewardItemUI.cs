@@ -25,17 +25,17 @@ namespace XiuZhen.Client.UI
         {
             var gift = Get<MessageGift>("gift");
             titleText.text = gift.Title;
-            string s = string.Empty;
+            string suffix = string.Empty;
             if (gift.ResourceType == ResourceType.Exp)
             {
-                s = "分钟";
+                suffix = "分钟";
             }
             if (gift.ResourceType == ResourceType.DaoHang)
             {
-                s = "年";
+                suffix = "年";
             }
             descriptionText.text = gift.Message;
-            rewardText.text = "获得机缘 " + Helper.GetColoredText(string.Format("{0}*{1}{2}", Constant.GetResourceName(gift.ResourceType), gift.Count, s), Colors.Green);
+            rewardText.text = "获得机缘 " + Helper.GetColoredText(string.Format("{0}*{1}{2}", Constant.GetResourceName(gift.ResourceType), gift.Count, suffix), Colors.Green);
             NeedUpdate = false;
         }
 

@@ -72,9 +72,9 @@ namespace XiuZhen.Client.UI
 
         void JihuoClick()
         {
-            int daoyin = int.Parse(inputField.text);
-            ValidationResult result = DataValidation.ValidateJiHuoDaoFa(player, daoFaItem, daoyin);
-            ProcessCommonRequest(result, RequestType.JiHuoDaoFa, daoFaItem.Id, daoyin);
+            int count = int.Parse(inputField.text);
+            ValidationResult result = DataValidation.ValidateJiHuoDaoFa(player, daoFaItem, count);
+            ProcessCommonRequest(result, RequestType.JiHuoDaoFa, daoFaItem.Id, count);
         }
 
         void UpButtonClick()

@@ -194,8 +194,7 @@ namespace XiuZhen.Client.UI
             }
 
             string value = string.Format("{0}/{1}", player.ShiDao.ShiDaoCount, GameData.Instance.CommonConfig.DailyShiDaoCount);
-            string message = string.Format("{0}/{1}【{2:f2}%】【{3}】", win, all, winPercent * 100, value);
-            return message;
+            return string.Format("{0}/{1}【{2:f2}%】【{3}】", win, all, winPercent * 100, value);
         }
         private string GetShiDaoBuffSummary()
         {

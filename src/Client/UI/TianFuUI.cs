@@ -22,7 +22,7 @@ namespace XiuZhen.Client.UI
             daoXinText = this.GetChildComponent<Text>("TextDaoXin");
             Content = this.GetChildComponent<UnityEngine.Transform>("Viewport/Content");
             chongZhiButton = this.GetChildComponent<Button>("ButtonChongZhi");
-            chongZhiButton.onClick.AddListener(ChongZhiButtonButtonClick);
+            chongZhiButton.onClick.AddListener(ChongZhiButtonClick);
             chongZhiButton.gameObject.SetActive(player.TianFu.CanReset);
             benYuanText.text = player.GetAvilableTianFuDian().ToString();
             daoXinText.text = player.DaoXin.TotalCount.ToString();
@@ -34,7 +34,7 @@ namespace XiuZhen.Client.UI
             chongZhiButton.gameObject.SetActive(player.TianFu.CanReset);
             NeedUpdate = false;
         }
-        private void ChongZhiButtonButtonClick()
+        private void ChongZhiButtonClick()
         {
             UIManager.ShowNormalDialog("洗髓将重新生成种族天赋，所有天赋回归初始状态，已经消耗的顿悟点不返回，道心返回80%，天赋点100%返回，请谨慎选择！", DialogButtons.OkCancel, () =>
             {

@@ -45,8 +45,7 @@ namespace XiuZhen.Client.UI
 
         private string GetLevelText(UniverseRankingRecord record)
         {
-            string level = string.Format("{0}·{1}", Helper.GetUniverseLevel(record.Level), record.Shang);
-            return level;
+            return string.Format("{0}·{1}", Helper.GetUniverseLevel(record.Level), record.Shang);
         }
 
         private string GetValueText(UniverseRankingRecord record, UniverseRankType rankType)

@@ -169,7 +169,7 @@ namespace XiuZhen.Client.UI
             UIManager.ShowLoadingUI();
             var requestModel = new CommonRequestModel(RequestType.UniverseRanking)
             {
-                Id = (int)(this.rankType = (int)requestRankType)
+                Id = this.rankType = (int)requestRankType
             };
             NetworkManager.Send(requestModel);
         }

@@ -107,8 +107,8 @@ namespace XiuZhen.Client.UI
             if (xiuZhenTask != null)
             {
                 var xianyuanData = GameData.Instance.XianYuans.Find(d => d.Id == player.XianYuan.ExploreTask.Id);
-                var second = GetMillisecondsByTimeRatio(xianyuanData.ExploreHours * 3600 * 1000);
-                UpdateProgressBar(progressBar, player.XianYuan.ExploreTask, second, ExploreFinished);
+                var milliseconds = GetMillisecondsByTimeRatio(xianyuanData.ExploreHours * 3600 * 1000);
+                UpdateProgressBar(progressBar, player.XianYuan.ExploreTask, milliseconds, ExploreFinished);
             }
 
             progressText.text = string.Format("{0}/{1}", player.XianYuan.XianYuanItemsMadeCount, player.XianYuan.XianYuanItemsTotal);

@@ -31,7 +31,7 @@ namespace XiuZhen.Client.UI
             Content = this.GetChildComponent<Transform>("Viewport/Content");
             chongZhiButton = this.GetChildComponent<Button>("ButtonChongZhi");
             xiangXingInfoButton.onClick.AddListener(XiangXingInfoButtonClick);
-            chongZhiButton.onClick.AddListener(ChongZhiButtonButtonClick);
+            chongZhiButton.onClick.AddListener(ChongZhiButtonClick);
             chongZhiButton.gameObject.SetActive(player.XiangXing.CanReset);
         }
 
@@ -63,7 +63,7 @@ namespace XiuZhen.Client.UI
             UIManagerAdaptor.ShowUI<XiangXingInfoUI>();
         }
 
-        private void ChongZhiButtonButtonClick()
+        private void ChongZhiButtonClick()
         {
             UIManager.ShowNormalDialog("重塑肉体导致所有相性回归初始状态，已经消耗的顿悟点不返回，仙缘返回80%，相性点100%返回，请谨慎选择！",
                 DialogButtons.OkCancel, delegate

@@ -117,8 +117,8 @@ namespace XiuZhen.Client.UI
             //计算挑战族长冷却时间是否已到
             var interval = GameData.Instance.CommonConfig.TiaoZhanZuZhangInterval;
             var timestamp = Helper.GetTimestamp();
-            var remainSeconds = timestamp - tiaoZhanZuZhangTimestamp;            
-            if (interval > remainSeconds)
+            var elapsed = timestamp - tiaoZhanZuZhangTimestamp;            
+            if (interval > elapsed)
             {
                 var text = tiaoZhanButton.GetChildComponent<Text>("Text");
                 UpdateCountDownText(tiaoZhanZuZhangTimestamp, GameData.Instance.CommonConfig.TiaoZhanZuZhangInterval, text);

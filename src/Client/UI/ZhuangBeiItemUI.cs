@@ -122,12 +122,12 @@ namespace XiuZhen.Client.UI
         {
             var attrName = Constant.GetAttrName((int)zhuangBeiItem.AttributeType);
             var message = $"{attrName}+{zhuangBeiItem.Attribute:f0}";
-            var m2 = $"强化+{(zhuangBeiItem.QiangHuaAttribute - 1) * 100:f2}%";
+            var qiangHuaMessage = $"强化+{(zhuangBeiItem.QiangHuaAttribute - 1) * 100:f2}%";
             if (zhuangBeiItem.Level == 0)
             {
-                message = m2 = Constant.NoBuffDescription;
+                message = qiangHuaMessage = Constant.NoBuffDescription;
             }
-            message = $"{message}，下一级 {attrName}+{zhuangBeiItem.NextAttribute:f0} {Helper.NewLine}{m2}，下一级 强化+{(zhuangBeiItem.NextQiangHuaAttribute - 1) * 100:f2}%";
+            message = $"{message}，下一级 {attrName}+{zhuangBeiItem.NextAttribute:f0} {Helper.NewLine}{qiangHuaMessage}，下一级 强化+{(zhuangBeiItem.NextQiangHuaAttribute - 1) * 100:f2}%";
             return message;
         }
     }

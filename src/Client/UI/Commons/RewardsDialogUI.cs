@@ -10,8 +10,8 @@ namespace XiuZhen.Client.UI
     {
         private Button maskButton;
         private Button yesButton;
-        private Text rewards;
-        private Text title;
+        private Text rewardsText;
+        private Text titleText;
         protected override bool IsReturnable => false;
 
         protected override void StartCore()
@@ -20,11 +20,11 @@ namespace XiuZhen.Client.UI
             this.maskButton.onClick.AddListener(this.ButtonYesClicked);
             this.yesButton = this.GetChildComponent<Button>("ButtonYes");
             this.yesButton.onClick.AddListener(this.ButtonYesClicked);
-            this.rewards = this.GetChildComponent<Text>("ShiDaoRewards");
-            this.title = this.GetChildComponent<Text>("Header/TextName");
-            this.title.text = this.Get<string>("title");
+            this.rewardsText = this.GetChildComponent<Text>("ShiDaoRewards");
+            this.titleText = this.GetChildComponent<Text>("Header/TextName");
+            this.titleText.text = this.Get<string>("title");
 
-            this.rewards.text = this.DisplayRewards(this.Get<string>("rewards"));
+            this.rewardsText.text = this.DisplayRewards(this.Get<string>("rewards"));
         }
 
         private string DisplayRewards(string rewards)

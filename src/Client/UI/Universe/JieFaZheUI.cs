@@ -54,8 +54,7 @@ namespace XiuZhen.Client.UI
             xinYangText.text = $"{Universe.TotalFaith}";
             lingWuText.text=$"{Universe.LingWuFaZheTimes}/{Universe.MaxLingWuTimes}";
 
-            long total = Universe.LingWuFaZheMilliSeconds;
-            UpdateProgressBar(progressBar, Universe.RequestLingWuFaZheTimestamp, total, LingWuFinished);
+            UpdateProgressBar(progressBar, Universe.RequestLingWuFaZheTimestamp, Universe.LingWuFaZheMilliSeconds, LingWuFinished);
 
             NeedUpdate = false;
         }

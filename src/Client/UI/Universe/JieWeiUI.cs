@@ -47,11 +47,9 @@ namespace XiuZhen.Client.UI
             jieWeiText.text = $"{Universe.jieWeiItems.Count} / {Universe.MaxJieWeiCount}";
             xinYangText.text = Universe.TotalFaith.ToString();
 
-            string text = $"{Universe.LianHuaJieLingTimes}/{Universe.MaxLianHuaJieLingTimes}";
-            lianHuaCountText.text = text;
+            lianHuaCountText.text = $"{Universe.LianHuaJieLingTimes}/{Universe.MaxLianHuaJieLingTimes}";
 
-            long total = Universe.LianHuaJieLingMilliSeconds;
-            UpdateProgressBar(progressBar, Universe.RequestLianHuaJieLingTimestamp, total, LianHuaFinished);
+            UpdateProgressBar(progressBar, Universe.RequestLianHuaJieLingTimestamp, Universe.LianHuaJieLingMilliSeconds, LianHuaFinished);
 
             NeedUpdate = false;
         }

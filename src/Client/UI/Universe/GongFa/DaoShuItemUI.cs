@@ -45,7 +45,7 @@ namespace XiuZhen.Client.UI
             int count = current + 1;
             int xiuWeiCost = count * (daoShuData.Level + GongFa.DaoShuXiuWeiCost);
             int dunWuDianCost = count * (daoShuData.Level * 10 + GongFa.DaoShuDunWuDianCost);
-            Number expCost = player.Exp.UpgradeExp * (double)xiuWeiCost / 100d;
+            Number expCost = player.Exp.UpgradeExp * xiuWeiCost / 100d;
 
             StringBuilder builder = new StringBuilder();
             builder.AppendLine("升级消耗 ");
