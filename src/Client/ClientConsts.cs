@@ -30,7 +30,7 @@ namespace XiuZhen.Client
     {
         public static class DaoNian
         {
-            public const long WorldBoss = Universe.CreateNeedChuDao;
+            public const long ChuDao = Universe.CreateNeedChuDao;
             public const long JieYuan = Universe.CreateNeedJieYuan;
             public const long DaoXin = Universe.CreateNeedDaoXin;
             public const long XianYuan = Universe.CreateNeedXianYuan;

@@ -19,7 +19,7 @@ namespace XiuZhen.Client
         public const string GoodDaoXin = "道心通明";
         public const string BadDaoXin = "道心蒙尘";
         public const string ExpNotEnough = "修为不足，请潜心修炼";
-        public const string LevelNotEnough1 = "境界不足";
+        public const string LevelNotEnough = "境界不足";
         public const string NoLevelName = "尚未修炼";
         public const string NoBuffDescription = "暂无加成";
         public const string FullBuffDescription = "已修炼圆满";

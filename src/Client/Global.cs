@@ -38,7 +38,7 @@ namespace XiuZhen.Client
         /// <summary>
         /// 以当前速度（每个修炼周期的修为）达到所需修为还要多少毫秒
         /// </summary>
-        public static long GetExpCostSeconds(Number current, Number required, Number speed)
+        public static long GetExpCostMilliseconds(Number current, Number required, Number speed)
         {
             if (current >= required)
             {

@@ -117,7 +117,7 @@ namespace XiuZhen.Client.UI
                             UpdateCore();
                     }
 
-                    Dictionary<string, RepeatAction> removeRepeats = new Dictionary<string, RepeatAction>();
+                    Dictionary<string, RepeatAction> keptRepeats = new Dictionary<string, RepeatAction>();
                     foreach (var r in repeatActions)
                     {
                         r.Value.Elapsed += Time.deltaTime;
@@ -128,10 +128,10 @@ namespace XiuZhen.Client.UI
                         }
                         if (!r.Value.Destroyed)
                         {
-                            removeRepeats.Add(r.Key, r.Value);
+                            keptRepeats.Add(r.Key, r.Value);
                         }
                     }
-                    repeatActions = removeRepeats;
+                    repeatActions = keptRepeats;
 
                     var action = Get<Action>("action");
                     if (action != null)
@@ -755,7 +755,7 @@ namespace XiuZhen.Client.UI
             }
             if (data.RequiredLevel + current > player.Level && data.RequiredLevel > 200)
             {
-                actionButtonText.text = Constant.LevelNotEnough1;
+                actionButtonText.text = Constant.LevelNotEnough;
                 lowLevel = true;
             }
             else
@@ -789,7 +789,7 @@ namespace XiuZhen.Client.UI
             if (current != data.MaxCount && !lowLevel)
             {
                 var expCost = Helper.GetUpgradeExp(Helper.GetBuffFeatures(FeatureType), data, dataId, current);
-                var totalMiliSeconds = Global.GetExpCostSeconds(player.Exp.CurrentExp, expCost, BuffHelper.GetExpBuff(Player, Universe));
+                var totalMiliSeconds = Global.GetExpCostMilliseconds(player.Exp.CurrentExp, expCost, BuffHelper.GetExpBuff(Player, Universe));
                 UpdateCountDownText(Helper.GetTimestamp(), totalMiliSeconds, actionButtonText);
             }
             NeedUpdate = false;
@@ -827,7 +827,7 @@ namespace XiuZhen.Client.UI
                 if (player.Exp.CurrentExp >= exp)
                 {
                     actionButton.enabled = false;
-                    var model = new CommonRequestModel((short)RequestType.UpgradePractice);
+                    var model = new CommonRequestModel(RequestType.UpgradePractice);
                     model.Id = dataId;
                     model.Count = (int)FeatureType;
                     NetworkManager.Send(model);

@@ -198,7 +198,7 @@ namespace XiuZhen.Client.UI
                 return;
             }
             Number remainValue = chongWuItem.IsMaxLevel ? chongWuItem.FeiShengNeedLingShi : chongWuItem.PracticeNeedLingShi;
-            long totalMilliseconds = Global.GetExpCostSeconds(Player.YuDao.LingShi, remainValue, Player.YuDao.LingShiSpeed);
+            long totalMilliseconds = Global.GetExpCostMilliseconds(Player.YuDao.LingShi, remainValue, Player.YuDao.LingShiSpeed);
             UpdateCountDownText(Helper.GetTimestamp(), totalMilliseconds, practiceText, null);
             if (totalMilliseconds <= 0)
             {

@@ -144,9 +144,9 @@ namespace XiuZhen.Client.UI
             totalExpText.text = Global.GetExpDisplayString(Player.Exp.CurrentExp, Colors.Green);
             totalBuffText.text = "总加成 " + Player.Exp.SpeedBuffString;
             neiShiJieButton.gameObject.SetActive(Player.GetLevelOrLunHuiLevel() >= Universe.ActivedLevel || Universe != null);
-            var leftSeconds = Global.GetExpCostSeconds(Player.Exp.CurrentExp, Player.Exp.UpgradeExp, BuffHelper.GetExpBuff(Player, Universe));
-            UpdateCountDownText(Helper.GetTimestamp(), leftSeconds, upgradeText);
-            if (leftSeconds <= 0)
+            var leftMilliseconds = Global.GetExpCostMilliseconds(Player.Exp.CurrentExp, Player.Exp.UpgradeExp, BuffHelper.GetExpBuff(Player, Universe));
+            UpdateCountDownText(Helper.GetTimestamp(), leftMilliseconds, upgradeText);
+            if (leftMilliseconds <= 0)
             {
                 upgradeText.text = Player.Level % 100 == 0 ? "飞升" : "渡劫";
             }

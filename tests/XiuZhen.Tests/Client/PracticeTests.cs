@@ -131,7 +131,7 @@ namespace XiuZhen.Tests.Client
                 client.Run("click MainUI/ButtonPractice");
                 client.Run("click PracticeUI/ButtonLianDan");
                 var row = SelectTab(client, "LianDanUI", 3);
-                Assert.Equal(Constant.LevelNotEnough1, client.Text(row + "ButtonAction/Text"));
+                Assert.Equal(Constant.LevelNotEnough, client.Text(row + "ButtonAction/Text"));
 
                 client.Run("click " + row + "ButtonAction");
 

@@ -36,7 +36,7 @@ namespace XiuZhen.Client.UI
 
         private string GetDaoNianMessage(string formart)
         {
-            string worldBoss = GetValidateMessage(Player.WorldBoss.ChuDao, UniverseCreateConditions.DaoNian.WorldBoss);
+            string worldBoss = GetValidateMessage(Player.WorldBoss.ChuDao, UniverseCreateConditions.DaoNian.ChuDao);
             string jieYuan = GetValidateMessage(Player.WorldBoss.JieYuan, UniverseCreateConditions.DaoNian.JieYuan);
             string daoXin = GetValidateMessage(Player.DaoXin.TotalCount, UniverseCreateConditions.DaoNian.DaoXin);
             string xianYuan = GetValidateMessage(Player.XianYuan.TotalCount, UniverseCreateConditions.DaoNian.XianYuan);
