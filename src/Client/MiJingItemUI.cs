@@ -19,8 +19,8 @@ namespace XiuZhen.Client
             nameText = GetChildComponent<Text>("TextName");
             countText = GetChildComponent<Text>("TextCount");
             var zhongzu = GameData.Instance.ZhongZus.Find(z => z.Id == jinDi.ZhongZuId);
-            var jindi = GameData.Instance.JinDis.Find(j => j.Id == jinDi.Id);
-            nameText.text = zhongzu.Name + "-" + jindi.Name;
+            var jinDiData = GameData.Instance.JinDis.Find(j => j.Id == jinDi.Id);
+            nameText.text = zhongzu.Name + "-" + jinDiData.Name;
             countText.text = string.Format("{0}/{1}", jinDi.TiaoZhanLevel, jinDi.ExploredLevel);
         }
 

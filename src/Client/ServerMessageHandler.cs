@@ -380,14 +380,14 @@ namespace XiuZhen.Client
 
         protected void ResetPassword(Player player, CommonResponseModel model)
         {
-            if (model.Id.Value == 2)
+            if ((ResetPasswordResult)model.Id.Value == ResetPasswordResult.Succeeded)
                 AnalysisAdaptor.AddEvent(AnalysisType.ResetPassword);
             MessageCenter.SendMessage("ResetPassword", (ResetPasswordResult)model.Id.Value);
         }
 
         protected void ChangeDaoHao(Player player, CommonResponseModel model)
         {
-            if (model.Id.Value == 2)
+            if ((ChangeDaoHaoResult)model.Id.Value == ChangeDaoHaoResult.Successded)
             {
                 AnalysisAdaptor.AddEvent(AnalysisType.ChangeDaoHao);
             }
@@ -692,13 +692,13 @@ namespace XiuZhen.Client
             player.DaoGuo.Items.Remove(daoGuo); 
             player.DaoGuo.AddDaoNian(locationId, quality, 1);
             player.DaoGuo.Restore();
-            var location = GameData.Instance.DaoXins.Find(d => d.Id == locationId);
-            var locationName = Helper.GetColoredText(location.Name, location.ColorId);
+            var daoXin = GameData.Instance.DaoXins.Find(d => d.Id == locationId);
+            var daoXinName = Helper.GetColoredText(daoXin.Name, daoXin.ColorId);
             var level = "【" + Helper.GetLevelNumber(quality) + "阶道念】";
             var colorId = GameData.Instance.DaoGuos.Find(d => d.Id == quality).ColorId;
             level = Helper.GetColoredText(level, colorId);
             PopupMessageManager.AddMessage(
-                Helper.GetColoredText("恭喜获得", Colors.Green) + locationName + level,
+                Helper.GetColoredText("恭喜获得", Colors.Green) + daoXinName + level,
                 "#66FF66");
             MessageCenter.SendMessage("DaoGuoChanged");
         }
@@ -710,11 +710,11 @@ namespace XiuZhen.Client
             var quality = model.ValueInt32.Value;
             if (value > 0)
             {
-                var added = player.DaoGuo.DaoNianItems.Find(d => d.LocationId == locationId && d.Quality == quality);
-                added.Count -= value;
-                if (added.Count <= 0)
+                var daoNian = player.DaoGuo.DaoNianItems.Find(d => d.LocationId == locationId && d.Quality == quality);
+                daoNian.Count -= value;
+                if (daoNian.Count <= 0)
                 {
-                    player.DaoGuo.DaoNianItems.Remove(added);
+                    player.DaoGuo.DaoNianItems.Remove(daoNian);
                 }
             }
             var colorId = GameData.Instance.DaoGuos.Find(d => d.Id == quality).ColorId;
@@ -919,13 +919,13 @@ namespace XiuZhen.Client
 
         protected void MoveDaoFa(Player player, CommonResponseModel model)
         {
-            var shengYanCount = model.ValueInt32.Value;
+            var offset = model.ValueInt32.Value;
             var daoFaItem = player.GongFa.DaoFaItems.Find(d => d.Id == model.Id);
-            var oldDaoFaItem = player.GongFa.DaoFaItems.Find(d => d.OrderId == daoFaItem.OrderId - shengYanCount);
+            var oldDaoFaItem = player.GongFa.DaoFaItems.Find(d => d.OrderId == daoFaItem.OrderId - offset);
             if (oldDaoFaItem != null)
             {
-                oldDaoFaItem.OrderId += shengYanCount;
-                daoFaItem.OrderId = oldDaoFaItem.OrderId - shengYanCount;
+                oldDaoFaItem.OrderId += offset;
+                daoFaItem.OrderId = oldDaoFaItem.OrderId - offset;
             }
             MessageCenter.SendMessage("MoveDaoFa");
         }
@@ -1085,16 +1085,16 @@ namespace XiuZhen.Client
             var itemId = model.Count.Value;
             var buffId = model.ValueInt32.Value;
             var progress = model.ValueInt64.Value;
-            var zhenFaBuffup = model.Message;
+            var critMultiplier = model.Message;
             var mainMingGe = player.MingGe.Items.Find(m => m.Id == locationId);
             var mingGe = mainMingGe.Items.Find(m => m.Id == itemId);
             var buff = mingGe.BuffItems.Find(i => i.Id == buffId);
             buff.Progress = (int)progress;
             player.MingGe.Restore();
             player.RestoreExp();
-            if (zhenFaBuffup != "1")
+            if (critMultiplier != "1")
             {
-                PopupMessageManager.AddMessage("淬炼" + zhenFaBuffup + "倍暴击！", Colors.Green);
+                PopupMessageManager.AddMessage("淬炼" + critMultiplier + "倍暴击！", Colors.Green);
             }
         }
 
@@ -1405,7 +1405,6 @@ namespace XiuZhen.Client
             foreach (var resourceRecord in resourceRecords)
             {
                 var valueString = string.Empty;
-                var nameString = string.Empty;
                 switch (resourceRecord.ResourceType)
                 {
                     case ResourceType.DaoHang:
@@ -1436,8 +1435,7 @@ namespace XiuZhen.Client
                     valueString = resourceRecord.Number.Number < Number.Zero
                         ? " " + Global.GetExpDisplayString(resourceRecord.Number.Number.Minus(), Colors.Red)
                         : " +" + Global.GetExpDisplayString(resourceRecord.Number.Number, Colors.Green);
-                nameString = Constant.GetResourceName(resourceRecord.ResourceType);
-                builder.Add(nameString + valueString);
+                builder.Add(Constant.GetResourceName(resourceRecord.ResourceType) + valueString);
             }
             return string.Join(Helper.NewLine, builder);
         }
@@ -1546,7 +1544,7 @@ namespace XiuZhen.Client
             }
             player.XianYuan.Restore();
             AddMessage(Constant.GetResourceName(ResourceType.XianYuan), delta);
-            MessageCenter.SendMessage("XianYuanChanged");
+            MessageCenter.SendMessage(Constant.XianYuanChanged);
         }
 
         protected void TianFuDianChanged(Player player, CommonResponseModel model)
@@ -1746,8 +1744,8 @@ namespace XiuZhen.Client
 
         protected void UpgradePractice(Player player, CommonResponseModel model)
         {
-            var bufferType = (FeatureType)model.Count.Value;
-            var baseFeature = Helper.GetBaseFeature(player, bufferType);
+            var featureType = (FeatureType)model.Count.Value;
+            var baseFeature = Helper.GetBaseFeature(player, featureType);
             
             if (baseFeature.MadeItems.ContainsKey(model.Id.Value))
             {
@@ -1758,7 +1756,7 @@ namespace XiuZhen.Client
                 baseFeature.MadeItems.Add(new KVIntInt(model.Id.Value, model.ValueInt32.Value));
             }
             player.RestoreFeature(baseFeature);
-            MessageCenter.SendMessage("BuffChanged", bufferType);
+            MessageCenter.SendMessage("BuffChanged", featureType);
         }
 
         protected void UpgradeChongWu(Player player, CommonResponseModel model)
@@ -1850,8 +1848,7 @@ namespace XiuZhen.Client
                     daoShu.Value = model.ValueInt32.Value;
                 }
                 player.GongFa.Restore();
-                var newCount = player.GongFa.GetDaoShuBuff(GongFa.ShenHun);
-                player.ShenHun.Count = newCount;
+                player.ShenHun.Count = player.GongFa.GetDaoShuBuff(GongFa.ShenHun);
                 player.ShenHun.Restore();
                 var daoShuData = GameData.Instance.DaoShus.Find(d => d.Id == model.Id);
                 PopupMessageManager.AddMessage(daoShuData.Name + "升级成功", Colors.Green);

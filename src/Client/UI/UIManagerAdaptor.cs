@@ -10,8 +10,7 @@ namespace XiuZhen.Client.UI
     {
         public static void ShowUI<T>()
         {
-            Type modeType = typeof(T);
-            UIManager.ShowIUI(modeType.FullName);
+            UIManager.ShowIUI(typeof(T).FullName);
         }
 
         public static T LoadUI<T>() where T : IUI
@@ -24,8 +23,7 @@ namespace XiuZhen.Client.UI
 
         private static GameObject LoadPrefabControl<T>()
         {
-            Type modeType = typeof(T);
-            return UIManager.LoadPrefabControl(modeType.FullName);
+            return UIManager.LoadPrefabControl(typeof(T).FullName);
         }
 
         public static void ApplySafeArea()
