@@ -138,6 +138,9 @@ namespace XiuZhen.Server
             catch (ObjectDisposedException)
             {
             }
+            catch (InvalidOperationException)
+            {
+            }
         }
 
         private void Serve(Connection connection)
