@@ -14,22 +14,6 @@ namespace UnityEngine
             get { return gameObject.transform; }
         }
 
-        public override string name
-        {
-            get { return gameObject is null ? base.name : gameObject.name; }
-            set
-            {
-                if (gameObject is null)
-                {
-                    base.name = value;
-                }
-                else
-                {
-                    gameObject.name = value;
-                }
-            }
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
@@ -119,10 +103,6 @@ namespace UnityEngine.UI
         {
         }
 
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         private string content = "";
 
         /// <summary>Null is kept as "", as in Unity.</summary>
@@ -135,8 +115,6 @@ namespace UnityEngine.UI
         public int characterLimit { get; set; }
 
         public SubmitEvent onEndEdit { get; } = new SubmitEvent();
-
-        public OnChangeEvent onValueChanged { get; } = new OnChangeEvent();
     }
 
     public class Image : UIBehaviour

@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Base of everything the engine owns. Like Unity, a destroyed object compares equal to null
-    /// ("fake null") and converts to false; Equals and GetHashCode stay reference based.
+    /// ("fake null"); Equals and GetHashCode stay reference based.
     /// </summary>
     public class Object
     {
@@ -12,7 +12,7 @@ namespace UnityEngine
 
         internal bool isDestroyed;
 
-        public virtual string name
+        public string name
         {
             get { return objectName; }
             set { objectName = value; }
@@ -52,11 +52,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b)
         {
             return !(a == b);
-        }
-
-        public static implicit operator bool(Object o)
-        {
-            return !(o is null) && !o.isDestroyed;
         }
 
         public override bool Equals(object other)
