@@ -119,13 +119,13 @@ namespace UnityPlayer
             return builder.ToString();
         }
 
-        private static void Print(Transform transform, string parent, StringBuilder builder)
+        private static void Print(Transform transform, string parentPath, StringBuilder builder)
         {
             if (!transform.gameObject.activeSelf)
             {
                 return;
             }
-            var path = parent + transform.gameObject.name;
+            var path = parentPath + transform.gameObject.name;
             if (transform.gameObject.TryGetComponent(out InputField input))
             {
                 builder.AppendLine(path + " [input] " + input.text);

@@ -9,7 +9,7 @@ namespace XiuZhen.Tests.Client
         private const string Row = "RankingUI/PanelContent/ScrollViewVertical/Viewport/Content/RankingItemUI/";
 
         [Fact]
-        public void J32_TheInnerWorldRankingListsTheWorldsOfATab()
+        public void TheInnerWorldRankingListsTheWorldsOfATab()
         {
             using (var client = new TestClient())
             {
@@ -44,7 +44,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J32_TheInnerWorldRankingShowsATopLevelWorld()
+        public void TheInnerWorldRankingShowsATopLevelWorld()
         {
             using (var client = new TestClient())
             {
@@ -61,7 +61,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J33_ThePlayerRankingShowsTitlesLunHuiLevelAndRace()
+        public void ThePlayerRankingShowsTitlesLunHuiLevelAndRace()
         {
             using (var client = new TestClient())
             {
@@ -87,7 +87,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J33_ThePlayerRankingShowsATopLevelPlayer()
+        public void ThePlayerRankingShowsATopLevelPlayer()
         {
             using (var client = new TestClient())
             {
@@ -109,7 +109,7 @@ namespace XiuZhen.Tests.Client
         [InlineData("ButtonRankingZhongZu", RankType.ZhongZu, "1234年")]
         [InlineData("ButtonRankingJinDi", RankType.JinDi, "12 层")]
         [InlineData("ButtonRankingChuDao", RankType.ChuDao, "1500")]
-        public void J33_EachTabAsksForItsRankingAndShowsItsValue(string tab, RankType type, string value)
+        public void EachTabAsksForItsRankingAndShowsItsValue(string tab, RankType type, string value)
         {
             using (var client = new TestClient())
             {
@@ -124,7 +124,7 @@ namespace XiuZhen.Tests.Client
                 ranking.RankingRecords.Add(new RankingRecord
                 {
                     Id = 1, Name = "道友", Level = 850, Age = (long)client.Player.Age, LunHui = "[]", XianYuan = 3000,
-                    DaoHang = 200 * 500, ShiDaoJiFen = 88, JinDiLevel = 12, ChuDao = 1500
+                    DaoHang = 100000, ShiDaoJiFen = 88, JinDiLevel = 12, ChuDao = 1500
                 });
                 client.Push(ranking);
                 Assert.Equal(value, client.Text(Row + "TextAge"));

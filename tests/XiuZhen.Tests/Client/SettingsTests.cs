@@ -10,11 +10,11 @@ namespace XiuZhen.Tests.Client
 {
     public class SettingsTests
     {
-        private const string Password = "SettingUI/PanelChangePassword/";
-        private const string Password2 = "SettingUI/PanelChangePassword2/";
+        private const string PasswordPanel = "SettingUI/PanelChangePassword/";
+        private const string Password2Panel = "SettingUI/PanelChangePassword2/";
 
         [Fact]
-        public void J5_ChangingThePasswordLogsOutAndTheNewOneLogsIn()
+        public void ChangingThePasswordLogsOutAndTheNewOneLogsIn()
         {
             using (var client = OpenSettings())
             {
@@ -39,7 +39,7 @@ namespace XiuZhen.Tests.Client
         [Theory]
         [InlineData("123456", "123456", "123456", "新旧密码重复")]
         [InlineData("123456", "secret", "other", "密码不一致")]
-        public void J5_ThePasswordChecksWarnBeforeAsking(string old, string password, string confirmed, string warning)
+        public void ThePasswordChecksWarnBeforeAsking(string old, string password, string confirmed, string warning)
         {
             using (var client = OpenSettings())
             {
@@ -51,24 +51,24 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J6_TheSecondPasswordIsSetOnce()
+        public void TheSecondPasswordIsSetOnce()
         {
             using (var client = OpenSettings())
             {
-                Assert.False(client.Shows(Password2 + "HideItem"));
-                client.Run("type " + Password2 + "PanelPassowrd/InputFieldPassword 111");
-                client.Run("type " + Password2 + "PanelPassowrd2/InputFieldPassword2 222");
-                client.Run("click " + Password2 + "ButtonUpdatePassword");
+                Assert.False(client.Shows(Password2Panel + "HideItem"));
+                client.Run("type " + Password2Panel + "PanelPassowrd/InputFieldPassword 111");
+                client.Run("type " + Password2Panel + "PanelPassowrd2/InputFieldPassword2 222");
+                client.Run("click " + Password2Panel + "ButtonUpdatePassword");
                 client.WaitForPopup("密码不一致");
 
-                client.Run("type " + Password2 + "PanelPassowrd2/InputFieldPassword2 111");
-                client.Run("click " + Password2 + "ButtonUpdatePassword");
+                client.Run("type " + Password2Panel + "PanelPassowrd2/InputFieldPassword2 111");
+                client.Run("click " + Password2Panel + "ButtonUpdatePassword");
                 Assert.Equal("111", client.Request<CommonRequestModel>(RequestType.SetPassword2).Name);
                 client.WaitForPopup("二级密码设置成功");
                 Assert.Equal(1, client.Player.SetPassword2Count);
-                Assert.True(client.Shows(Password2 + "HideItem"));
+                Assert.True(client.Shows(Password2Panel + "HideItem"));
 
-                client.Run("click " + Password2 + "ButtonUpdatePassword");
+                client.Run("click " + Password2Panel + "ButtonUpdatePassword");
                 client.WaitForPopup("无设置二级密码次数");
                 Assert.Equal(1, client.Count(RequestType.SetPassword2));
                 client.AssertWhole();
@@ -76,7 +76,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J7_TheDaoHaoIsChangedWhileARenameIsLeft()
+        public void TheDaoHaoIsChangedWhileARenameIsLeft()
         {
             using (var client = OpenSettings())
             {
@@ -106,7 +106,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J8_LoggingOutShowsTheLogInScreen()
+        public void LoggingOutShowsTheLogInScreen()
         {
             using (var client = OpenSettings())
             {
@@ -124,7 +124,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J9_DeletingTheAccountNeedsTheSecondPasswordThenQuits()
+        public void DeletingTheAccountNeedsTheSecondPasswordThenQuits()
         {
             using (var client = OpenSettings())
             {
@@ -148,7 +148,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J10_TheZoomScalesTheCanvasWithinItsRange()
+        public void TheZoomScalesTheCanvasWithinItsRange()
         {
             using (var client = OpenSettings())
             {
@@ -200,10 +200,10 @@ namespace XiuZhen.Tests.Client
 
         private static void ChangePassword(TestClient client, string old, string password, string confirmed)
         {
-            client.Run("type " + Password + "PanelPassowrdOld/InputFieldPasswordOld " + old);
-            client.Run("type " + Password + "PanelPassowrd/InputFieldPassword " + password);
-            client.Run("type " + Password + "PanelPassowrd2/InputFieldPassword2 " + confirmed);
-            client.Run("click " + Password + "ButtonUpdatePassword");
+            client.Run("type " + PasswordPanel + "PanelPassowrdOld/InputFieldPasswordOld " + old);
+            client.Run("type " + PasswordPanel + "PanelPassowrd/InputFieldPassword " + password);
+            client.Run("type " + PasswordPanel + "PanelPassowrd2/InputFieldPassword2 " + confirmed);
+            client.Run("click " + PasswordPanel + "ButtonUpdatePassword");
         }
     }
 }
