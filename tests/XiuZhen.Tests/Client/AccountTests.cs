@@ -7,7 +7,7 @@ namespace XiuZhen.Tests.Client
     public class AccountTests
     {
         [Fact]
-        public void J1_LogInWithTheRightPasswordShowsTheMainScreen()
+        public void LogInWithTheRightPasswordShowsTheMainScreen()
         {
             using (var client = new TestClient())
             {
@@ -20,7 +20,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J1_AWrongPasswordIsRefused()
+        public void AWrongPasswordIsRefused()
         {
             using (var client = new TestClient())
             {
@@ -36,7 +36,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J1_WithoutThePrivacyAgreementTheDialogAsksForIt()
+        public void WithoutThePrivacyAgreementTheDialogAsksForIt()
         {
             using (var client = new TestClient())
             {
@@ -53,7 +53,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J2_ANewAccountRegistersAndLogsIn()
+        public void ANewAccountRegistersAndLogsIn()
         {
             using (var client = new TestClient())
             {
@@ -78,7 +78,7 @@ namespace XiuZhen.Tests.Client
         [InlineData("newcomer", "secret", "secret", "", "请输入道号")]
         [InlineData("qingyun", "secret", "secret", "小道士", "账号已存在")]
         [InlineData("newcomer", "secret", "secret", "青云子", "道号已存在")]
-        public void J2_RegisteringIsRefusedWithItsReason(string user, string password, string password2, string name, string message)
+        public void RegisteringIsRefusedWithItsReason(string user, string password, string password2, string name, string message)
         {
             using (var client = new TestClient())
             {
@@ -93,7 +93,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J3_TheSecondPasswordResetsThePassword()
+        public void TheSecondPasswordResetsThePassword()
         {
             using (var client = new TestClient())
             {
@@ -118,7 +118,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J4_ThePrivacyScreenOpensAndReturns()
+        public void ThePrivacyScreenOpensAndReturns()
         {
             using (var client = new TestClient())
             {

@@ -5,11 +5,11 @@ using XiuZhen.Data;
 
 namespace XiuZhen.Tests.Client
 {
-    /// <summary>融合天道 (J36), 道果 (J37) and 道念 (J38).</summary>
+    /// <summary>融合天道, 道果 and 道念.</summary>
     public partial class FeaturesTests
     {
         [Fact]
-        public void J36_RongHeTianDaoSendsTheRowAndTheFruitArrives()
+        public void RongHeTianDaoSendsTheRowAndTheFruitArrives()
         {
             Open("ButtonDaoGuo");
             client.Request<CommonRequestModel>(RequestType.DaoGuoStatus);
@@ -40,7 +40,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J36_AutoRongTianIsSwitchedByTheServerAndThenFusesSeveralTimes()
+        public void AutoRongTianIsSwitchedByTheServerAndThenFusesSeveralTimes()
         {
             Open("ButtonDaoGuo", p => p["GongFa"]["DaoShuItems"] = JArray.Parse("[{'Key':1,'Value':3},{'Key':2,'Value':2}]"));
             const string row = "DaoGuoUI/PanelContent/ScrollViewVertical/Viewport/Content/DaoYuItemUI/";
@@ -72,7 +72,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J37_FruitsAreUpgradedActivatedAndSwallowed()
+        public void FruitsAreUpgradedActivatedAndSwallowed()
         {
             OpenFruits();
             const string row = "DaoGuoListUI/ScrollViewVertical/Viewport/Content/DaoGuoItemUI/";
@@ -107,7 +107,7 @@ namespace XiuZhen.Tests.Client
         [InlineData("ButtonHuaDao", RequestType.HuaDao, ResponseType.HuaDao, 1, null, "恭喜获得")]
         [InlineData("ButtonSuDao", RequestType.SuDao, ResponseType.DaoGuoChanged, 2, null, "塑道成功")]
         [InlineData("ButtonYuDao", RequestType.YuDao, ResponseType.DaoGuoChanged, null, "{'Id':7,'Quality':5,'Type':1,'AttributeTypes':[3]}", "育道成功")]
-        public void J37_HuaDaoSuDaoAndYuDaoAskFirstThenSendTheFruit(string button, short request, ResponseType answer, int? value, string message, string popup)
+        public void HuaDaoSuDaoAndYuDaoAskFirstThenSendTheFruit(string button, short request, ResponseType answer, int? value, string message, string popup)
         {
             OpenFruits("{'4':5}");
             client.Run("click DaoGuoListUI/ScrollViewVertical/Viewport/Content/DaoGuoItemUI/" + button);
@@ -131,7 +131,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J38_HeDaoChecksTheCountSendsItAndTheGroupRefills()
+        public void HeDaoChecksTheCountSendsItAndTheGroupRefills()
         {
             OpenDaoNians();
             Assert.Equal("【道念】空间【18/25】", client.Text("DaoNianUI/TextName"));
@@ -158,7 +158,7 @@ namespace XiuZhen.Tests.Client
         [Theory]
         [InlineData("ButtonNingDao", RequestType.NingDao, ResponseType.NingDao, "凝道成功")]
         [InlineData("ButtonHuaLing", RequestType.HuaLing, ResponseType.DaoLing, "并不获得道灵")]
-        public void J38_NingDaoAndHuaLingAskFirst(string button, short request, ResponseType answer, string popup)
+        public void NingDaoAndHuaLingAskFirst(string button, short request, ResponseType answer, string popup)
         {
             OpenDaoNians();
             client.Run("click " + DaoNianGroup + "Content/DaoNianItemUI");
@@ -173,7 +173,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J38_AutoHeDaoGoesOnWhileAQualityHasEnough()
+        public void AutoHeDaoGoesOnWhileAQualityHasEnough()
         {
             OpenDaoNians();
             client.Run("click " + DaoNianGroup + "ButtonAction");

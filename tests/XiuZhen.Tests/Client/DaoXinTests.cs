@@ -10,7 +10,7 @@ namespace XiuZhen.Tests.Client
     public class DaoXinTests
     {
         [Fact]
-        public void J26_AWatchedAdAsksForDaoXinAndStartsTheCooldown()
+        public void AWatchedAdAsksForDaoXinAndStartsTheCooldown()
         {
             using (var client = new TestClient())
             {
@@ -46,7 +46,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J26_TheFirstAdsNeedNoAdAndTheLastOneWarns()
+        public void TheFirstAdsNeedNoAdAndTheLastOneWarns()
         {
             using (var client = new TestClient())
             {
@@ -65,7 +65,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J27_WuDaoRunsATaskThenAddsATianDao()
+        public void WuDaoRunsATaskThenAddsATianDao()
         {
             using (var client = new TestClient())
             {
@@ -97,7 +97,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J28_TheGongDeShopSellsARenameAndARaceChange()
+        public void TheGongDeShopSellsARenameAndARaceChange()
         {
             using (var client = new TestClient())
             {
@@ -126,7 +126,7 @@ namespace XiuZhen.Tests.Client
         [InlineData(500, "[1]", true, true)]
         [InlineData(500, "[]", true, false)]
         [InlineData(200, "[1]", false, false)]
-        public void J28_TheShopShowsAbove200GongDeAndItsRaceChangeAfterALunHui(int gongDe, string lunHuis, bool shop, bool zhongZu)
+        public void TheShopShowsAbove200GongDeAndItsRaceChangeAfterALunHui(int gongDe, string lunHuis, bool shop, bool zhongZu)
         {
             using (var client = new TestClient())
             {

@@ -12,7 +12,7 @@ namespace XiuZhen.Tests.Client
     public class FeaturesFightTests
     {
         [Fact]
-        public void J47_YaoYuChallengesAndSweepsItsGuards()
+        public void YaoYuChallengesAndSweepsItsGuards()
         {
             using (var client = new TestClient())
             {
@@ -51,7 +51,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J48_XiangXingUpgradesAndResets()
+        public void XiangXingUpgradesAndResets()
         {
             using (var client = new TestClient())
             {
@@ -85,7 +85,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J49_TianFuUpgradesActivatesAndResets()
+        public void TianFuUpgradesActivatesAndResets()
         {
             using (var client = new TestClient())
             {
@@ -142,7 +142,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J50_ZhongZuChallengesTheChiefAndChangesRace()
+        public void ZhongZuChallengesTheChiefAndChangesRace()
         {
             using (var client = new TestClient())
             {
@@ -187,7 +187,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J51_MingGeIsForgedOnceOrAutomatically()
+        public void MingGeIsForgedOnceOrAutomatically()
         {
             using (var client = new TestClient())
             {
@@ -231,7 +231,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J52_MingGeItemsAreActivatedRefinedRecastAndMelted()
+        public void MingGeItemsAreActivatedRefinedRecastAndMelted()
         {
             using (var client = new TestClient())
             {
@@ -281,7 +281,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J53_MingHunIsMergedByHandAndAutomaticallyAndCastIntoMingGe()
+        public void MingHunIsMergedByHandAndAutomaticallyAndCastIntoMingGe()
         {
             using (var client = new TestClient())
             {
@@ -335,7 +335,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J54_LunHuiStartsTheNextRebirthAndReturnsToTheMainScreen()
+        public void LunHuiStartsTheNextRebirthAndReturnsToTheMainScreen()
         {
             using (var client = new TestClient())
             {
@@ -366,7 +366,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J55_MiJingMeditatesGainsInsightAndStartsMiXiu()
+        public void MiJingMeditatesGainsInsightAndStartsMiXiu()
         {
             using (var client = new TestClient())
             {
@@ -410,7 +410,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J56_JinDiIsGuardedAndChallengedLayerByLayer()
+        public void JinDiIsGuardedAndChallengedLayerByLayer()
         {
             using (var client = new TestClient())
             {
@@ -453,7 +453,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J57_ShiDaoDuelsChallengesByNameAndTakesTheAdBuff()
+        public void ShiDaoDuelsChallengesByNameAndTakesTheAdBuff()
         {
             using (var client = new TestClient())
             {
@@ -489,7 +489,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J58_MoYuFightsTheBossAndXinMoAndClaimsJiYuan()
+        public void MoYuFightsTheBossAndXinMoAndClaimsJiYuan()
         {
             using (var client = new TestClient())
             {
@@ -543,7 +543,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J60_TheReplayPlaysTheRoundsThenShowsTheResult()
+        public void TheReplayPlaysTheRoundsThenShowsTheResult()
         {
             using (var client = new TestClient())
             {

@@ -7,7 +7,7 @@ using XiuZhen.Data;
 
 namespace XiuZhen.Tests.Client
 {
-    /// <summary>The 修行 hub (FeaturesUI) and the screens it opens, J34-J46.</summary>
+    /// <summary>The 修行 hub (FeaturesUI) and the screens it opens.</summary>
     public partial class FeaturesTests : IDisposable
     {
         private readonly TestClient client = new TestClient();
@@ -41,7 +41,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J34_TheOverviewShowsThePlayerAndBadgesWhatIsLeftToDo()
+        public void TheOverviewShowsThePlayerAndBadgesWhatIsLeftToDo()
         {
             Open(null);
 
@@ -62,7 +62,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J35_DaoHangWuDaoSendsTheRowAndTimesAndShowsTheAnswers()
+        public void DaoHangWuDaoSendsTheRowAndTimesAndShowsTheAnswers()
         {
             Open("ButtonDaoHang");
             client.Request<CommonRequestModel>(RequestType.DaoHangWuDaoStatus);
@@ -91,7 +91,7 @@ namespace XiuZhen.Tests.Client
             Assert.Equal("道心蒙尘+2", client.Text(row + "TextCount"));
         }
         [Fact]
-        public void J39_WenDaoAndQianNengSendTheirRequestsAndShowTheRunningTask()
+        public void WenDaoAndQianNengSendTheirRequestsAndShowTheRunningTask()
         {
             Open("ButtonDaoYin", p =>
             {
@@ -129,7 +129,7 @@ namespace XiuZhen.Tests.Client
             Assert.True(client.Shows("DaoYinUI/ProgressBar"));
         }
         [Fact]
-        public void J40_XunDaoFindsADaoFaWhichIsThenUpgraded()
+        public void XunDaoFindsADaoFaWhichIsThenUpgraded()
         {
             Open("ButtonDaoFa", p => p["DaoYin"] = JObject.Parse("{'TotalDaoYin':100,'TotalQianNeng':100000}"));
             client.WaitFor(() => client.Count(RequestType.XunDaoStatus) == 2);
@@ -160,7 +160,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J40_ChongXiuAsksFirstAndOnlyOncePerLunHui()
+        public void ChongXiuAsksFirstAndOnlyOncePerLunHui()
         {
             Open("ButtonDaoFa", p => p["GongFa"]["DaoFaItems"] = JArray.Parse("[{'Id':1,'Level':5,'BigLevel':1,'OrderId':1}]"));
             const string row = "DaoFaUI/Viewport/Content/DaoFaItemUI/";
@@ -178,7 +178,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J41_ShengYanReordersAndActivatesDaoFa()
+        public void ShengYanReordersAndActivatesDaoFa()
         {
             Open("ButtonDaoFa", p => p["GongFa"]["DaoFaItems"] = JArray.Parse(
                 "[{'Id':1,'Level':5,'BigLevel':1,'OrderId':1},{'Id':3,'Level':3,'BigLevel':1,'OrderId':2},{'Id':4,'Level':1,'BigLevel':1,'OrderId':3}]"));
@@ -211,7 +211,7 @@ namespace XiuZhen.Tests.Client
             Assert.Equal("5/20", client.Text("ShengYanUI/TextShengYan"));
         }
         [Fact]
-        public void J42_DaoShuUpgradesUntilTheDunWuDianRunsShort()
+        public void DaoShuUpgradesUntilTheDunWuDianRunsShort()
         {
             Open("ButtonDaoShu", p => p["DunWuDian"] = 150);
             const string row = "DaoShuUI/Viewport/Content/DaoShuItemUI/";
@@ -232,7 +232,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J43_QiDaoAndLuDingAskFirstAndLevelUp()
+        public void QiDaoAndLuDingAskFirstAndLevelUp()
         {
             Open("ButtonQiDao");
             Assert.Equal("非炼器师", client.Text("QiDaoUI/TextLevel"));
@@ -260,7 +260,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J43_QiLingIsChallengedAndThenSwept()
+        public void QiLingIsChallengedAndThenSwept()
         {
             Open("ButtonQiDao", p => p["XianYuan"]["Items"] = JArray.Parse("[{'Id':2,'MadeItems':10}]"));
             const string row = "QiDaoUI/ScrollViewVertical/Viewport/Content/QiDaoItemUI/";
@@ -283,7 +283,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J44_ZhuangBeiIsMadeThenEnhanced()
+        public void ZhuangBeiIsMadeThenEnhanced()
         {
             Open("ButtonQiDao", p => p["Materials"] = JObject.Parse("{'QiLing':100,'QiangHuaShi':100}"));
             client.Run("click QiDaoUI/ButtonZhuangBei");
@@ -311,7 +311,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J44_ASpeedItemPreviewsWhatItsNextLevelGives()
+        public void ASpeedItemPreviewsWhatItsNextLevelGives()
         {
             Open("ButtonQiDao", p => p["ZhuangBei"] = JObject.Parse("{'Items':[{'Id':3,'Level':1},{'Id':5,'Level':2}]}"));
             client.Run("click QiDaoUI/ButtonZhuangBei");

@@ -9,7 +9,7 @@ namespace XiuZhen.Tests.Client
     public class JieMianTests
     {
         [Fact]
-        public void J29_TheRealmShowsItsPopulationsAndGanWuDaoZhongAsksForTheServersCount()
+        public void TheRealmShowsItsPopulationsAndGanWuDaoZhongAsksForTheServersCount()
         {
             using (var client = new TestClient())
             {
@@ -47,7 +47,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J29_TheWorldThePlayerIsInNamesTheRealmUntilHeLeavesIt()
+        public void TheWorldThePlayerIsInNamesTheRealmUntilHeLeavesIt()
         {
             using (var client = new TestClient())
             {
@@ -76,7 +76,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J30_PoJieAsksTheServerOnceTheLevelTheDaoZhongAndTheDaDaoAreFull()
+        public void PoJieAsksTheServerOnceTheLevelTheDaoZhongAndTheDaDaoAreFull()
         {
             using (var client = new TestClient())
             {
@@ -103,7 +103,7 @@ namespace XiuZhen.Tests.Client
         [InlineData(889, 9, false, null)]
         [InlineData(895, 9, true, "境界还未圆满")]
         [InlineData(900, 8, true, "鸿蒙界大道尚未圆满")]
-        public void J30_PoJieShowsFromTheNinetiethLevelAndChecksTheLevelAndTheDaDao(int level, int made, bool shown, string warning)
+        public void PoJieShowsFromTheNinetiethLevelAndChecksTheLevelAndTheDaDao(int level, int made, bool shown, string warning)
         {
             using (var client = new TestClient())
             {
@@ -121,7 +121,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J31_ApplyingToJoinAnInnerWorldSendsItsNameAndWaitsForTheCreator()
+        public void ApplyingToJoinAnInnerWorldSendsItsNameAndWaitsForTheCreator()
         {
             using (var client = new TestClient())
             {
@@ -154,7 +154,7 @@ namespace XiuZhen.Tests.Client
         [Theory]
         [InlineData("青云仙门宗", "界名限制在3个字符以内")]
         [InlineData("青 云", "界名不能包含空格")]
-        public void J31_TheRealmNameIsChecked(string name, string warning)
+        public void TheRealmNameIsChecked(string name, string warning)
         {
             using (var client = new TestClient())
             {
@@ -171,7 +171,7 @@ namespace XiuZhen.Tests.Client
         [Theory]
         [InlineData(60, null)]
         [InlineData(850, "青云")]
-        public void J31_TheButtonShowsFromLevel61OutsideAnInnerWorld(int level, string universe)
+        public void TheButtonShowsFromLevel61OutsideAnInnerWorld(int level, string universe)
         {
             using (var client = new TestClient())
             {

@@ -8,7 +8,7 @@ namespace XiuZhen.Tests.Client
     public class MainScreenTests
     {
         [Fact]
-        public void J11_TheMainScreenShowsThePlayerAndABuffRowPerFeature()
+        public void TheMainScreenShowsThePlayerAndABuffRowPerFeature()
         {
             using (var client = new TestClient())
             {
@@ -40,7 +40,7 @@ namespace XiuZhen.Tests.Client
         [InlineData("ButtonFeatures", "FeaturesUI")]
         [InlineData("ButtonRanking", "RankingUI")]
         [InlineData("ButtonNeiShiJie", "CreateDialogUI")]
-        public void J11_EachButtonOpensItsScreen(string button, string screen)
+        public void EachButtonOpensItsScreen(string button, string screen)
         {
             using (var client = new TestClient())
             {
@@ -53,7 +53,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J11_BelowItsLevelAButtonWarns()
+        public void BelowItsLevelAButtonWarns()
         {
             using (var client = new TestClient())
             {
@@ -68,7 +68,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J12_PushesRestartTheBarAndPopUp()
+        public void PushesRestartTheBarAndPopUp()
         {
             using (var client = new TestClient())
             {
@@ -88,7 +88,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J12_TheOfflineRewardIsShownOnce()
+        public void TheOfflineRewardIsShownOnce()
         {
             using (var client = new TestClient())
             {
@@ -105,7 +105,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J13_BreakingThroughAsksTheServerWhenTheExpIsEnough()
+        public void BreakingThroughAsksTheServerWhenTheExpIsEnough()
         {
             using (var client = new TestClient())
             {
@@ -127,7 +127,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J14_TheTestGroupPanelSendsItsRequests()
+        public void TheTestGroupPanelSendsItsRequests()
         {
             using (var client = new TestClient())
             {

@@ -10,7 +10,7 @@ namespace XiuZhen.Tests.Client
     public class MessageTests
     {
         [Fact]
-        public void J25_ServerGiftsAreListedAndClaimed()
+        public void ServerGiftsAreListedAndClaimed()
         {
             using (var client = new TestClient())
             {
@@ -35,7 +35,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J59_TheInboxAcceptsInvitesAndRequestsAndClaimsOrDismissesTheRest()
+        public void TheInboxAcceptsInvitesAndRequestsAndClaimsOrDismissesTheRest()
         {
             using (var client = new TestClient())
             {

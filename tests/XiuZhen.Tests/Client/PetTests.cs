@@ -4,7 +4,7 @@ using XiuZhen.Data;
 
 namespace XiuZhen.Tests.Client
 {
-    /// <summary>驭道 and the pets (J45, J46).</summary>
+    /// <summary>驭道 and the pets.</summary>
     public partial class FeaturesTests
     {
         private const string PetRow = "YuDaoUI/PanelContent/ScrollViewVertical/Viewport/Content/YuDaoChongWuItemUI/";
@@ -33,7 +33,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J45_YuDaoIsPractisedAndAPetReleased()
+        public void YuDaoIsPractisedAndAPetReleased()
         {
             OpenPets(100, Pet(1, 50, 30, false), Pet(2, 60, 30, true));
             Assert.Contains("【一阶】", client.Text("YuDaoUI/PanelYuDaoLevel/TextLevel"));
@@ -60,7 +60,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J46_ThePetDetailSignsEnhancesAndPractises()
+        public void ThePetDetailSignsEnhancesAndPractises()
         {
             OpenPets(5000, Pet(1, 50, 30, false));
             client.Run("click " + PetRow + "ButtonTongLing");
@@ -92,7 +92,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J46_AtTheTopOfItsWorldThePetAscends()
+        public void AtTheTopOfItsWorldThePetAscends()
         {
             OpenPets(5000, Pet(1, 200, 30, false));
             client.Push(new MaterialsResponseModel(ResourceType.LingShi, new Number(1e12)));
@@ -107,7 +107,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J46_ChuanChengOpensFromLevel2000WithARowForEachPet()
+        public void ChuanChengOpensFromLevel2000WithARowForEachPet()
         {
             OpenPets(5000, Pet(1, 50, 140, false), Pet(2, 60, 30, true));
             client.Run("click " + PetRow + "ButtonTongLing");

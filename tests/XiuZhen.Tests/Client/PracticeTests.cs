@@ -15,9 +15,8 @@ namespace XiuZhen.Tests.Client
         private const string Rows = "/PanelContent/ScrollViewVertical/Content";
         private static readonly string[] TitleRow = { "TextName", "TextBuff", "ButtonActive/Text", "TextDescription" };
 
-        /// <summary>Catches what BaseUI logs: the exceptions of a screen's Start, Update or Destroy.</summary>
         [Fact]
-        public void J15_TheHubMarksWhatCanBeUpgradedAndShowsTheLog()
+        public void TheHubMarksWhatCanBeUpgradedAndShowsTheLog()
         {
             using (var client = new TestClient())
             {
@@ -56,7 +55,7 @@ namespace XiuZhen.Tests.Client
         [InlineData("ButtonDaoTu", "DaoTuUI", FeatureType.DaoTu, "图四", "一阶")]
         [InlineData("ButtonDaoLv", "DaoLvUI", FeatureType.DaoLv, "侣四·道侣四", "一次")]
         [InlineData("ButtonZhuanSheng", "ZhuanShengUI", FeatureType.ZhuanSheng, "转四", "10%")]
-        public void J16_EachFeatureScreenUpgradesAnItemOfTheSelectedLocation(string button, string screen, FeatureType type, string name, string count)
+        public void EachFeatureScreenUpgradesAnItemOfTheSelectedLocation(string button, string screen, FeatureType type, string name, string count)
         {
             using (var client = new TestClient())
             {
@@ -90,7 +89,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J16_HidingCompletedItemsHidesTheirLocationsAndIsRemembered()
+        public void HidingCompletedItemsHidesTheirLocationsAndIsRemembered()
         {
             using (var client = new TestClient())
             {
@@ -117,7 +116,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J16_AnItemAboveThePlayersLevelWarns()
+        public void AnItemAboveThePlayersLevelWarns()
         {
             using (var client = new TestClient())
             {
@@ -141,7 +140,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J17_GanWuSpendsDunWuDianForExp()
+        public void GanWuSpendsDunWuDianForExp()
         {
             using (var client = new TestClient())
             {
@@ -172,7 +171,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J18_ActivatingATitleChangesTheExpBuff()
+        public void ActivatingATitleChangesTheExpBuff()
         {
             using (var client = new TestClient())
             {
@@ -198,7 +197,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J19_APoJieZheFightIsReplayedAndCountsTowardsTheDailyLimit()
+        public void APoJieZheFightIsReplayedAndCountsTowardsTheDailyLimit()
         {
             using (var client = new TestClient())
             {
@@ -237,7 +236,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J19_TheHolderOfThisLocationsTitleCannotFightForIt()
+        public void TheHolderOfThisLocationsTitleCannotFightForIt()
         {
             using (var client = new TestClient())
             {
@@ -254,7 +253,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J20_J21_YuanLiAndShuXingStayClosed()
+        public void YuanLiAndShuXingStayClosed()
         {
             using (var client = new TestClient())
             {

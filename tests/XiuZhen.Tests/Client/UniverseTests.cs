@@ -10,7 +10,7 @@ namespace XiuZhen.Tests.Client
     public class UniverseTests
     {
         [Fact]
-        public void J61_CreatingAnInnerWorld()
+        public void CreatingAnInnerWorld()
         {
             using (var client = new TestClient())
             {
@@ -35,7 +35,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J62_TaXuAndYuJie()
+        public void TaXuAndYuJie()
         {
             using (var client = new TestClient())
             {
@@ -74,7 +74,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J63_ChuanDao()
+        public void ChuanDao()
         {
             using (var client = new TestClient())
             {
@@ -104,7 +104,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J64_LianHuaJieLingAndAssigningAJieWei()
+        public void LianHuaJieLingAndAssigningAJieWei()
         {
             using (var client = new TestClient())
             {
@@ -142,7 +142,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J65_LingWuAndAdjustingAFaZhe()
+        public void LingWuAndAdjustingAFaZhe()
         {
             using (var client = new TestClient())
             {
@@ -223,7 +223,7 @@ namespace XiuZhen.Tests.Client
         [Theory]
         [InlineData(ResponseType.UniverseStatus, "内世界状态已更新")]
         [InlineData(ResponseType.UniverseOfflineReward, "内世界状态已根据离线时间更新")]
-        public void J62_StatusPushesUpdateTheWorld(ResponseType type, string message)
+        public void StatusPushesUpdateTheWorld(ResponseType type, string message)
         {
             using (var client = new TestClient())
             {
@@ -243,7 +243,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J62_TradeBeyondTenThousandLowersTheShangBuff()
+        public void TradeBeyondTenThousandLowersTheShangBuff()
         {
             using (var client = new TestClient())
             {
@@ -254,7 +254,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J64_RemovingAndUpgradingAJieWei()
+        public void RemovingAndUpgradingAJieWei()
         {
             using (var client = new TestClient())
             {
@@ -283,7 +283,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J65_UpgradingAFaZheTakesTheWorldsPowerLifeAndHumans()
+        public void UpgradingAFaZheTakesTheWorldsPowerLifeAndHumans()
         {
             using (var client = new TestClient())
             {

@@ -11,7 +11,7 @@ namespace XiuZhen.Tests.Client
         private const string Row = "XianYuanUI/Viewport/Content/XianYuanItemUI/";
 
         [Fact]
-        public void J22_DailyXianYuanAsksTheServerUntilTheCountIsUsed()
+        public void DailyXianYuanAsksTheServerUntilTheCountIsUsed()
         {
             using (var client = new TestClient())
             {
@@ -40,7 +40,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J23_ExploringAFuDiRunsATaskThenFillsTheRow()
+        public void ExploringAFuDiRunsATaskThenFillsTheRow()
         {
             using (var client = new TestClient())
             {
@@ -73,7 +73,7 @@ namespace XiuZhen.Tests.Client
         }
 
         [Fact]
-        public void J24_SweepingAnExploredFuDiRunsATaskAndCountsTheSweeps()
+        public void SweepingAnExploredFuDiRunsATaskAndCountsTheSweeps()
         {
             using (var client = new TestClient())
             {
